@@ -1,0 +1,76 @@
+using System.Web.Mvc;
+using NCMonitorMVC.Models;
+using NCMonitorMVC.Services;
+using System;
+using System.Web;
+
+namespace NCMonitorMVC.Controllers
+{
+    public class UserAuthenticationController : Controller
+    {
+        public ActionResult Login(string Message, string Id, string Pw)
+        {
+            ViewBag.Message = Message;
+            LoginInfo login = new LoginInfo();
+
+            if (Id != null)
+            {
+                login.ID = Id;
+                if (Pw != null)
+                {
+                    login.PassWord = Pw;
+                }
+            }
+
+            return View(login);
+
+
+        }
+
+        [HttpPost]
+        public ActionResult Login([Bind(Include = "ID, PassWord")]LoginInfo login)
+        {
+
+            int Ret = 0;
+
+            UserAuthenticationService UaService = new UserAuthenticationService();
+
+            if (login.ID != "" && login.PassWord != "")
+            {
+                Ret = UaService.CheckUserInfo(login);
+            }
+
+            if (Ret == 1)
+            {
+                string key = "lgusr";
+
+                var ValueString = (login.ID + "," + login.PassWord);
+                HttpCookie myCookie = new HttpCookie(key);
+                myCookie.Value = ValueString;
+                myCookie.HttpOnly = false;
+                myCookie.Expires = DateTime.Now.AddDays(10);
+                Response.Cookies.Add(myCookie);
+
+
+
+                return RedirectToAction("Index", "NCList");
+            }
+            else
+            {
+                // Cookieが登録されてしまっている場合にはクリアしておく
+                string key = "lgusr";
+                HttpCookie myCookie = new HttpCookie(key);
+                myCookie.Value = "";
+                myCookie.HttpOnly = false;
+                myCookie.Expires = DateTime.Now.AddDays(-1);
+                Response.Cookies.Add(myCookie);
+
+                var data = new { Message = "Error ID or Passwoord", Id = login.ID, Pw = login.PassWord };
+                return RedirectToAction("Login", data);
+            }
+        }
+
+        
+    }
+    
+}
