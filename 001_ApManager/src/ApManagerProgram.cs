@@ -15,7 +15,10 @@ namespace ApManager
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
 
-            Application.Run(new RegistorForm());
+            // The Collector application's licence (app id 1), checked before the form reads it.
+            LicenseCntroller licCnt = new LicenseCntroller(1, "Collector");
+            licCnt.CheckLicense(out LicenseStatus licSts);
+            Application.Run(new RegistorForm(licCnt));
         }
     }
 }
