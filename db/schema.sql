@@ -1,3 +1,19 @@
 -- Databases and tables that the suite reads but whose own code does not create (see README.md).
 -- Applied by setup.sh with psql; safe to apply again.
 SELECT 'CREATE DATABASE msetting' WHERE NOT EXISTS (SELECT 1 FROM pg_database WHERE datname = 'msetting')\gexec
+
+\connect msetting
+-- Registered machines: 005 registermcn.cs, 003 Notify.GetRegistData and CollectorCommServer.
+CREATE TABLE IF NOT EXISTS registermcn (
+    _sno integer NOT NULL,
+    _id integer PRIMARY KEY,
+    _group text NOT NULL DEFAULT '',
+    _group2 text NOT NULL DEFAULT '',
+    _name text NOT NULL DEFAULT '',
+    _ipaddress text NOT NULL DEFAULT '',
+    _portno integer NOT NULL DEFAULT 0,
+    _ncmaker text NOT NULL DEFAULT '',
+    _ncmodel text NOT NULL DEFAULT '',
+    _holidatname text NOT NULL DEFAULT '',
+    _worktname text NOT NULL DEFAULT ''
+);
