@@ -29,10 +29,10 @@ namespace NCMonitorMVC.Controllers {
             }
 
             MRService = new MachiningRecordService(
-                machineID: PageItem.MachineId,
-                fromDate: PageItem.StartDateTime,
-                toDate: PageItem.EndDateTime,
-                spanTimeSec: PageItem.SpanTime
+                id: PageItem.MachineId,
+                Start: PageItem.StartDateTime,
+                End: PageItem.EndDateTime,
+                Span: PageItem.SpanTime
                 );
 
             var model = MRService.GetMachiningRecordContext();   //絞り込み結果取得

@@ -30,9 +30,9 @@ namespace NCMonitorMVC.Controllers {
 
             //NC状態記録取得クラスService
             NCStatusRecordService SRService = new NCStatusRecordService(
-                machineID: PageItem.MachineId,
-                fromDate: PageItem.StartDateTime,
-                toDate: PageItem.EndDateTime
+                id: PageItem.MachineId,
+                Start: PageItem.StartDateTime,
+                End: PageItem.EndDateTime
                 );
 
             //絞り込み結果取得

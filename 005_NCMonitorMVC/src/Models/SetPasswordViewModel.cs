@@ -19,7 +19,7 @@ namespace NCMonitorMVC.Models
 
         [DataType(DataType.Password)]
         [Display(Name = "新しいパスワードの確認入力")]
-        [Compare("NewPassword", ErrorMessage = "新しいパスワードと確認のパスワードが一致しません。")]
+        [System.ComponentModel.DataAnnotations.Compare("NewPassword", ErrorMessage = "新しいパスワードと確認のパスワードが一致しません。")]
         public string ConfirmPassword { get; set; }
     }
 }

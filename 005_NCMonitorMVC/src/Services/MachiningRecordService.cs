@@ -37,6 +37,11 @@ namespace NCMonitorMVC.Services
 			this.ReadPageSettingData();
 		}
 
+		// コンストラクター (one period over the whole window, as the search uses it)
+		public MachiningRecordService(int id, DateTimeOffset Start, DateTimeOffset End) : this(id, Start, End, End - Start)
+		{
+		}
+
 		// コンストラクター
 		public MachiningRecordService()
 		{
