@@ -1,11 +1,15 @@
 using System;
 using System.Collections;
 using System.Threading;
+using StarGate.DeviceModel;
+
+namespace StarGate
+{
 
 /// <summary>
 /// StarGateクラス
 /// </summary>
-public partial class NcGateway
+public static partial class SG
 {
         private static UInt16 Handle = 0;						// ハンドルに使用する変数
         private static System.Collections.Hashtable NCID = new System.Collections.Hashtable();
@@ -293,4 +297,5 @@ public partial class NcGateway
             // controller.
             return ResetGetFileSize(Hndl);
         }
+}
 }

@@ -1,0 +1,349 @@
+using System;
+using System.Collections;
+using System.Linq;
+using StarGate.CNC.FwLibNS;
+
+namespace StarGate.DeviceModel
+{
+    /// <summary>
+    /// FANUC controllers (ncType 1 and 3) through the FOCAS library. Each SG handle maps to one
+    /// library handle; every library status goes through Module1.MapErrorCode.
+    /// </summary>
+    public static class FANUC
+    {
+        private static Hashtable LibHndl = new Hashtable();
+
+        // PMC area of the machine builder's data (type 9 = D) and where each item sits in it.
+        private const short PMC_D = 9;
+        private const int D_MACHINE_INFO = 600;     // 6 long words: D600 D604 D608 D612 D616 D620
+        private const int D_MODEL_NAME = 640;       // 16 characters
+        private const int D_MODEL_TYPE = 656;       // 16 characters
+        private const int D_TOOLPOST_NUM = 700;     // byte, then the path of each tool post (bytes)
+        private const int D_GEOM_DISP = 710;        // 3 bytes
+        private const int D_TOOLPOST = 1000;        // one block of 4000 per tool post:
+        private const int D_TOOLPOST_SIZE = 4000;   // +0 tools(15 L) +60 units(15 L) +120 mount(75 L) +420 unit data(300 L) +1620 geometry(225 D)
+
+        private static ushort L(UInt16 Hndl)
+        {
+            object h = LibHndl[Hndl];
+            return h == null ? (ushort)0 : (ushort)h;
+        }
+
+        private static short R(short ret)
+        {
+            return Module1.MapErrorCode(ret);
+        }
+
+        public static short Initialize()
+        {
+            return 0;
+        }
+
+        public static short ConnectNC(string ip, UInt16 port, Int32 timeout, UInt16 Hndl)
+        {
+            ushort lib;
+            short ret = FwLib.cnc_allclibhndl3(ip, port, timeout, out lib);
+            if (ret == 0)
+                LibHndl[Hndl] = lib;
+            return R(ret);
+        }
+
+        public static short ConnectNC_OC(string ip, UInt16 port, Int32 timeout, UInt16 Hndl)
+        {
+            return ConnectNC(ip, port, timeout, Hndl);
+        }
+
+        public static short DisconnectNC(UInt16 Hndl)
+        {
+            short ret = FwLib.cnc_freelibhndl(L(Hndl));
+            LibHndl.Remove(Hndl);
+            return R(ret);
+        }
+
+        public static short GetPathNumber(UInt16 Hndl, out Int16 pathNum)
+        {
+            short path;
+            return R(FwLib.cnc_getpath(L(Hndl), out path, out pathNum));
+        }
+
+        public static short SetCurrentPath(UInt16 Hndl, Int16 pathNo)
+        {
+            return R(FwLib.cnc_setpath(L(Hndl), pathNo));
+        }
+
+        public static short ReadParameter(UInt16 Hndl, UInt16 no, out double dat)
+        {
+            return R(FwLib.cnc_rdparam(L(Hndl), (short)no, 0, out dat));
+        }
+
+        public static short ReadDGNDataByte(UInt16 Hndl, UInt16 no, ref SByte dat)
+        {
+            int v;
+            short ret = FwLib.cnc_diagnoss(L(Hndl), (short)no, 0, out v);
+            if (ret == 0)
+                dat = (SByte)v;
+            return R(ret);
+        }
+
+        public static short ReadProgramName(UInt16 Hndl, Int16 pathNo, out string name)
+        {
+            int no;
+            name = "";
+            short ret = FwLib.cnc_setpath(L(Hndl), pathNo);
+            if (ret == 0)
+                ret = FwLib.cnc_exeprgname(L(Hndl), out name, out no);
+            return R(ret);
+        }
+
+        public static short ReadProgramNumber(UInt16 Hndl, Int16 pathNo, ref int no)
+        {
+            string name;
+            short ret = FwLib.cnc_setpath(L(Hndl), pathNo);
+            if (ret == 0)
+                ret = FwLib.cnc_exeprgname(L(Hndl), out name, out no);
+            return R(ret);
+        }
+
+        public static short Rdpdf_subdirn(UInt16 Hndl, string path, out OPDFNFIL num)
+        {
+            short dirs, files;
+            short ret = FwLib.cnc_rdpdf_subdirn(L(Hndl), path, out dirs, out files);
+            num = new OPDFNFIL { dir_num = dirs, file_num = files };
+            return R(ret);
+        }
+
+        public static short Rdpdf_alldir(UInt16 Hndl, ref short num, IPDFADIR info, OPDFADIR[] recv)
+        {
+            FwDirEntry[] e = new FwDirEntry[recv.Length];
+            short ret = FwLib.cnc_rdpdf_alldir(L(Hndl), info.path, info.req_num, ref num, e);
+            for (int i = 0; ret == 0 && i < num; i++)
+            {
+                recv[i] = new OPDFADIR
+                {
+                    data_kind = e[i].Kind, d_f = e[i].Name, size = e[i].Size, comment = e[i].Comment,
+                    year = (short)e[i].Time.Year, mon = (short)e[i].Time.Month, day = (short)e[i].Time.Day,
+                    hour = (short)e[i].Time.Hour, min = (short)e[i].Time.Minute, sec = (short)e[i].Time.Second
+                };
+            }
+            return R(ret);
+        }
+
+        public static short Rdprogdir3_2(UInt16 Hndl, short type, ref int top, ref short num, PDIR3_2[] recv)
+        {
+            FwDirEntry[] e = new FwDirEntry[recv.Length];
+            short ret = FwLib.cnc_rdprogdir3(L(Hndl), type, ref top, ref num, e);
+            for (int i = 0; ret == 0 && i < num; i++)
+            {
+                recv[i] = new PDIR3_2
+                {
+                    number = e[i].Number, length = e[i].Size, comment = "(" + e[i].Comment + ")",
+                    mdate = new PRGDATE { year = (short)e[i].Time.Year, month = (short)e[i].Time.Month, day = (short)e[i].Time.Day, hour = (short)e[i].Time.Hour, minute = (short)e[i].Time.Minute }
+                };
+            }
+            return R(ret);
+        }
+
+        public static short Upstart3(UInt16 Hndl, short type, int start, int end)
+        {
+            return R(FwLib.cnc_upstart3(L(Hndl), type, start, end));
+        }
+
+        public static short Upstart4(UInt16 Hndl, short type, string path)
+        {
+            return R(FwLib.cnc_upstart4(L(Hndl), type, path));
+        }
+
+        public static short Upload(UInt16 Hndl, ref int n, ref string data)
+        {
+            string d;
+            short ret = FwLib.cnc_upload(L(Hndl), ref n, out d);
+            data = d;
+            return R(ret);
+        }
+
+        public static short Upend(UInt16 Hndl)
+        {
+            return R(FwLib.cnc_upend(L(Hndl)));
+        }
+
+        public static short Dwnstart(UInt16 Hndl, short type, string dir)
+        {
+            return R(FwLib.cnc_dwnstart(L(Hndl), type, dir));
+        }
+
+        public static short Download(UInt16 Hndl, ref int n, string data)
+        {
+            return R(FwLib.cnc_download(L(Hndl), ref n, data));
+        }
+
+        public static short Dwnend(UInt16 Hndl)
+        {
+            return R(FwLib.cnc_dwnend(L(Hndl)));
+        }
+
+        public static short Getdtailerr(UInt16 Hndl, out OERR err)
+        {
+            short no, dtno;
+            short ret = FwLib.cnc_getdtailerr(L(Hndl), out no, out dtno);
+            err = new OERR { err_no = no, err_dgn = dtno };
+            return R(ret);
+        }
+
+        public static short Delete(UInt16 Hndl, int no)
+        {
+            return R(FwLib.cnc_delete(L(Hndl), no));
+        }
+
+        public static short Pdf_del(UInt16 Hndl, string path)
+        {
+            return R(FwLib.cnc_pdf_del(L(Hndl), path));
+        }
+
+        public static short Pdf_slctmain(UInt16 Hndl, string path)
+        {
+            return R(FwLib.cnc_pdf_slctmain(L(Hndl), path));
+        }
+
+        public static short Rdtofsinfo2(UInt16 Hndl, out OTLINF2 info)
+        {
+            short type, use, enable;
+            short ret = FwLib.cnc_rdtofsinfo2(L(Hndl), out type, out use, out enable);
+            info = new OTLINF2 { ofs_type = type, use_no = use, ofs_enable = enable };
+            return R(ret);
+        }
+
+        public static short Rdtofsr(UInt16 Hndl, short sNo, short type, short eNo, short num, short length, out IOTO ofs)
+        {
+            int[][] d = new int[num][];
+            short[] tip = new short[num];
+            short ret = FwLib.cnc_rdtofsr(L(Hndl), sNo, type, eNo, length, d, tip);
+            ofs = new IOTO { t_ofs_a = new TOFSA[num], t_ofs_b = new TOFSB[num] };
+            for (int i = 0; ret == 0 && i < num; i++)
+            {
+                ofs.t_ofs_a[i] = new TOFSA { data = d[i], tip = tip[i] };
+                ofs.t_ofs_b[i] = new TOFSB { data = (int[])d[i].Clone(), tip = tip[i] };
+            }
+            return R(ret);
+        }
+
+        public static short Wrtofsr(UInt16 Hndl, short num, short length, IOTO ofs)
+        {
+            // The byte length tells the layout: 8 + 20 per offset is layout A, else layout B.
+            bool a = length == 8 + 20 * num;
+            int[][] d = new int[num][];
+            short[] tip = new short[num];
+            for (int i = 0; i < num; i++)
+            {
+                d[i] = a ? ofs.t_ofs_a[i].data : ofs.t_ofs_b[i].data;
+                tip[i] = a ? ofs.t_ofs_a[i].tip : ofs.t_ofs_b[i].tip;
+            }
+            return R(FwLib.cnc_wrtofsr(L(Hndl), length, 1, d, tip));
+        }
+
+        public static short ReadPMCDataByte(UInt16 Hndl, short adrType, UInt16 adr, out SByte dat)
+        {
+            double[] v = new double[1];
+            short ret = FwLib.pmc_rdpmcrng(L(Hndl), adrType, 0, adr, adr, v);
+            dat = (SByte)(int)v[0];
+            return R(ret);
+        }
+
+        /// <summary>Reads count values of the D area from adr into dst[offset..]; type 0 byte, 2 long, 5 double.</summary>
+        private static short ReadD(UInt16 Hndl, int adr, short type, int count, Array dst, int offset)
+        {
+            int width = type == 0 ? 1 : type == 5 ? 8 : 4;
+            double[] v = new double[count];
+            short ret = FwLib.pmc_rdpmcrng(L(Hndl), PMC_D, type, (ushort)adr, (ushort)(adr + count * width - 1), v);
+            for (int i = 0; ret == 0 && i < count; i++)
+                dst.SetValue(Convert.ChangeType(v[i], dst.GetType().GetElementType()), offset + i);
+            return R(ret);
+        }
+
+        /// <summary>Reads one per-tool-post item (at +adr of each post's block) for every post dst holds.</summary>
+        private static short ReadPerPost(UInt16 Hndl, int adr, short type, int count, Array dst)
+        {
+            short ret = 0;
+            for (int p = 0; ret == 0 && p < dst.Length / count; p++)
+                ret = ReadD(Hndl, D_TOOLPOST + p * D_TOOLPOST_SIZE + adr, type, count, dst, p * count);
+            return ret;
+        }
+
+        public static short GetToolPostNumber(UInt16 Hndl, out short num)
+        {
+            short[] v = new short[1];
+            short ret = ReadD(Hndl, D_TOOLPOST_NUM, 0, 1, v, 0);
+            num = v[0];
+            return ret;
+        }
+
+        public static short GetPathNoOfToolPost(UInt16 Hndl, short[] pathNo)
+        {
+            return ReadD(Hndl, D_TOOLPOST_NUM + 1, 0, pathNo.Length, pathNo, 0);
+        }
+
+        public static short GetToolNumber(UInt16 Hndl, int[] tNo) { return ReadPerPost(Hndl, 0, 2, 15, tNo); }
+        public static short GetUnitNumber(UInt16 Hndl, int[] uNum) { return ReadPerPost(Hndl, 60, 2, 15, uNum); }
+        public static short GetMountPosData(UInt16 Hndl, int[] data) { return ReadPerPost(Hndl, 120, 2, 75, data); }
+        public static short GetUsedToolUnitData(UInt16 Hndl, int[] data) { return ReadPerPost(Hndl, 420, 2, 300, data); }
+        public static short GetGeometryOffset(UInt16 Hndl, double[] data) { return ReadPerPost(Hndl, 1620, 5, 225, data); }
+
+        public static short GetGeometryDispFlg(UInt16 Hndl, byte[] flg)
+        {
+            return ReadD(Hndl, D_GEOM_DISP, 0, flg.Length, flg, 0);
+        }
+
+        private static short ReadDString(UInt16 Hndl, int adr, out string str)
+        {
+            byte[] b = new byte[16];
+            short ret = ReadD(Hndl, adr, 0, b.Length, b, 0);
+            str = new string(b.TakeWhile(c => c != 0).Select(c => (char)c).ToArray());
+            return ret;
+        }
+
+        public static short GetModelName(UInt16 Hndl, out string name) { return ReadDString(Hndl, D_MODEL_NAME, out name); }
+        public static short GetModelType(UInt16 Hndl, out string type) { return ReadDString(Hndl, D_MODEL_TYPE, out type); }
+
+        public static short GetMachineInfo(UInt16 Hndl, out int generation, out int version, out int classNo, out int serial, out int bearing, out int motor)
+        {
+            int[] v = new int[6];
+            short ret = ReadD(Hndl, D_MACHINE_INFO, 2, 6, v, 0);
+            generation = v[0]; version = v[1]; classNo = v[2]; serial = v[3]; bearing = v[4]; motor = v[5];
+            return ret;
+        }
+
+        /// <summary>Cycle time of the last automatic operation (parameters 6757 ms, 6758 min).</summary>
+        public static short ReadCycleTime(UInt16 Hndl, out Int16 hour, out Int16 min, out Int16 sec, out Int16 msec)
+        {
+            double ms = 0, m = 0;
+            short ret = FwLib.cnc_rdparam(L(Hndl), 6757, 0, out ms);
+            if (ret == 0)
+                ret = FwLib.cnc_rdparam(L(Hndl), 6758, 0, out m);
+            hour = (short)(m / 60); min = (short)(m % 60); sec = (short)(ms / 1000); msec = (short)(ms % 1000);
+            return R(ret);
+        }
+
+        /// <summary>Accumulated automatic operation time (parameters 6751 ms, 6752 min).</summary>
+        public static short ReadRunningTime(UInt16 Hndl, out Int32 hour, out Int16 min, out Int16 sec, out Int16 msec)
+        {
+            double ms = 0, m = 0;
+            short ret = FwLib.cnc_rdparam(L(Hndl), 6751, 0, out ms);
+            if (ret == 0)
+                ret = FwLib.cnc_rdparam(L(Hndl), 6752, 0, out m);
+            hour = (int)(m / 60); min = (short)(m % 60); sec = (short)(ms / 1000); msec = (short)(ms % 1000);
+            return R(ret);
+        }
+
+        /// <summary>Part counters: required (6713), machined (6711) and total (6712).</summary>
+        public static short ReadCounterDat(UInt16 Hndl, out Int32 preset, out Int32 count, out Int32 total)
+        {
+            double p = 0, c = 0, t = 0;
+            short ret = FwLib.cnc_rdparam(L(Hndl), 6713, 0, out p);
+            if (ret == 0)
+                ret = FwLib.cnc_rdparam(L(Hndl), 6711, 0, out c);
+            if (ret == 0)
+                ret = FwLib.cnc_rdparam(L(Hndl), 6712, 0, out t);
+            preset = (int)p; count = (int)c; total = (int)t;
+            return R(ret);
+        }
+    }
+}
