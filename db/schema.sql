@@ -17,3 +17,14 @@ CREATE TABLE IF NOT EXISTS registermcn (
     _holidatname text NOT NULL DEFAULT '',
     _worktname text NOT NULL DEFAULT ''
 );
+
+-- Collector connection parameters, one row: 003 CollectorCommServer.ReadCommonData / Set(ParamData)
+-- and Notify.GetCommonDataDB (defaults as 004 ParamData; _interval in ms, _retryspan in s).
+CREATE TABLE IF NOT EXISTS common (
+    _sno integer PRIMARY KEY,
+    _timeout smallint NOT NULL DEFAULT 3,
+    _interval integer NOT NULL DEFAULT 3000,
+    _retrynum smallint NOT NULL DEFAULT 3,
+    _retryspan integer NOT NULL DEFAULT 300,
+    _unitnum integer NOT NULL DEFAULT 10
+);

@@ -153,13 +153,13 @@ namespace CollectorServiceApi
 	public static class CollectorServiceApiComm
 	{
 		// サービスエンドポイントを作成 
-		// net.pipe://localhost/starcollectorservice/collectorcomm 
+		// net.tcp://localhost:8731/starcollectorservice/collectorcomm 
 		public static String GetAddress()
 		{
 			return Constants.BaseAddress + "/" + Constants.Endpoint;
 		}
 
-		// net.pipe://localhost/starcollectorservice 
+		// net.tcp://localhost:8731/starcollectorservice 
 		public static String GetBaseAddress()
 		{
 			return Constants.BaseAddress;
@@ -178,10 +178,10 @@ namespace CollectorServiceApi
 	public static class Constants
 	{
 		/// <summary>
-		/// net.pipe binds to the local machine only, so the control tool must run on the same host
-		/// as the service.
+		/// net.tcp on localhost (Mono's WCF has no named-pipe client), so the control tool must run on
+		/// the same host as the service.
 		/// </summary>
-		public const string BaseAddress = "net.pipe://localhost/starcollectorservice";
+		public const string BaseAddress = "net.tcp://localhost:8731/starcollectorservice";
 		public const string Endpoint    = "collectorcomm";
 	}
 
