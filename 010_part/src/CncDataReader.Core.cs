@@ -244,6 +244,41 @@ public partial class CncDataReader
         return R(mid.EZPrg->GetProgramName(out name));
     }
 
+    /// <summary>Operation mode numbered 0 INC, 1 HND, 2 JOG, 3 MDI, 4 DNC, 5 MEM, 6 EDT, 7 TCH, 8 REF, 9 other.</summary>
+    public static unsafe short GetCncMode(UInt16 Hndl, out Int16 mode)
+    {
+        mode = 0;
+        MID mid = (MID)MachineID[Hndl];
+        if (mid == null)
+            return 212;
+        int m;
+        int hr = mid.EZSys->GetMode(out m);
+        mode = (Int16)m;
+        return R(hr);
+    }
+
+    /// <summary>The comment of an NC file of a path ("PRG\USER\", "$n$" for path n > 1), "" when it has none or is not there.</summary>
+    public static short ReadProgramComment(UInt16 Hndl, Int16 pathNo, String prgName, out String comment)
+    {
+        comment = "";
+        string want = (pathNo > 1 ? "$" + pathNo + "$" : "") + prgName;
+        string name, date, cmt;
+        uint size;
+        sbyte exist;
+        short ret = GetNCFile(Hndl, "PRG\\USER\\", out name, out size, out date, out cmt, out exist);
+        while (ret == 0 && exist != 0)
+        {
+            if (name == want)
+            {
+                comment = cmt;
+                break;
+            }
+            ret = GetNextNCFile(Hndl, out name, out size, out date, out cmt, out exist);
+        }
+        short reset = ResetGetNCFile(Hndl);
+        return ret != 0 ? ret : reset;
+    }
+
     /// <summary>Program memory information (NcGateway.PRG_INFO_*).</summary>
     public static unsafe short GetInformation(UInt16 Hndl, Int32 kind, out Int32 value)
     {

@@ -311,6 +311,116 @@ namespace StarGate.DeviceModel
             return ret;
         }
 
+        /// <summary>Run status in CncDataReader's numbering: 0 cycle stop (hold), 1 automatic run, 3 not running.</summary>
+        public static short ReadSignalStatus(UInt16 Hndl, out Int16 run)
+        {
+            short aut, st, alarm;
+            short ret = FwLib.cnc_statinfo(L(Hndl), out aut, out st, out alarm);
+            run = (short)(st == 3 ? 1 : st == 2 ? 0 : 3);
+            return R(ret);
+        }
+
+        /// <summary>Operation mode numbered 0 INC, 1 HND, 2 JOG, 3 MDI, 4 DNC, 5 MEM, 6 EDT, 7 TCH, 8 REF, 9 other.</summary>
+        public static short GetCncMode(UInt16 Hndl, out Int16 mode)
+        {
+            // Index = the library's mode: MDI, MEM, none, EDIT, HND, JOG, TJOG, THND, INC, REF, RMT.
+            short[] map = { 3, 5, 9, 6, 1, 2, 7, 7, 0, 8, 4 };
+            short aut, run, alarm;
+            short ret = FwLib.cnc_statinfo(L(Hndl), out aut, out run, out alarm);
+            mode = aut >= 0 && aut < map.Length ? map[aut] : (short)9;
+            return R(ret);
+        }
+
+        /// <summary>Memory operation: 1 when the mode is MEM.</summary>
+        public static short CheckMemoryMode(UInt16 Hndl, out Int16 on)
+        {
+            short aut, run, alarm;
+            short ret = FwLib.cnc_statinfo(L(Hndl), out aut, out run, out alarm);
+            on = (short)(aut == 1 ? 1 : 0);
+            return R(ret);
+        }
+
+        /// <summary>Setting mode: 1 when parameter writing is enabled (setting parameter 8000, bit 0).</summary>
+        public static short CheckSettingMode(UInt16 Hndl, out Int16 on)
+        {
+            double v;
+            short ret = FwLib.cnc_rdparam(L(Hndl), 8000, 0, out v);
+            on = (short)((int)v & 1);
+            return R(ret);
+        }
+
+        /// <summary>The comment of a program of a path, "" when the program has none or is not there.</summary>
+        public static short ReadProgramComment(UInt16 Hndl, Int16 pathNo, string prgName, out string comment)
+        {
+            comment = "";
+            string dir = "//CNC_MEM/USER/PATH" + pathNo + "/";
+            FwDirEntry[] e = new FwDirEntry[100];
+            short req = 0, num, ret;
+            do
+            {
+                num = 100;
+                ret = FwLib.cnc_rdpdf_alldir(L(Hndl), dir, req, ref num, e);
+                for (int i = 0; ret == 0 && i < num; i++)
+                {
+                    if (IsSamePrg(e[i].Name, prgName))
+                    {
+                        comment = e[i].Comment;
+                        return 0;
+                    }
+                }
+                req += num;
+            } while (ret == 0 && num == 100);
+            return R(ret);
+        }
+
+        /// <summary>Same program name; O-numbers compare by number ("O12" is "O0012").</summary>
+        private static bool IsSamePrg(string a, string b)
+        {
+            int x, y;
+            if (a.Length > 1 && b.Length > 1 && a[0] == 'O' && b[0] == 'O' && int.TryParse(a.Substring(1), out x) && int.TryParse(b.Substring(1), out y))
+                return x == y;
+            return string.Equals(a, b, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>Alarms of a path; num gives the array size in and the count out.</summary>
+        public static short ReadAlarmMessage(UInt16 Hndl, Int16 pathNo, ref UInt16 num, Int32[] no, String[] prefix, String[] msg, String[] addMsg1, String[] addMsg2)
+        {
+            string[][] a = null;
+            short ret = FwLib.cnc_setpath(L(Hndl), pathNo);
+            if (ret == 0)
+                ret = FwLib.cnc_rdalmmsg(L(Hndl), out a);
+            return FillMessages(ret, a, ref num, no, prefix, msg, addMsg1, addMsg2);
+        }
+
+        /// <summary>Operator messages of a path; num gives the array size in and the count out.</summary>
+        public static short ReadOperatorMessage(UInt16 Hndl, Int16 pathNo, ref UInt16 num, Int32[] no, String[] prefix, String[] msg)
+        {
+            string[][] a = null;
+            short ret = FwLib.cnc_setpath(L(Hndl), pathNo);
+            if (ret == 0)
+                ret = FwLib.cnc_rdopmsg(L(Hndl), out a);
+            return FillMessages(ret, a, ref num, no, prefix, msg, null, null);
+        }
+
+        private static short FillMessages(short ret, string[][] a, ref UInt16 num, Int32[] no, String[] prefix, String[] msg, String[] add1, String[] add2)
+        {
+            if (ret != 0)
+            {
+                num = 0;
+                return R(ret);
+            }
+            num = (UInt16)Math.Min(num, a.Length);
+            for (int i = 0; i < num; i++)
+            {
+                int.TryParse(a[i][0], out no[i]);
+                prefix[i] = a[i][1];
+                msg[i] = a[i][2];
+                if (add1 != null) add1[i] = a[i][3];
+                if (add2 != null) add2[i] = a[i][4];
+            }
+            return 0;
+        }
+
         /// <summary>Cycle time of the last automatic operation (parameters 6757 ms, 6758 min).</summary>
         public static short ReadCycleTime(UInt16 Hndl, out Int16 hour, out Int16 min, out Int16 sec, out Int16 msec)
         {

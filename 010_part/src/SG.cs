@@ -77,6 +77,42 @@ namespace StarGate
         {
             return IsFanuc(Hndl) ? FANUC.ReadRunningTime(Hndl, out hour, out min, out sec, out msec) : CncDataReader.ReadRunningTime(Hndl, out hour, out min, out sec, out msec);
         }
+        static public Int16 ReadSignalStatus(UInt16 Hndl, out Int16 run)
+        {
+            return IsFanuc(Hndl) ? FANUC.ReadSignalStatus(Hndl, out run) : CncDataReader.ReadSignalStatus(Hndl, out run);
+        }
+
+        static public Int16 CheckSettingMode(UInt16 Hndl, out Int16 on)
+        {
+            return IsFanuc(Hndl) ? FANUC.CheckSettingMode(Hndl, out on) : CncDataReader.CheckSettingMode(Hndl, out on);
+        }
+
+        static public Int16 CheckMemoryMode(UInt16 Hndl, out Int16 on)
+        {
+            return IsFanuc(Hndl) ? FANUC.CheckMemoryMode(Hndl, out on) : CncDataReader.CheckMemoryMode(Hndl, out on);
+        }
+
+        static public Int16 GetCncMode(UInt16 Hndl, out Int16 mode)
+        {
+            return IsFanuc(Hndl) ? FANUC.GetCncMode(Hndl, out mode) : CncDataReader.GetCncMode(Hndl, out mode);
+        }
+
+        static public Int16 ReadProgramComment(UInt16 Hndl, Int16 pathNo, string prgName, out string comment)
+        {
+            return IsFanuc(Hndl) ? FANUC.ReadProgramComment(Hndl, pathNo, prgName, out comment) : CncDataReader.ReadProgramComment(Hndl, pathNo, prgName, out comment);
+        }
+
+        static public Int16 ReadAlarmMessage(UInt16 Hndl, Int16 pathNo, ref UInt16 num, Int32[] almNo, String[] prefix, String[] alarmMsg, String[] addMsg1, String[] addMsg2)
+        {
+            return IsFanuc(Hndl) ? FANUC.ReadAlarmMessage(Hndl, pathNo, ref num, almNo, prefix, alarmMsg, addMsg1, addMsg2)
+                : CncDataReader.ReadAlarmMessage(Hndl, pathNo, ref num, almNo, prefix, alarmMsg, addMsg1, addMsg2);
+        }
+
+        static public Int16 ReadOperatorMessage(UInt16 Hndl, Int16 pathNo, ref UInt16 num, Int32[] opeNo, String[] prefix, String[] opeMsg)
+        {
+            return IsFanuc(Hndl) ? FANUC.ReadOperatorMessage(Hndl, pathNo, ref num, opeNo, prefix, opeMsg)
+                : CncDataReader.ReadOperatorMessage(Hndl, pathNo, ref num, opeNo, prefix, opeMsg);
+        }
         #endregion
 
         #region FANUC

@@ -80,6 +80,15 @@ namespace CncStandIn
             return Get(k + "." + CurrentPath) ?? Get(k) ?? "0";
         }
 
+        /// <summary>Alarms ("alarm") or operator messages ("opmsg") of the current path: lines "KIND.PATH.N=NO|PREFIX|TEXT|ADD1|ADD2", N from 1.</summary>
+        public string[][] Messages(string kind)
+        {
+            var list = new List<string[]>();
+            for (int i = 1; Get(kind + "." + CurrentPath + "." + i) != null; i++)
+                list.Add((Get(kind + "." + CurrentPath + "." + i) + "||||").Split('|').Take(5).ToArray());
+            return list.ToArray();
+        }
+
         /// <summary>Folder of a controller-side directory such as "//CNC_MEM/USER/PATH1/" or "PRG\USER\".</summary>
         public string FolderOf(string cncDir)
         {

@@ -122,17 +122,23 @@ public unsafe struct IEZNcSystem2
         return EZNc.S_OK;
     }
 
+    /// <summary>The operation mode ("mode": 0 INC, 1 HND, 2 JOG, 3 MDI, 4 DNC, 5 MEM, 6 EDT, 7 TCH, 8 REF, 9 other).</summary>
+    public int GetMode(out int mode)
+    {
+        mode = 0;
+        var s = EZNc.S(Session);
+        if (s == null) return EZNc.E_CONNECT;
+        mode = (int)s.M.GetLong("mode", 9);
+        return EZNc.S_OK;
+    }
+
     /// <summary>Alarms (kind 0: "alarm.PATH.N") or operator messages (kind 1024: "opmsg.PATH.N") of the current path, each "NO|PREFIX|TEXT|ADD1|ADD2".</summary>
     public int GetAlarm(int kind, out string[][] alarms)
     {
         alarms = new string[0][];
         var s = EZNc.S(Session);
         if (s == null) return EZNc.E_CONNECT;
-        string key = (kind == 1024 ? "opmsg." : "alarm.") + s.M.CurrentPath + ".";
-        var list = new List<string[]>();
-        for (int i = 1; s.M.Get(key + i) != null; i++)
-            list.Add((s.M.Get(key + i) + "||||").Split('|').Take(5).ToArray());
-        alarms = list.ToArray();
+        alarms = s.M.Messages(kind == 1024 ? "opmsg" : "alarm");
         return EZNc.S_OK;
     }
 }

@@ -119,6 +119,40 @@ namespace StarGate.CNC.FwLibNS
             return EW_OK;
         }
 
+        /// <summary>Status: aut = mode ("aut": 0 MDI, 1 MEM, 3 EDIT, 4 HND, 5 JOG, 6 TJOG, 7 THND, 8 INC, 9 REF, 10 RMT),
+        /// run ("run": 0 reset, 1 stop, 2 hold, 3 start), alarm = 1 when any path has an alarm.</summary>
+        public static short cnc_statinfo(ushort h, out short aut, out short run, out short alarm)
+        {
+            aut = run = alarm = 0;
+            Session s = S(h);
+            if (s == null) return EW_HANDLE;
+            aut = (short)s.M.GetLong("aut");
+            run = (short)s.M.GetLong("run");
+            for (short p = 1; p <= s.M.PathCount; p++)
+                if (s.M.Get("alarm." + p + ".1") != null) alarm = 1;
+            return EW_OK;
+        }
+
+        /// <summary>Alarms of the current path, each { number, prefix, text, add1, add2 }.</summary>
+        public static short cnc_rdalmmsg(ushort h, out string[][] alarms)
+        {
+            alarms = null;
+            Session s = S(h);
+            if (s == null) return EW_HANDLE;
+            alarms = s.M.Messages("alarm");
+            return EW_OK;
+        }
+
+        /// <summary>Operator messages of the current path, each { number, prefix, text }.</summary>
+        public static short cnc_rdopmsg(ushort h, out string[][] msgs)
+        {
+            msgs = null;
+            Session s = S(h);
+            if (s == null) return EW_HANDLE;
+            msgs = s.M.Messages("opmsg");
+            return EW_OK;
+        }
+
         /// <summary>PMC area values ("pmc.TYPE.ADDRESS"); element i sits at s + i * width.</summary>
         public static short pmc_rdpmcrng(ushort h, short adrType, short dataType, ushort sNo, ushort eNo, double[] values)
         {

@@ -17,7 +17,8 @@ public class SGTests
         Environment.SetEnvironmentVariable("CNC_STATE_DIR", root);
         Machine(F30, "maker=FANUC", "paths=2", "main.1=O0100", "param.3202=17", "param.11304.2=8", "diag.1163=8",
             "param.6711=12", "param.6712=340", "param.6713=50", "param.6757=4250", "param.6758=135", "param.6751=500", "param.6752=6001",
-            "pmc.1.0=144", "tofsinfo=0,2,31", "tofs.1.2=100 200 300 40 0 0 0 0 3");
+            "pmc.1.0=144", "tofsinfo=0,2,31", "tofs.1.2=100 200 300 40 0 0 0 0 3",
+            "aut=1", "run=3", "alarm.2.1=1001|EX|DOOR OPEN|A|B");
         Machine(F18, "maker=FANUC", "paths=1");
         Machine(MIT, "maker=MITSUBISHI", "paths=2", "cnctype=8", "main.1=100", "param.8105=1",
             "device.11.2000=50", "device.11.2002=12", "device.11.2004=340", "device.11.2100=4250", "device.11.2102=135",
@@ -202,6 +203,30 @@ public class SGTests
         sbyte g0;
         Assert.Equal(0, SG.ReadPMCDataByte(h, 1, 0, out g0));
         Assert.Equal(unchecked((sbyte)144), g0);
+        SG.DisconnectNC(h);
+    }
+
+    [Fact]
+    public void FanucStatusForTheCollector()
+    {
+        ushort h = Connect(F30, 1);
+        short run, mode, mem;
+        Assert.Equal(0, SG.ReadSignalStatus(h, out run));
+        Assert.Equal(1, run);                                   // cycle start = automatic run
+        Assert.Equal(0, SG.GetCncMode(h, out mode));
+        Assert.Equal(5, mode);                                  // MEM
+        Assert.Equal(0, SG.CheckMemoryMode(h, out mem));
+        Assert.Equal(1, mem);
+        ushort num = 5;
+        int[] no = new int[5];
+        string[] pre = new string[5], msg = new string[5];
+        Assert.Equal(0, SG.ReadAlarmMessage(h, 1, ref num, no, pre, msg, new string[5], new string[5]));
+        Assert.Equal(0, num);
+        num = 5;
+        Assert.Equal(0, SG.ReadAlarmMessage(h, 2, ref num, no, pre, msg, new string[5], new string[5]));
+        Assert.Equal(1, num);
+        Assert.Equal(1001, no[0]);
+        Assert.Equal("DOOR OPEN", msg[0]);
         SG.DisconnectNC(h);
     }
 
