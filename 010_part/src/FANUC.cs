@@ -66,6 +66,16 @@ namespace StarGate.DeviceModel
             return R(FwLib.cnc_getpath(L(Hndl), out path, out pathNum));
         }
 
+        /// <summary>CNC series as a number (30 for a 30i, 18 for an 18i, 0 for a 0i).</summary>
+        public static short GetCncType(UInt16 Hndl, out Int32 cncType)
+        {
+            string type;
+            short paths;
+            short ret = FwLib.cnc_sysinfo(L(Hndl), out type, out paths);
+            int.TryParse(new string(type.TakeWhile(char.IsDigit).ToArray()), out cncType);
+            return R(ret);
+        }
+
         public static short SetCurrentPath(UInt16 Hndl, Int16 pathNo)
         {
             return R(FwLib.cnc_setpath(L(Hndl), pathNo));

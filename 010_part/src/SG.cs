@@ -43,6 +43,12 @@ namespace StarGate
             return IsFanuc(Hndl) ? FANUC.GetPathNumber(Hndl, out pathNum) : CncDataReader.GetPathNumber(Hndl, out pathNum);
         }
 
+        /// <summary>CNC種別: FANUC the series number (30, 31, 18, 16, 0 …), Mitsubishi the model (5, 8 …).</summary>
+        static public Int16 GetCncType(UInt16 Hndl, out Int32 cncType)
+        {
+            return IsFanuc(Hndl) ? FANUC.GetCncType(Hndl, out cncType) : CncDataReader.GetCncType(Hndl, out cncType);
+        }
+
         static public Int16 SetCurrentPath(UInt16 Hndl, Int16 pathNo)
         {
             return IsFanuc(Hndl) ? FANUC.SetCurrentPath(Hndl, pathNo) : CncDataReader.SetCurrentPath(Hndl, pathNo);

@@ -119,6 +119,18 @@ namespace StarGate.CNC.FwLibNS
             return EW_OK;
         }
 
+        /// <summary>System information: the CNC series ("series", e.g. "30", "18", "0") and the number of paths.</summary>
+        public static short cnc_sysinfo(ushort h, out string cncType, out short paths)
+        {
+            cncType = "";
+            paths = 0;
+            Session s = S(h);
+            if (s == null) return EW_HANDLE;
+            cncType = s.M.Get("series", "30");
+            paths = s.M.PathCount;
+            return EW_OK;
+        }
+
         /// <summary>Status: aut = mode ("aut": 0 MDI, 1 MEM, 3 EDIT, 4 HND, 5 JOG, 6 TJOG, 7 THND, 8 INC, 9 REF, 10 RMT),
         /// run ("run": 0 reset, 1 stop, 2 hold, 3 start), alarm = 1 when any path has an alarm.</summary>
         public static short cnc_statinfo(ushort h, out short aut, out short run, out short alarm)
