@@ -116,10 +116,11 @@ namespace CncStandIn
             return -1;
         }
 
-        /// <summary>The comment of a stored program: the text in brackets on its first line.</summary>
+        /// <summary>The comment of a stored program: the text in brackets on its first line (or the second,
+        /// below a Mitsubishi file's name line).</summary>
         public static string Comment(string file)
         {
-            string first = File.ReadLines(file).FirstOrDefault() ?? "";
+            string first = File.ReadLines(file).Take(2).FirstOrDefault(l => l.Contains("(")) ?? "";
             int s = first.IndexOf('('), e = first.LastIndexOf(')');
             return s >= 0 && e > s ? first.Substring(s + 1, e - s - 1) : "";
         }
