@@ -70,6 +70,7 @@ public class SGTests
         Assert.Equal(0, bad);
         Assert.Equal(213, SG.ConnectNC("127.0.0.1", F30, 3, (short)7, out bad)); // unknown ncType
         Assert.Equal(102, SG.ConnectNC("127.0.0.1", MIT, 3, (short)1, out bad)); // not a FANUC controller
+        Assert.Equal(301, SG.ConnectNC("127.0.0.1", 1, 3, (short)2, out bad));   // no Mitsubishi machine there either
     }
 
     [Fact]
