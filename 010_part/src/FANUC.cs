@@ -278,6 +278,30 @@ namespace StarGate.DeviceModel
             return ret;
         }
 
+        /// <summary>Writes count values from src[offset..] to the D area at adr (types as ReadD).</summary>
+        private static short WriteD(UInt16 Hndl, int adr, short type, int count, Array src, int offset)
+        {
+            int width = type == 0 ? 1 : type == 5 ? 8 : 4;
+            double[] v = new double[count];
+            for (int i = 0; i < count; i++)
+                v[i] = Convert.ToDouble(src.GetValue(offset + i));
+            return R(FwLib.pmc_wrpmcrng(L(Hndl), PMC_D, type, (ushort)adr, (ushort)(adr + count * width - 1), v));
+        }
+
+        /// <summary>Writes one per-tool-post item (at +adr of each post's block) for every post src holds.</summary>
+        private static short WritePerPost(UInt16 Hndl, int adr, short type, int count, Array src)
+        {
+            short ret = 0;
+            for (int p = 0; ret == 0 && p < src.Length / count; p++)
+                ret = WriteD(Hndl, D_TOOLPOST + p * D_TOOLPOST_SIZE + adr, type, count, src, p * count);
+            return ret;
+        }
+
+        public static short SetToolNumber(UInt16 Hndl, int[] tNo) { return WritePerPost(Hndl, 0, 2, 15, tNo); }
+        public static short SetUnitNumber(UInt16 Hndl, int[] uNum) { return WritePerPost(Hndl, 60, 2, 15, uNum); }
+        public static short SetMountPosData(UInt16 Hndl, int[] data) { return WritePerPost(Hndl, 120, 2, 75, data); }
+        public static short SetGeometryOffset(UInt16 Hndl, double[] data) { return WritePerPost(Hndl, 1620, 5, 225, data); }
+
         public static short GetToolPostNumber(UInt16 Hndl, out short num)
         {
             short[] v = new short[1];

@@ -316,6 +316,30 @@ namespace StarGate
             return FANUC.GetMountPosData(Hndl, data);
         }
 
+        static public Int16 SetToolNumber(UInt16 Hndl, Int32[] tNo)
+        {
+            if (IsMitsubishi(Hndl)) return 213;
+            return FANUC.SetToolNumber(Hndl, tNo);
+        }
+
+        static public Int16 SetUnitNumber(UInt16 Hndl, Int32[] uNum)
+        {
+            if (IsMitsubishi(Hndl)) return 213;
+            return FANUC.SetUnitNumber(Hndl, uNum);
+        }
+
+        static public Int16 SetMountPosData(UInt16 Hndl, Int32[] data)
+        {
+            if (IsMitsubishi(Hndl)) return 213;
+            return FANUC.SetMountPosData(Hndl, data);
+        }
+
+        static public Int16 SetGeometryOffset(UInt16 Hndl, Double[] data)
+        {
+            if (IsMitsubishi(Hndl)) return 213;
+            return FANUC.SetGeometryOffset(Hndl, data);
+        }
+
         static public Int16 GetGeometryDispFlg(UInt16 Hndl, Byte[] flg)
         {
             if (IsMitsubishi(Hndl)) return 213;

@@ -64,9 +64,24 @@ namespace CncStandIn
         /// <summary>Sets one key, keeping the other lines of machine.txt as they are.</summary>
         public void Set(string key, string value)
         {
+            SetAll(new Dictionary<string, string> { { key, value } });
+        }
+
+        /// <summary>Sets several keys in one rewrite of machine.txt.</summary>
+        public void SetAll(Dictionary<string, string> values)
+        {
             var lines = File.Exists(StateFile) ? File.ReadAllLines(StateFile).ToList() : new List<string>();
-            int idx = lines.FindIndex(l => l.Split('=')[0].Trim().Equals(key, StringComparison.OrdinalIgnoreCase));
-            if (idx >= 0) lines[idx] = key + "=" + value; else lines.Add(key + "=" + value);
+            var left = new Dictionary<string, string>(values, StringComparer.OrdinalIgnoreCase);
+            for (int i = 0; i < lines.Count; i++)
+            {
+                string k = lines[i].Split('=')[0].Trim();
+                if (left.ContainsKey(k))
+                {
+                    lines[i] = k + "=" + left[k];
+                    left.Remove(k);
+                }
+            }
+            lines.AddRange(left.Select(kv => kv.Key + "=" + kv.Value));
             File.WriteAllLines(StateFile, lines);
         }
 

@@ -178,6 +178,21 @@ namespace StarGate.CNC.FwLibNS
             return EW_OK;
         }
 
+        /// <summary>Writes PMC area values, laid out as pmc_rdpmcrng reads them.</summary>
+        public static short pmc_wrpmcrng(ushort h, short adrType, short dataType, ushort sNo, ushort eNo, double[] values)
+        {
+            Session s = S(h);
+            if (s == null) return EW_HANDLE;
+            int width = dataType == 0 ? 1 : dataType == 1 ? 2 : dataType == 5 ? 8 : 4;
+            int n = (eNo - sNo + 1) / width;
+            if (n < 1 || n > values.Length) return EW_LENGTH;
+            var set = new Dictionary<string, string>();
+            for (int i = 0; i < n; i++)
+                set["pmc." + adrType + "." + (sNo + i * width)] = values[i].ToString(System.Globalization.CultureInfo.InvariantCulture);
+            s.M.SetAll(set);
+            return EW_OK;
+        }
+
         static string PathDir(short path) { return "//CNC_MEM/USER/PATH" + path + "/"; }
 
         static IEnumerable<FwDirEntry> List(CncMachine m, string cncDir)
@@ -402,8 +417,10 @@ namespace StarGate.CNC.FwLibNS
             Session s = S(h);
             if (s == null) return EW_HANDLE;
             if (length != OfsLength(s, (short)data.Length)) return EW_LENGTH;
+            var set = new Dictionary<string, string>();
             for (int i = 0; i < data.Length; i++)
-                s.M.Set("tofs." + s.M.CurrentPath + "." + (sNo + i), string.Join(" ", data[i]) + " " + tip[i]);
+                set["tofs." + s.M.CurrentPath + "." + (sNo + i)] = string.Join(" ", data[i]) + " " + tip[i];
+            s.M.SetAll(set);
             return EW_OK;
         }
     }

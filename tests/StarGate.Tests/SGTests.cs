@@ -18,7 +18,7 @@ public class SGTests
         Machine(F30, "maker=FANUC", "paths=2", "main.1=O0100", "param.3202=17", "param.11304.2=8", "diag.1163=8",
             "param.6711=12", "param.6712=340", "param.6713=50", "param.6757=4250", "param.6758=135", "param.6751=500", "param.6752=6001",
             "pmc.1.0=144", "tofsinfo=0,2,31", "tofs.1.2=100 200 300 40 0 0 0 0 3",
-            "aut=1", "run=3", "alarm.2.1=1001|EX|DOOR OPEN|A|B");
+            "aut=1", "run=3", "pmc.9.700=2", "pmc.9.701=1", "pmc.9.702=2", "alarm.2.1=1001|EX|DOOR OPEN|A|B");
         Machine(F18, "maker=FANUC", "paths=1");
         Machine(MIT, "maker=MITSUBISHI", "paths=2", "cnctype=8", "main.1=100", "param.8105=1",
             "device.11.2000=50", "device.11.2002=12", "device.11.2004=340", "device.11.2100=4250", "device.11.2102=135",
@@ -185,6 +185,33 @@ public class SGTests
         Assert.Equal(0, SG.Rdtofsr(h, 1, -1, 2, 2, len, out ofs));
         Assert.Equal(-5, ofs.t_ofs_a[0].data[0]);
         Assert.Equal(116, SG.Rdtofsr(h, 1, -1, 2, 2, (short)(len + 1), out ofs));   // wrong length
+        SG.DisconnectNC(h);
+    }
+
+    [Fact]
+    public void FanucToolPostDataWrittenAndRead()
+    {
+        ushort h = Connect(F30, 1);
+        short posts;
+        Assert.Equal(0, SG.GetToolPostNumber(h, out posts));
+        Assert.Equal(2, posts);
+        short[] pathNo = new short[posts];
+        Assert.Equal(0, SG.GetPathNoOfToolPost(h, pathNo));
+        Assert.Equal(new short[] { 1, 2 }, pathNo);
+        int[] tools = new int[posts * 15];
+        tools[0] = 101;
+        tools[15] = 201;                                        // first tool of the second post
+        double[] geom = new double[posts * 225];
+        geom[224] = 1.5;
+        Assert.Equal(0, SG.SetToolNumber(h, tools));
+        Assert.Equal(0, SG.SetGeometryOffset(h, geom));
+        int[] back = new int[posts * 15];
+        double[] geomBack = new double[posts * 225];
+        Assert.Equal(0, SG.GetToolNumber(h, back));
+        Assert.Equal(0, SG.GetGeometryOffset(h, geomBack));
+        Assert.Equal(tools, back);
+        Assert.Equal(1.5, geomBack[224]);
+        Assert.Equal(0, geomBack[225]);
         SG.DisconnectNC(h);
     }
 
