@@ -9,6 +9,7 @@ using NotifyData;
 using ApManager;
 using CollectorServiceApi;
 using System.IO.Ports;
+using StarGate;
 
 namespace CollectorService
 {
@@ -708,8 +709,8 @@ namespace CollectorService
                     retCode = 0;
                     // totalTime[3] is filled directly. The other three values arrive through the
                     // Int16 buffer and are widened into totalTime[0..2].
-                    retCode = SG.ReadRunningTime(handleList[index], ref totalTime[3],
-                                                 ref running[2], ref running[1], ref running[0]);
+                    retCode = SG.ReadRunningTime(handleList[index], out totalTime[3],
+                                                 out running[2], out running[1], out running[0]);
                     if (retCode != 0)
                     {
                         AlarmManagement(index, retCode, "ReadRunningTime");
