@@ -24,7 +24,7 @@ namespace StarGate.CNC.FwLibNS
 
     public static class FwLib
     {
-        const short EW_OK = 0, EW_SOCKET = -16, EW_HANDLE = -8, EW_LENGTH = 2, EW_DATA = 5, EW_PROT = 7, EW_BUFFER = 10, EW_PATH = 11;
+        const short EW_OK = 0, EW_BUSY = -1, EW_SOCKET = -16, EW_HANDLE = -8, EW_LENGTH = 2, EW_DATA = 5, EW_PROT = 7, EW_BUFFER = 10, EW_PATH = 11;
 
         class Session
         {
@@ -243,8 +243,17 @@ namespace StarGate.CNC.FwLibNS
             return EW_OK;
         }
 
+        /// <summary>True while "busy=N" is above 0: the controller refuses N transfer starts, one less each time.</summary>
+        static bool Busy(Session s)
+        {
+            long n = s.M.GetLong("busy");
+            if (n > 0) s.M.Set("busy", (n - 1).ToString());
+            return n > 0;
+        }
+
         static short UpStart(Session s, string file)
         {
+            if (Busy(s)) return EW_BUSY;
             if (file == null) return Detail(s, EW_DATA, 1);
             s.Upload = "%\n" + File.ReadAllText(file).Replace("\r", "") + "%";
             return EW_OK;
@@ -291,6 +300,7 @@ namespace StarGate.CNC.FwLibNS
         {
             Session s = S(h);
             if (s == null) return EW_HANDLE;
+            if (Busy(s)) return EW_BUSY;
             s.Download = new StringBuilder();
             s.DownloadDir = cncDir ?? PathDir(s.M.CurrentPath);
             return EW_OK;

@@ -19,7 +19,7 @@ public class SGTests
             "param.6711=12", "param.6712=340", "param.6713=50", "param.6757=4250", "param.6758=135", "param.6751=500", "param.6752=6001",
             "pmc.1.0=144", "tofsinfo=0,2,31", "tofs.1.2=100 200 300 40 0 0 0 0 3",
             "aut=1", "run=3", "pmc.9.700=2", "pmc.9.701=1", "pmc.9.702=2", "alarm.2.1=1001|EX|DOOR OPEN|A|B");
-        Machine(F18, "maker=FANUC", "paths=1");
+        Machine(F18, "maker=FANUC", "paths=1", "busy=1");
         Machine(MIT, "maker=MITSUBISHI", "paths=2", "cnctype=8", "main.1=100", "param.8105=1",
             "device.11.2000=50", "device.11.2002=12", "device.11.2004=340", "device.11.2100=4250", "device.11.2102=135",
             "device.11.2200=1", "device.11.2202=100", "device.21.3088=4");
@@ -120,6 +120,7 @@ public class SGTests
         Assert.Equal(0, SG.SetCurrentPath(h, 1));
         string text = "%\nO77(FINISH)\nM30\n%\n";
         int n = text.Length;
+        Assert.Equal(114, SG.Dwnstart3(h, 0));                  // busy once, as 009 retries
         Assert.Equal(0, SG.Dwnstart3(h, 0));
         Assert.Equal(0, SG.Download3(h, ref n, text));
         Assert.Equal(0, SG.Dwnend3(h));
