@@ -1,0 +1,118 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using CollectorService;
+using CollectorServiceApi;
+using Npgsql;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>CollectorCommServer as the service builds it, against PostgreSQL and the CNC stand-in.</summary>
+public class CollectorTests
+{
+    const string Db = "Server=127.0.0.1;Port=5432;User Id=postgres;Database=";
+    const int Run = 9101, Gone = 9102;
+
+    static string Machine(int port, params string[] state)
+    {
+        string dir = Path.Combine(Environment.GetEnvironmentVariable("CNC_STATE_DIR"), "127.0.0.1_" + port);
+        Directory.CreateDirectory(Path.Combine(dir, "CNC_MEM", "USER", "PATH1"));
+        File.WriteAllLines(Path.Combine(dir, "machine.txt"), state);
+        return dir;
+    }
+
+    static object Scalar(string db, string sql)
+    {
+        using (var conn = new NpgsqlConnection(Db + db))
+        using (var cmd = new NpgsqlCommand(sql, conn))
+        {
+            conn.Open();
+            return cmd.ExecuteScalar();
+        }
+    }
+
+    static void Wait(Func<bool> done)
+    {
+        for (int i = 0; i < 100 && !done(); i++) Thread.Sleep(200);
+        Assert.True(done());
+    }
+
+    [Fact]
+    public void PollingWritesStateHistoryAlarmsAndDisconnects()
+    {
+        Environment.SetEnvironmentVariable("CNC_STATE_DIR", Path.Combine(Path.GetTempPath(), "collector-tests-" + Guid.NewGuid().ToString("N")));
+        Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
+        string dir = Machine(Run, "maker=FANUC", "series=30", "paths=1", "main.1=O0100", "aut=1", "run=3", "param.6711=5");
+        File.WriteAllLines(Path.Combine(dir, "CNC_MEM", "USER", "PATH1", "O0100"), new[] { "O0100(SHAFT)", "M30" });
+        Scalar("msetting", "insert into common (_sno) values (1) on conflict do nothing");
+        Scalar("msetting", "insert into registermcn (_sno, _id, _group, _name, _ipaddress, _portno, _ncmaker, _ncmodel) values " +
+                           "(9101, 9101, 'T', 'run', '127.0.0.1', 9101, 'FANUC', '30i'), (9102, 9102, 'T', 'gone', '127.0.0.1', 9102, 'FANUC', '30i') on conflict do nothing");
+        var old = new ParamData();
+        old._interval = Convert.ToInt32(Scalar("msetting", "select _interval from common"));
+        old._retrySpan = Convert.ToInt32(Scalar("msetting", "select _retryspan from common"));
+        old._retryNum = Convert.ToInt16(Scalar("msetting", "select _retrynum from common"));
+        var server = new CollectorCommServer();
+        ICollector api = server;
+        try
+        {
+            Assert.True(server.ServiceStart());
+            Assert.Equal(0, api.Set(new ParamData { _interval = 300, _retrySpan = 1, _retryNum = 1 }));
+            Assert.Equal(0, api.MonitoringStart());
+            Assert.Equal(CollectorService.Constants.moniStsRun, api.GetMonitoringStatus());
+
+            // running machine: status, count, program and comment, and one history record
+            Wait(() => Convert.ToInt32(Scalar("mstatus", "select _status from information where _id=9101")) == 20);
+            Assert.Equal("SHAFT", Scalar("mstatus", "select _comment1 from information where _id=9101"));
+            Assert.Equal(5, Convert.ToInt32(Scalar("mstatus", "select _count from information where _id=9101")));
+            Assert.Equal("O0100", Scalar("mrecord", "select _prgname1 from setrecord_9101"));
+            Thread.Sleep(1000);
+            Assert.Equal(1L, Scalar("mrecord", "select count(*) from chgtmrecord_9101"));   // unchanged passes write no history
+            Assert.NotNull(Scalar("mstatus", "select _time from collectorstatus"));
+
+            // an alarm: mstatus.alarm and almrecord, tied to the status record of the change
+            File.AppendAllLines(Path.Combine(dir, "machine.txt"), new[] { "alarm.1.1=401|SV|SERVO ALARM||", "param.6711=6" });
+            Wait(() => Convert.ToInt32(Scalar("mstatus", "select _status from information where _id=9101")) == 10);
+            Assert.Equal("SERVO ALARM", Scalar("mstatus", "select _almp1msg1 from alarm where _id=9101"));
+            Assert.Equal(401, Scalar("mrecord", "select a._almno from almrecord_9101 a join stsrecord_9101 s on s._chgtmsno=a._chgtmsno where s._status=10"));
+            Assert.Equal(6, Scalar("mrecord", "select _count from cntrecord_9101 order by _chgtmsno desc limit 1"));
+
+            // a machine that does not answer: no connection, queued for reconnect, then given up
+            Assert.Equal(-1, Convert.ToInt32(Scalar("mstatus", "select _status from information where _id=9102")));
+            List<McnInfo> list;
+            Wait(() => { api.GetDisconnectList(out list); return list.Exists(m => m._id == Gone); });
+            api.GetReconnectList(out list);
+            Assert.DoesNotContain(list, m => m._id == Gone);
+
+            Assert.Equal(0, api.MonitoringStop());
+            Assert.True(api.GetIsBtnStart());
+        }
+        finally
+        {
+            server.ServiceStop();
+            api.Set(old);
+            Scalar("msetting", "delete from registermcn where _id in (9101, 9102)");
+        }
+    }
+
+    [Theory]
+    [InlineData(true, 1, true, 10)]     // an alarm wins over running
+    [InlineData(false, 1, true, 20)]    // running wins over a message
+    [InlineData(false, 0, true, 11)]    // stopped with an operator message
+    [InlineData(false, 2, false, 1)]    // one-cycle stop
+    [InlineData(false, 3, false, 0)]
+    public void MachineStatusFromAlarmRunAndMessage(bool alarm, short run, bool message, short status)
+    {
+        Assert.Equal(status, CollectorCommServer.ToMachineStatus(alarm, run, message));
+    }
+
+    [Fact]
+    public void SetRefusesParametersOutOfRange()
+    {
+        ICollector api = new CollectorCommServer();
+        Assert.Equal(-1, api.Set(new ParamData { _unitNum = 0 }));
+        Assert.Equal(-1, api.Set(new ParamData { _retryNum = -1 }));
+        Assert.Equal(-1, api.Set(null));
+    }
+}
