@@ -47,6 +47,10 @@ public class CollectorTests
         string dir = Machine(Run, "maker=FANUC", "series=30", "paths=1", "main.1=O0100", "aut=1", "run=3", "param.6711=5");
         File.WriteAllLines(Path.Combine(dir, "CNC_MEM", "USER", "PATH1", "O0100"), new[] { "O0100(SHAFT)", "M30" });
         Scalar("msetting", "insert into common (_sno) values (1) on conflict do nothing");
+        if (Convert.ToInt32(Scalar("postgres", "select count(*) from pg_database where datname='mrecord'")) > 0)
+        {
+            Scalar("mrecord", "drop table if exists chgtmrecord_9101, stsrecord_9101, cntrecord_9101, setrecord_9101, almrecord_9101");
+        }
         Scalar("msetting", "insert into registermcn (_sno, _id, _group, _name, _ipaddress, _portno, _ncmaker, _ncmodel) values " +
                            "(9101, 9101, 'T', 'run', '127.0.0.1', 9101, 'FANUC', '30i'), (9102, 9102, 'T', 'gone', '127.0.0.1', 9102, 'FANUC', '30i') on conflict do nothing");
         var old = new ParamData();
