@@ -9,7 +9,7 @@ namespace MibeVio
         /// <summary>
         /// コールバック先のベースアドレス
         /// </summary>
-        public const string BaseAddress = @"net.pipe://localhost/pelveria";
+        public const string BaseAddress = @"net.tcp://localhost:8732/pelveria";
 
         /// <summary>
         /// エンドポイント名

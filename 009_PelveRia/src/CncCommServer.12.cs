@@ -10,7 +10,6 @@ using System.Threading.Tasks;
 
 namespace PelveRia
 {
-    [ServiceBehavior(ConcurrencyMode = ConcurrencyMode.Multiple, UseSynchronizationContext = false, InstanceContextMode = InstanceContextMode.Single)]
     public partial class CncCommServer : ICncComm
     {
         /// <summary>

@@ -90,21 +90,11 @@ namespace PelveRia
         }
         async Task<PrgListPAResult> ICncComm.CncGetPAListAsync(ushort commID, int regiID)
         {
-            PrgListPAResult result = new PrgListPAResult();
-
-            result.result = await Task.Run(() => result.result = GetPrgListPA(commID, regiID,
-                                out result.pathNum, out result.paList, out result.pList));
-            
-            return result;
+            return await GetPrgListPAAsync(commID, regiID);
         }
         async Task<PrgListPAResult> ICncComm.CncGetPAListAsync(ushort commID, string ip, ushort port, short ncType)
         {
-            PrgListPAResult result = new PrgListPAResult();
-
-            result.result = await Task.Run(() => result.result = GetPrgListPA(commID, ip, port, ncType,
-                                out result.pathNum, out result.paList, out result.pList));
-
-            return result;
+            return await GetPrgListPAAsync(commID, ip, port, ncType);
         }
         private short GetPrgListPA(ushort commID, int regiID, out short pathNum, out List<MibeVio.MltPrgInfo> paList,
             out List<List<MibeVio.PrgInfo>> pList)
@@ -223,19 +213,11 @@ namespace PelveRia
         }
         async Task<McnPrgInfoResult> ICncComm.CncGetPrgListMcnAsync(ushort commID, int regiID)
         {
-            McnPrgInfoResult result = new McnPrgInfoResult();
-
-            result.result = await Task.Run(() => result.result = GetPrgListMcn(commID, regiID, out result.mcnPrgInfo));
-
-            return result;
+            return await GetPrgListMcn_TaskAsync(commID, regiID);
         }
         async Task<McnPrgInfoResult> ICncComm.CncGetPrgListMcnAsync(ushort commID, string ip, ushort port, short ncType)
         {
-            McnPrgInfoResult result = new McnPrgInfoResult();
-
-            result.result = await Task.Run(() => result.result = GetPrgListMcn(commID, ip, port, ncType, out result.mcnPrgInfo));
-
-            return result;
+            return await GetPrgListMcn_IP_TaskAsync(commID, ip, port, ncType);
         }
         private short GetPrgListMcn(ushort commID, int regiID, out McnPrgInfo prgInf)
         {
@@ -396,21 +378,11 @@ namespace PelveRia
         }
         async Task<MainPrgAllResult> ICncComm.CncGetMainPrgAllAsync(ushort commID, int regiID)
         {
-            MainPrgAllResult result = new MainPrgAllResult();
-
-            result.result = await Task.Run(() => result.result = GetMainPrgName(commID, regiID,
-                                out result.pathNum, out result.mainPrg));
-
-            return result;
+            return await GetMainPrgName_TaskAsync(commID, regiID);
         }
         async Task<MainPrgAllResult> ICncComm.CncGetMainPrgAllAsync(ushort commID, string ip, ushort port, short ncType)
         {
-            MainPrgAllResult result = new MainPrgAllResult();
-
-            result.result = await Task.Run(() => result.result = GetMainPrgName(commID, ip, port, ncType,
-                                out result.pathNum, out result.mainPrg));
-
-            return result;
+            return await GetMainPrgName_IP_TaskAsync(commID, ip, port, ncType);
         }
         private short GetMainPrgName(ushort commID, int regiID, out short pathNum, out List<string> mainPrg)
         {

@@ -148,24 +148,12 @@ namespace PelveRia
 
         async Task<LStrResult> ICncComm.CncUploadPrgDataAsync(UInt16 commID, int regiID, Int16 pathNo, string prgName, long prgSize)
         {
-            return await Task.Run(()=>
-            {
-                LStrResult retn = new LStrResult();
-                retn.result = UploadPrgStr(commID, regiID, pathNo, prgName, out retn.data, prgSize);
-
-                return retn;
-            });
+            return await UploadPrgStrTaskAsync(commID, regiID, pathNo, prgName, prgSize);
         }
 
         async Task<LStrResult> ICncComm.CncUploadPrgDataAsync(UInt16 commID, string ip, UInt16 port, Int16 ncType, Int16 pathNo, string prgName, long prgSize)
         {
-            return await Task.Run(() =>
-            {
-                LStrResult retn = new LStrResult();
-                retn.result = UploadPrgStr(commID, ip, port, ncType, pathNo, prgName, out retn.data, prgSize);
-
-                return retn;
-            });
+            return await UploadPrgStrTaskAsync_IP(commID, ip, port, ncType, pathNo, prgName, prgSize);
         }
 
         private short UploadPrgStr(UInt16 commID, int regiID, Int16 pathNo, string prgName, out List<string> prgStr, long prgSize)
@@ -378,24 +366,12 @@ namespace PelveRia
 
         async Task<LLStrResult> ICncComm.CncUploadPADataAsync(UInt16 commID, int regiID, string prgName, long prgSize)
         {
-            return await Task.Run(() =>
-            {
-                LLStrResult retn = new LLStrResult();
-                retn.result = UploadPAData(commID, regiID, prgName, out retn.data, prgSize);
-
-                return retn;
-            });
+            return await UploadPAFileListAsync(commID, regiID, prgName, prgSize);
         }
 
         async Task<LLStrResult> ICncComm.CncUploadPADataAsync(UInt16 commID, string ip, UInt16 port, Int16 ncType, string prgName, long prgSize)
         {
-            return await Task.Run(() =>
-            {
-                LLStrResult retn = new LLStrResult();
-                retn.result = UploadPAData(commID, ip, port, ncType, prgName, out retn.data, prgSize);
-
-                return retn;
-            });
+            return await UploadPAFileListAsync(commID, ip, port, ncType, prgName, prgSize);
         }
 
         short ICncComm.CncUploadPAStr(UInt16 commID, int regiID, string prgName, out List<string> paStr, long prgSize)
@@ -410,24 +386,12 @@ namespace PelveRia
 
         async Task<LStrResult> ICncComm.CncUploadPAStrAsync(UInt16 commID, int regiID, string prgName, long prgSize)
         {
-            return await Task.Run(() =>
-            {
-                LStrResult retn = new LStrResult();
-                retn.result = UploadPAStr(commID, regiID, prgName, out retn.data, prgSize);
-
-                return retn;
-            });
+            return await UploadPAStrAsync(commID, regiID, prgName, prgSize);
         }
 
         async Task<LStrResult> ICncComm.CncUploadPAStrAsync(UInt16 commID, string ip, UInt16 port, Int16 ncType, string prgName, long prgSize)
         {
-            return await Task.Run(() =>
-            {
-                LStrResult retn = new LStrResult();
-                retn.result = UploadPAStr(commID, ip, port, ncType, prgName, out retn.data, prgSize);
-
-                return retn;
-            });
+            return await UploadPAStrAsync(commID, ip, port, ncType, prgName, prgSize);
         }
 
         private short UploadPAStr(UInt16 commID, int regiID, string prgName, out List<string> paStr, long prgSize)
@@ -674,24 +638,12 @@ namespace PelveRia
 
         async Task<LStrResult> ICncComm.CncUploadPDStrAsync(UInt16 commID, int regiID, Byte trnsData, Byte optTrns, string afStr, string note)
         {
-            return await Task.Run(() =>
-            {
-                LStrResult retn = new LStrResult();
-                retn.result = UploadPDStr(commID, regiID, trnsData, optTrns, afStr, note, out retn.data);
-
-                return retn;
-            });
+            return await UploadPAStrAsync(commID, regiID, trnsData, optTrns, afStr, note);
         }
 
         async Task<LStrResult> ICncComm.CncUploadPDStrAsync(UInt16 commID, string ip, UInt16 port, Int16 ncType,Byte trnsData, Byte optTrns, string afStr, string note)
         {
-            return await Task.Run(() =>
-            {
-                LStrResult retn = new LStrResult();
-                retn.result = UploadPDStr(commID, ip, port,ncType, trnsData, optTrns, afStr, note, out retn.data);
-
-                return retn;
-            });
+            return await UploadPAStrAsync(commID, ip, port, ncType, trnsData, optTrns, afStr, note);
         }
 
         private short UploadPDStr(UInt16 commID, int regiID, Byte trnsData, Byte optTrns, string afStr, string note, out List<string> pdStr)

@@ -161,12 +161,12 @@ namespace PelveRia
 
         async Task<ByteResult> ICncComm.CncGetSupportPDAsync(ushort commID, int regiID)
         {
-            return await Task.Run(() => GetSupportPD(commID, regiID));
+            return await GetSupportPDAsync(commID, regiID);
         }
 
         async Task<ByteResult> ICncComm.CncGetSupportPDAsync(ushort commID, string ip, ushort port, short ncType)
         {
-            return await Task.Run(() => GetSupportPD(commID, ip, port, ncType));
+            return await GetSupportPDAsync(commID, ip, port, ncType);
         }
 
 

@@ -7,6 +7,7 @@ using System.Data.SqlClient;
 using System.Reflection;
 using System.ServiceModel;
 using MibeVio;
+using StarGate;
 
 namespace PelveRia
 {

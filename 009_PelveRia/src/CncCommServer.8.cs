@@ -10,9 +10,6 @@ namespace PelveRia
     /// <summary>
     /// サービス契約「ICncComm」を実装する
     /// </summary>
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.Single,
-                     ConcurrencyMode = ConcurrencyMode.Multiple,
-                     UseSynchronizationContext = false)]
     public partial class CncCommServer : ICncComm
     {
         #region "[deligate関数]"

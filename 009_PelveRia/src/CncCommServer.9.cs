@@ -30,7 +30,7 @@ namespace PelveRia
             // The blocking controller call runs on a thread-pool thread, so the WCF dispatch
             // thread is not held while the machine answers; its return code is passed through
             // unchanged in the result.
-            short ret = await Task.Run(() => GetPathNumPrgListPA(commID, ip, port, ncType, out pathNum, out paList, out prgList));
+            short ret = await Task.Run(() => GetPrgListPA(commID, ip, port, ncType, out pathNum, out paList, out prgList));
             return new PrgListPAResult(ret, pathNum, paList, prgList);
         }
 

@@ -6,6 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Reflection;
 using System.ServiceModel;
+using StarGate;
 
 namespace PelveRia
 {
@@ -49,8 +50,8 @@ namespace PelveRia
             MibeVio.UshortResult result = new MibeVio.UshortResult();
 
             ushort id = 0;
-            result.value = GetCommId(out id);
-            result.id = id;
+            result.result = GetCommId(out id);
+            result.value = id;
 
             return result;
         }
@@ -181,8 +182,8 @@ namespace PelveRia
             MibeVio.UshortResult result = new MibeVio.UshortResult();
 
             ushort hndl = 0;
-            result.value = GetHandle(commID, regiID, out hndl);
-            result.id = hndl;
+            result.result = GetHandle(commID, regiID, out hndl);
+            result.value = hndl;
 
             return result;
         }
@@ -192,8 +193,8 @@ namespace PelveRia
             MibeVio.UshortResult result = new MibeVio.UshortResult();
 
             ushort hndl = 0;
-            result.value = GetHandle(commID, ip, port, ncType, out hndl);
-            result.id = hndl;
+            result.result = GetHandle(commID, ip, port, ncType, out hndl);
+            result.value = hndl;
 
             return result;
         }
@@ -256,20 +257,12 @@ namespace PelveRia
 
         async Task<MibeVio.PrgListResult> MibeVio.ICncComm.CncGetPrgListAsync(ushort commID, int regiID, short pathNo)
         {
-            MibeVio.PrgListResult result = new MibeVio.PrgListResult();
-
-            result.value = GetPrgList(commID, regiID, pathNo, out result.prgList);
-
-            return result;
+            return await GetPrgListAsync(commID, regiID, pathNo);
         }
 
         async Task<MibeVio.PrgListResult> MibeVio.ICncComm.CncGetPrgListAsync(ushort commID, string ip, ushort port, short ncType, short pathNo)
         {
-            MibeVio.PrgListResult result = new MibeVio.PrgListResult();
-
-            result.value = GetPrgList(commID, ip, port, ncType, pathNo, out result.prgList);
-
-            return result;
+            return await GetPrgListAsync(commID, ip, port, ncType, pathNo);
         }
 
         short GetPrgList(ushort commID, int regiID, short pathNo, out List<MibeVio.PrgInfo> prgList)
@@ -637,9 +630,10 @@ namespace PelveRia
             short recvNum = 1000;
             short searchType = 2;
             Int32 min = 0;
+            short tmpRecvNum;
             do
             {
-                short tmpRecvNum = recvNum;
+                tmpRecvNum = recvNum;
 
                 PDIR3_2[] recv = new PDIR3_2[recvNum];
                 for (int i = 0; i < recvNum; i++)
@@ -953,20 +947,12 @@ namespace PelveRia
 
         async Task<MibeVio.PrgListAllResult> MibeVio.ICncComm.CncGetPrgListAllAsync(ushort commID, int regiID)
         {
-            MibeVio.PrgListAllResult result = new MibeVio.PrgListAllResult();
-
-            result.value = GetPrgList(commID, regiID, out result.pathNum, out result.prgList);
-
-            return result;
+            return await GetPrgListAllAsync(commID, regiID);
         }
 
         async Task<MibeVio.PrgListAllResult> MibeVio.ICncComm.CncGetPrgListAllAsync(ushort commID, string ip, ushort port, short ncType)
         {
-            MibeVio.PrgListAllResult result = new MibeVio.PrgListAllResult();
-
-            result.value = GetPrgList(commID, ip, port, ncType, out result.pathNum, out result.prgList);
-
-            return result;
+            return await GetPrgListAllAsync(commID, ip, port, ncType);
         }
 
 
