@@ -113,7 +113,6 @@ namespace PrgMgrAdmin
 			// 
 			// buttonOk
 			// 
-			this.buttonOk.DialogResult = System.Windows.Forms.DialogResult.OK;
 			resources.ApplyResources(this.buttonOk, "buttonOk");
 			this.buttonOk.Name = "buttonOk";
 			this.buttonOk.UseVisualStyleBackColor = true;

@@ -16,8 +16,7 @@ namespace PrgMgrAdmin
 		/// </summary>
 		private short formMode;
 		/// <summary>
-		/// buttonOk_Click clears this to keep the dialog open once, and FormClosing sets it back to
-		/// true.
+		/// FormClosing cancels one close while this is false and sets it back to true.
 		/// </summary>
 		private bool isClose = true;
 		private List<LiUser> userList;
@@ -334,8 +333,9 @@ namespace PrgMgrAdmin
 		}
 
 		/// <summary>
-		/// buttonOk has DialogResult.OK, so the form closes after this handler unless isClose is
-		/// cleared first.
+		/// The form closes with DialogResult.OK at the end of this handler; a refused login ID
+		/// returns before that, so the dialog stays open. (A DialogResult on the button itself
+		/// closes the form under Mono before this handler runs.)
 		/// </summary>
 		private void buttonOk_Click(object sender, EventArgs e)
 		{
@@ -345,7 +345,6 @@ namespace PrgMgrAdmin
 			{
 				if (String.Equals(item._loginid, textBoxLoginID.Text))
 				{
-					isClose = false;
 					CustomMessageBox.Show(this, Properties.Resources.IDS_ALRDYEXISID, "", MessageBoxButtons.OK, MessageBoxIcon.Error);
 					return;
 				}
@@ -365,6 +364,7 @@ namespace PrgMgrAdmin
 				user._salt = Password.GenerateSalt();
 				user._pass = Password.GenerateHashedPassword(user._pass, user._salt);
 			}
+			this.DialogResult = DialogResult.OK;
 		}
 		private bool MakePcDataFolderFData(SortableBindingList<PcDataFolder> src, out SortableBindingList<PcDataFolderF> fList)
 		{
@@ -392,7 +392,7 @@ namespace PrgMgrAdmin
 		}
 
 		/// <summary>
-		/// This cancels exactly one close, the one that follows a rejected OK.
+		/// This cancels exactly one close while isClose is false.
 		/// </summary>
 		private void LiUserForm_FormClosing(object sender, FormClosingEventArgs e)
 		{
