@@ -125,7 +125,7 @@ namespace CollectorService
 
     public partial class CollectorCommServer
     {
-        private const string connStr = "Server=127.0.0.1;Port=5432;User Id=postgres;Password=<password>;Database=";
+        private const string connStr = "Server=127.0.0.1;Port=5432;User Id=postgres;Password=<password>;Enlist=false;Database=";
         private static readonly object lockObjectLog = new object();
 
         // ログ出力

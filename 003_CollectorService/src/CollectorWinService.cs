@@ -34,8 +34,8 @@ namespace CollectorService
 
         protected override void OnStop()
         {
-            if (host != null) host.Close();
             if (server != null) server.ServiceStop();
+            if (host != null) host.Close();
         }
     }
 }
