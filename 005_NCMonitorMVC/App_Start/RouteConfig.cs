@@ -1,0 +1,22 @@
+/*
+ * The site's MVC route: {controller}/{action}/{id}, starting at Home/Index.
+ */
+using System.Web.Mvc;
+using System.Web.Routing;
+
+namespace NCMonitorMVC
+{
+    public class RouteConfig
+    {
+        public static void RegisterRoutes(RouteCollection routes)
+        {
+            routes.IgnoreRoute("{resource}.axd/{*pathInfo}");
+
+            routes.MapRoute(
+                name: "Default",
+                url: "{controller}/{action}/{id}",
+                defaults: new { controller = "Home", action = "Index", id = UrlParameter.Optional }
+            );
+        }
+    }
+}
