@@ -26,7 +26,7 @@ namespace Collector2
             InitializeComponent();
 
             // サービスの参照を取得し、リモートオブジェクトへの中継オブジェクトを作成
-            cf = new ChannelFactory<ICollector>(new NetNamedPipeBinding(NetNamedPipeSecurityMode.None), new EndpointAddress(CollectorServiceApiComm.GetAddress()));
+            cf = new ChannelFactory<ICollector>(new NetTcpBinding(SecurityMode.None), new EndpointAddress(CollectorServiceApiComm.GetAddress()));
             // The proxy uses a named pipe with no security. WCF opens it on the first call, so a
             // stopped service only shows up when SendTestMail is called.
             if (cf != null) _Server = cf.CreateChannel();
