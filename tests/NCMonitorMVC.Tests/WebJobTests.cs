@@ -1,0 +1,104 @@
+// The site's jobs through the IIS stand-in, as a browser reaches them: log in, the login check,
+// the language.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Threading;
+using Xunit;
+
+public class SiteFixture : IDisposable
+{
+    public readonly HttpClient Client;
+    private readonly Process host;
+
+    public SiteFixture()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        string dir = Path.GetDirectoryName(new Uri(typeof(SiteFixture).Assembly.CodeBase).LocalPath);
+        string site = Path.GetFullPath(Path.Combine(dir, "../../../../005_NCMonitorMVC"));
+        host = Process.Start(new ProcessStartInfo("mono", $"\"{Path.Combine(dir, "IisHost.exe")}\" \"{site}\" {port}")
+        { UseShellExecute = false, RedirectStandardError = true, RedirectStandardOutput = true });
+        Client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, UseCookies = false })
+        { BaseAddress = new Uri($"http://127.0.0.1:{port}/"), Timeout = TimeSpan.FromSeconds(120) };
+        for (int i = 0; ; i++)
+        {
+            try { Client.GetAsync("UserAuthentication/Login").Result.Dispose(); break; }
+            catch (AggregateException) when (i < 60) { Thread.Sleep(500); if (host.HasExited) throw new Exception(host.StandardError.ReadToEnd() + host.StandardOutput.ReadToEnd()); }
+        }
+    }
+
+    public HttpResponseMessage Send(HttpMethod method, string url, string cookie = null, HttpContent body = null)
+    {
+        var request = new HttpRequestMessage(method, url) { Content = body };
+        if (cookie != null) request.Headers.Add("Cookie", cookie);
+        return Client.SendAsync(request).Result;
+    }
+
+    public void Dispose()
+    {
+        Client.Dispose();
+        if (!host.HasExited) host.Kill();
+    }
+}
+
+public class WebJobTests : IClassFixture<SiteFixture>
+{
+    private readonly SiteFixture site;
+    public WebJobTests(SiteFixture site) { this.site = site; }
+
+    private HttpResponseMessage PostLogin(string id, string password) =>
+        site.Send(HttpMethod.Post, "UserAuthentication/Login", null, new FormUrlEncodedContent(new[] {
+            new System.Collections.Generic.KeyValuePair<string, string>("ID", id),
+            new System.Collections.Generic.KeyValuePair<string, string>("PassWord", password) }));
+
+    [Fact]
+    public void LoginAcceptsTheRightPasswordAndRefusesAWrongOrEmptyOne()
+    {
+        var ok = PostLogin("admin", "admin123");
+        Assert.Equal(HttpStatusCode.Found, ok.StatusCode);
+        Assert.Equal("/NCList", ok.Headers.Location.OriginalString);
+        Assert.Contains(ok.Headers.GetValues("Set-Cookie"), c => c.StartsWith("lgusr=admin,admin123"));
+
+        foreach (var bad in new[] { PostLogin("admin", "wrong"), PostLogin("", "") })
+        {
+            Assert.Equal(HttpStatusCode.Found, bad.StatusCode);
+            Assert.StartsWith("/UserAuthentication/Login", bad.Headers.Location.OriginalString);
+            Assert.Contains("Message=Error", bad.Headers.Location.OriginalString);
+        }
+    }
+
+    [Fact]
+    public void APageAskedForWithoutAValidLoginCookieGoesToLogin()
+    {
+        foreach (string cookie in new[] { null, "lgusr=admin,wrong" })
+        {
+            var refused = site.Send(HttpMethod.Get, "Home/About", cookie);
+            Assert.Equal(HttpStatusCode.Found, refused.StatusCode);
+            Assert.Equal("/UserAuthentication/Login", refused.Headers.Location.OriginalString);
+        }
+        var page = site.Send(HttpMethod.Get, "Home/About", "lgusr=admin,admin123");
+        Assert.Equal(HttpStatusCode.OK, page.StatusCode);
+        Assert.Contains("Your application description page.", page.Content.ReadAsStringAsync().Result);
+    }
+
+    [Fact]
+    public void TheLanguageCookieChangesTheTextsOfTheLayout()
+    {
+        var request = new HttpRequestMessage(HttpMethod.Get, "Language/Set?lang=en");
+        request.Headers.Referrer = new Uri(site.Client.BaseAddress, "Home/Contact");
+        var saved = site.Client.SendAsync(request).Result;
+        Assert.Equal("/Home/Contact", saved.Headers.Location.OriginalString);
+        Assert.Contains(saved.Headers.GetValues("Set-Cookie"), c => c.StartsWith("Culture=en"));
+
+        string en = site.Send(HttpMethod.Get, "Home/Index", "lgusr=admin,admin123; Culture=en").Content.ReadAsStringAsync().Result;
+        string ja = site.Send(HttpMethod.Get, "Home/Index", "lgusr=admin,admin123; Culture=ja").Content.ReadAsStringAsync().Result;
+        Assert.Contains("Monitor:", en);
+        Assert.Contains("モニタ:", ja);
+    }
+}
