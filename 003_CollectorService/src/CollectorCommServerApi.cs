@@ -61,6 +61,8 @@ namespace CollectorService
         public bool ServiceStart()
         {
             moniSts = Constants.moniStsLoading;
+            // InitNCListDatabaseが切るmstatusのセッションをプールに残さない(同じプロセスでの再起動)
+            NpgsqlConnection.ClearAllPools();
             bool ret = ReadRegistData() && ReadCommonData() && InitNCListDatabase() && InitMonitorDatabase();
             moniSts = Constants.moniStsStop;
 

@@ -64,6 +64,7 @@ namespace CollectorService
         {
             if (session == null) return -1;
             notify.nc.nSession = session;
+            notify.nc.SaveSession();
             return 0;
         }
 

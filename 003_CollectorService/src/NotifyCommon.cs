@@ -20,22 +20,12 @@ namespace CollectorService
     {
         public bool isNoCheckCertification { get; set; }
 
-        private NotifySession session;
-
-        // SMTPセッション。設定するとセッションファイルへ保存する
-        public NotifySession nSession
-        {
-            get { return session; }
-            set
-            {
-                session = value ?? new NotifySession();
-                SaveSession();
-            }
-        }
+        // SMTPセッション (起動時にセッションファイルから読む。保存はSaveSession)
+        public NotifySession nSession { get; set; }
 
         public NotifyCommon()
         {
-            session = LoadSession();
+            nSession = LoadSession();
         }
 
         internal static string DataFolder()
@@ -68,14 +58,15 @@ namespace CollectorService
             return new NotifySession();
         }
 
-        private void SaveSession()
+        // セッションファイルへ保存する
+        public void SaveSession()
         {
             try
             {
                 Directory.CreateDirectory(DataFolder());
                 using (FileStream fs = File.Create(SessionFile()))
                 {
-                    new DataContractSerializer(typeof(NotifySession)).WriteObject(fs, session);
+                    new DataContractSerializer(typeof(NotifySession)).WriteObject(fs, nSession);
                 }
             }
             catch (Exception e)
@@ -143,7 +134,7 @@ namespace CollectorService
         // SMTP送信: 1=正常、設定不正・例外はNotifyDefineのエラーコード
         public short MailSend(MimeMessage message, bool isNoCheckCert)
         {
-            NotifySession s = session;
+            NotifySession s = nSession;
             if (string.IsNullOrEmpty(s.hostName)) return NotifyDefine.ERR_SMTP_HOST;
             if (s.portNo < 1 || s.portNo > 65535) return NotifyDefine.ERR_SMTP_PORT;
             if (s.useAuthentication && string.IsNullOrEmpty(s.userName)) return NotifyDefine.ERR_SMTP_ACCOUNT;

@@ -1,0 +1,146 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using CollectorService;
+using CollectorServiceApi;
+using NotifyData;
+using Npgsql;
+using Xunit;
+
+/// <summary>Mail notification through the service's ICollector operations, received by Debian's aiosmtpd.</summary>
+public class NotifyTests
+{
+    /// <summary>aiosmtpd on 127.0.0.1:port, printing every message it receives.</summary>
+    sealed class SmtpServer : IDisposable
+    {
+        readonly Process p;
+        readonly StringBuilder output = new StringBuilder();
+        public SmtpServer(int port)
+        {
+            p = Process.Start(new ProcessStartInfo("/usr/bin/python3", "-u -m aiosmtpd -n -l 127.0.0.1:" + port)
+            { UseShellExecute = false, RedirectStandardOutput = true });
+            p.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+            p.BeginOutputReadLine();
+            for (int i = 0; i < 50; i++)
+            {
+                try { using (new TcpClient("127.0.0.1", port)) return; } catch (SocketException) { Thread.Sleep(100); }
+            }
+        }
+        public string Output { get { lock (output) return output.ToString(); } }
+        public void Dispose() { if (!p.HasExited) p.Kill(); p.Dispose(); }
+    }
+
+    static NotifySession Session(int port)
+    {
+        return new NotifySession { hostName = "127.0.0.1", portNo = port, timeout = 5000 };
+    }
+
+    static object Sql(string db, string sql)
+    {
+        using (var conn = new NpgsqlConnection("Server=127.0.0.1;Port=5432;User Id=postgres;Database=" + db))
+        using (var cmd = new NpgsqlCommand(sql, conn))
+        {
+            conn.Open();
+            return cmd.ExecuteScalar();
+        }
+    }
+
+    static void Wait(Func<bool> done)
+    {
+        for (int i = 0; i < 100 && !done(); i++) Thread.Sleep(200);
+        Assert.True(done());
+    }
+
+    [Fact]
+    public void TestMailIsSentAndTheSessionKept()
+    {
+        var server = new CollectorCommServer();
+        ICollector api = server;
+        using (var smtp = new SmtpServer(2526))
+        {
+            try
+            {
+                server.ServiceStart();
+                Assert.Equal(0, api.SetNotifySession(Session(2526)));
+
+                Assert.Equal(1, api.SendTestMail("collector@example.com", "admin@example.com", Session(2526), false));
+                Wait(() => smtp.Output.Contains("To: admin@example.com"));
+                Assert.Contains("Subject: Test mail", smtp.Output);
+
+                Assert.Equal(NotifyDefine.ERR_ADR_TO, api.SendTestMail("collector@example.com", "", Session(2526), false));
+                Assert.Equal(NotifyDefine.ERR_SMTP_EXP_SOCKET, api.SendTestMail("collector@example.com", "admin@example.com", Session(2599), false));
+
+                // a test with other settings does not replace the saved session
+                NotifySession kept;
+                api.GetNotifySession(out kept);
+                Assert.Equal(2526, kept.portNo);
+                Assert.Equal(2526, new NotifyCommon().nSession.portNo);
+            }
+            finally
+            {
+                server.ServiceStop();
+            }
+        }
+    }
+
+    [Fact]
+    public void AlarmMailGoesToTheMachinesAddresses()
+    {
+        Environment.SetEnvironmentVariable("CNC_STATE_DIR", Path.Combine(Path.GetTempPath(), "collector-notify-" + Guid.NewGuid().ToString("N")));
+        Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
+        string dir = Path.Combine(Environment.GetEnvironmentVariable("CNC_STATE_DIR"), "127.0.0.1_9201");
+        Directory.CreateDirectory(Path.Combine(dir, "CNC_MEM", "USER", "PATH1"));
+        File.WriteAllLines(Path.Combine(dir, "machine.txt"), new[] { "maker=FANUC", "series=30", "paths=1", "main.1=O0100", "aut=1", "run=3" });
+        Sql("msetting", "insert into common (_sno) values (1) on conflict do nothing");
+        Sql("msetting", "insert into registermcn (_sno, _id, _group, _group2, _name, _ipaddress, _portno, _ncmaker, _ncmodel) values " +
+                        "(9201, 9201, 'TN', 'G2', 'watched', '127.0.0.1', 9201, 'FANUC', '30i') on conflict do nothing");
+        var server = new CollectorCommServer();
+        ICollector api = server;
+        NotifySettings settings = null;
+        using (var smtp = new SmtpServer(2527))
+        {
+            try
+            {
+                server.ServiceStart();
+                Assert.Equal(0, api.SetNotifySession(Session(2527)));
+                api.GetNotifySettings(out settings);
+                settings.isEnableNotify = true;
+                settings.from = "collector@example.com";
+                settings.toall = "all@example.com";
+                settings.mailSendStart = settings.mailSendEnd;
+                Assert.Equal(0, api.SetNotifySettings(settings));
+                List<NotifyMachineData> machines;
+                api.GetNotifyMachineList(out machines);
+                machines.Find(m => m.id == 9201).addressto = "machine@example.com";
+                Assert.Equal(0, api.SetNotifyMachineList(machines));
+                List<NotifyGroupData> groups;
+                api.GetNotifyGroupList(out groups);
+                groups.Find(g => g.name == "TN" && g.name2 == "G2").addressto = "group@example.com";
+                Assert.Equal(0, api.SetNotifyGroupList(groups));
+                Assert.Equal(1, api.NotifyRunning());
+
+                Assert.Equal(0, api.MonitoringStart());
+                // the notifier has seen the machine running (status 20 clears isNotify)
+                api.GetNotifyMachineList(out machines);
+                Wait(() => !machines.Find(m => m.id == 9201).isNotify);
+                File.AppendAllLines(Path.Combine(dir, "machine.txt"), new[] { "alarm.1.1=1001|EX|DOOR OPEN||" });
+                Wait(() => smtp.Output.Contains("EX1001 DOOR OPEN"));
+                Assert.Contains("To: all@example.com, machine@example.com, group@example.com", smtp.Output);
+            }
+            finally
+            {
+                if (settings != null)
+                {
+                    settings.isEnableNotify = false;
+                    api.SetNotifySettings(settings);
+                }
+                server.ServiceStop();
+                Sql("msetting", "delete from registermcn where _id = 9201");
+            }
+        }
+    }
+}
