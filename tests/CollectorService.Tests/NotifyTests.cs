@@ -101,6 +101,7 @@ public class NotifyTests
         var server = new CollectorCommServer();
         ICollector api = server;
         NotifySettings settings = null;
+        short interval = Convert.ToInt16(Sql("msetting", "select _interval from common"));
         using (var smtp = new SmtpServer(2527))
         {
             try
@@ -111,8 +112,10 @@ public class NotifyTests
                 settings.isEnableNotify = true;
                 settings.from = "collector@example.com";
                 settings.toall = "all@example.com";
-                settings.mailSendStart = settings.mailSendEnd;
+                settings.mailSendStart = DateTime.Now.AddHours(1);    // a send window that excludes now
+                settings.mailSendEnd = DateTime.Now.AddHours(2);
                 Assert.Equal(0, api.SetNotifySettings(settings));
+                Assert.Equal(0, api.Set(new ParamData { _interval = 300 }));
                 List<NotifyMachineData> machines;
                 api.GetNotifyMachineList(out machines);
                 machines.Find(m => m.id == 9201).addressto = "machine@example.com";
@@ -128,6 +131,11 @@ public class NotifyTests
                 api.GetNotifyMachineList(out machines);
                 Wait(() => !machines.Find(m => m.id == 9201).isNotify);
                 File.AppendAllLines(Path.Combine(dir, "machine.txt"), new[] { "alarm.1.1=1001|EX|DOOR OPEN||" });
+                Wait(() => Convert.ToInt32(Sql("mstatus", "select _status from information where _id=9201")) == 10);
+                Thread.Sleep(1500);
+                Assert.DoesNotContain("DOOR OPEN", smtp.Output);
+                settings.mailSendStart = settings.mailSendEnd;              // the window opens: the pending alarm goes out
+                Assert.Equal(0, api.SetNotifySettings(settings));
                 Wait(() => smtp.Output.Contains("EX1001 DOOR OPEN"));
                 Assert.Contains("To: all@example.com, machine@example.com, group@example.com", smtp.Output);
             }
@@ -139,6 +147,7 @@ public class NotifyTests
                     api.SetNotifySettings(settings);
                 }
                 server.ServiceStop();
+                api.Set(new ParamData { _interval = interval });
                 Sql("msetting", "delete from registermcn where _id = 9201");
             }
         }
