@@ -18,7 +18,7 @@ namespace PelveRia
 
         string ConnStr(string db)
         {
-            return "Server=" + dbIp + ";Port=5432;User Id=postgres;Password=DB_PASSWORD;Database=" + db;
+            return "Server=" + dbIp + ";Port=5432;User Id=postgres;Password=DB_PASSWORD;Enlist=false;Database=" + db;
         }
 
         /// <summary>

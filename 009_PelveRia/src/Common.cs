@@ -9,7 +9,7 @@ namespace PelveRia
     static class Common
     {
         /// <summary>
-        /// The database server's address from the command line (the first argument that is an IP
+        /// The database server's address from the command line (the first argument written as an IP
         /// address); without one, dbIp keeps its default.
         /// </summary>
         public static void SetDbIpCmdArg(ref string dbIp)
@@ -18,7 +18,7 @@ namespace PelveRia
             IPAddress addr;
             for (int i = 1; i < args.Length; i++)
             {
-                if (IPAddress.TryParse(args[i], out addr))
+                if (IPAddress.TryParse(args[i], out addr) && addr.ToString() == args[i])
                 {
                     dbIp = args[i];
                     return;
