@@ -6,7 +6,8 @@
  *
  *   mono IisHost.exe <site folder> [port]      (port 8080 when not given)
  *
- * ApplicationHost loads this program from the site's bin/, so it copies itself there first.
+ * ApplicationHost loads this program from the site's bin/, so it copies itself there first. When
+ * the site's domain restarts (a new bin/ or Web.config), a new domain takes over the port.
  */
 using System;
 using System.Collections.Generic;
@@ -38,19 +39,31 @@ namespace IisHost
                 File.Copy(self, copy, true);
             }
 
-            var host = (SiteHost)ApplicationHost.CreateApplicationHost(typeof(SiteHost), "/", site);
             string prefix = "http://127.0.0.1:" + port + "/";
-            host.Start(prefix);
-            Console.WriteLine("Serving " + site + " on " + prefix);
-            Thread.Sleep(Timeout.Infinite);
-            return 0;
+            // The site's domain ends when its bin/ or Web.config changes (as under IIS); the next
+            // one then takes over the port.
+            while (true)
+            {
+                var host = (SiteHost)ApplicationHost.CreateApplicationHost(typeof(SiteHost), "/", site);
+                host.Start(prefix);
+                Console.WriteLine("Serving " + site + " on " + prefix);
+                try
+                {
+                    host.WaitForStop();
+                }
+                catch (Exception)
+                {
+                }
+                Thread.Sleep(500);
+            }
         }
     }
 
     /// <summary>Lives in the site's application domain and feeds it the listener's requests.</summary>
-    public class SiteHost : MarshalByRefObject
+    public class SiteHost : MarshalByRefObject, IRegisteredObject
     {
         private HttpListener listener;
+        private readonly ManualResetEvent stopped = new ManualResetEvent(false);
 
         public override object InitializeLifetimeService()
         {
@@ -59,18 +72,38 @@ namespace IisHost
 
         public void Start(string prefix)
         {
+            HostingEnvironment.RegisterObject(this);
             listener = new HttpListener();
             listener.Prefixes.Add(prefix);
             listener.Start();
             new Thread(Loop) { IsBackground = true }.Start();
         }
 
+        /// <summary>Called by the runtime when the site's domain shuts down.</summary>
+        public void Stop(bool immediate)
+        {
+            listener.Close();
+            HostingEnvironment.UnregisterObject(this);
+            stopped.Set();
+        }
+
+        public void WaitForStop()
+        {
+            stopped.WaitOne();
+        }
+
         private void Loop()
         {
-            while (listener.IsListening)
+            try
             {
-                HttpListenerContext context = listener.GetContext();
-                ThreadPool.QueueUserWorkItem(_ => Serve(context));
+                while (listener.IsListening)
+                {
+                    HttpListenerContext context = listener.GetContext();
+                    ThreadPool.QueueUserWorkItem(_ => Serve(context));
+                }
+            }
+            catch (Exception) when (!listener.IsListening)
+            {
             }
         }
 

@@ -13,6 +13,7 @@ public class SiteFixture : IDisposable
 {
     public readonly HttpClient Client;
     private readonly Process host;
+    private readonly string tmp;
 
     public SiteFixture()
     {
@@ -22,14 +23,18 @@ public class SiteFixture : IDisposable
         probe.Stop();
         string dir = Path.GetDirectoryName(new Uri(typeof(SiteFixture).Assembly.CodeBase).LocalPath);
         string site = Path.GetFullPath(Path.Combine(dir, "../../../../005_NCMonitorMVC"));
-        host = Process.Start(new ProcessStartInfo("mono", $"\"{Path.Combine(dir, "IisHost.exe")}\" \"{site}\" {port}")
-        { UseShellExecute = false, RedirectStandardError = true, RedirectStandardOutput = true });
+        var start = new ProcessStartInfo("mono", $"\"{Path.Combine(dir, "IisHost.exe")}\" \"{site}\" {port}")
+        { UseShellExecute = false };
+        // Its own folder of compiled views, apart from a site started by hand on the same folder.
+        tmp = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "ncmonitor-tests-" + port)).FullName;
+        start.EnvironmentVariables["TMPDIR"] = tmp;
+        host = Process.Start(start);
         Client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, UseCookies = false })
         { BaseAddress = new Uri($"http://127.0.0.1:{port}/"), Timeout = TimeSpan.FromSeconds(120) };
         for (int i = 0; ; i++)
         {
             try { Client.GetAsync("UserAuthentication/Login").Result.Dispose(); break; }
-            catch (AggregateException) when (i < 60) { Thread.Sleep(500); if (host.HasExited) throw new Exception(host.StandardError.ReadToEnd() + host.StandardOutput.ReadToEnd()); }
+            catch (AggregateException) when (i < 60) { Thread.Sleep(500); if (host.HasExited) throw new Exception("IisHost exited with " + host.ExitCode); }
         }
     }
 
@@ -44,6 +49,8 @@ public class SiteFixture : IDisposable
     {
         Client.Dispose();
         if (!host.HasExited) host.Kill();
+        host.WaitForExit();
+        try { Directory.Delete(tmp, true); } catch (IOException) { }
     }
 }
 
