@@ -266,10 +266,11 @@ namespace CollectorService
             }
         }
 
-        // 指定機器を接続。失敗した機器は再接続待ちへ
+        // 指定機器を接続。失敗した機器は再接続待ちへ (収集中のみ)
         private short ConnectList(IEnumerable<int> indexes, bool wait)
         {
             short ret = 0;
+            if (isRunning == 0 && moniSts != Constants.moniStsStaring) return -1;
             foreach (int index in indexes)
             {
                 if (!IsNcMachine(index)) continue;
@@ -372,7 +373,7 @@ namespace CollectorService
             }
         }
 
-        // 指定機器と接続: 0=すべて接続 -1=再接続待ちあり
+        // 指定機器と接続: 0=すべて接続 -1=再接続待ちあり(または収集していない)
         public short Conn(List<int> mId)
         {
             return ConnectList(IndexesOf(mId), true);
