@@ -347,21 +347,149 @@ namespace PelveRia
         }
 
         /// <summary>
-        /// 工具環境ダウンロード: StarGate has no writer for the tool-unit data yet, so 1997.
+        /// 工具環境ダウンロード: each "G264T<tool>Q<unit>" line sets the unit number of that tool.
         /// </summary>
         short DownloadToolUnitF(ushort commID, ushort hndl, List<string> unitStr, short progS = 0, short progE = 0)
         {
-            DoLog(commID, hndl, 1997, MethodBase.GetCurrentMethod().Name);
-            return 1997;
+            SetProgress(commID, progS);
+
+            short ret, toolPostNum;
+            if ((ret = SG.GetToolPostNumber(hndl, out toolPostNum)) != 0)
+            {
+                DoLogSG(commID, hndl, ret, "GetToolPostNumber");
+                return ret;
+            }
+            if (toolPostNum < 1)
+            {
+                return 1999;
+            }
+            int[] tNo = new int[toolPostNum * 15];
+            if ((ret = SG.GetToolNumber(hndl, tNo)) != 0)
+            {
+                DoLogSG(commID, hndl, ret, "GetToolNumber");
+                return ret;
+            }
+            int[] uNum = new int[toolPostNum * 15];
+            if ((ret = SG.GetUnitNumber(hndl, uNum)) != 0)
+            {
+                DoLogSG(commID, hndl, ret, "GetUnitNumber");
+                return ret;
+            }
+
+            foreach (string s0 in unitStr)
+            {
+                string s = s0.Trim();
+                if (s.Length == 0 || s.IndexOf("M99") > -1)
+                {
+                    continue;
+                }
+                int t, q, idx = -1;
+                if (s.StartsWith("G264") && s.IndexOf('T') > 0 && s.IndexOf('Q') > 0
+                    && GetNumber(s, s.IndexOf('T') + 1, out t) == 0 && GetNumber(s, s.IndexOf('Q') + 1, out q) == 0
+                    && (idx = Array.IndexOf(tNo, t)) > -1 && t > 0)
+                {
+                    uNum[idx] = q;
+                    continue;
+                }
+                DoLog(commID, hndl, 1912, MethodBase.GetCurrentMethod().Name, s);
+                return 1912;
+            }
+
+            if ((ret = SG.SetUnitNumber(hndl, uNum)) != 0)
+            {
+                DoLogSG(commID, hndl, ret, "SetUnitNumber");
+                return ret;
+            }
+            SetProgress(commID, progE);
+            return 0;
         }
 
         /// <summary>
-        /// 形状補正ダウンロード: StarGate has no writer for the geometry offsets yet, so 1997.
+        /// 形状補正ダウンロード: each "G265T<tool><unit>X..Y..Z..A..Q<origin>" line (DecodeGeomOfsStr) sets
+        /// that unit's geometry on the tool post whose origin number is Q (its path, 2 for a back post).
         /// </summary>
         short DownloadGeomofsF(ushort commID, ushort hndl, List<string> geomStr)
         {
-            DoLog(commID, hndl, 1997, MethodBase.GetCurrentMethod().Name);
-            return 1997;
+            short ret, toolPostNum;
+            if ((ret = SG.GetToolPostNumber(hndl, out toolPostNum)) != 0)
+            {
+                DoLogSG(commID, hndl, ret, "GetToolPostNumber");
+                return ret;
+            }
+            if (toolPostNum < 1)
+            {
+                DoLog(commID, hndl, 1912, MethodBase.GetCurrentMethod().Name);
+                return 1912;
+            }
+            short[] pathNo = new short[toolPostNum];
+            if ((ret = SG.GetPathNoOfToolPost(hndl, pathNo)) != 0)
+            {
+                DoLogSG(commID, hndl, ret, "GetPathNoOfToolPost");
+                return ret;
+            }
+            short[] bFlg;
+            GetToolPostBackFlg(out bFlg);
+            int[] tNo = new int[toolPostNum * 15];
+            if ((ret = SG.GetToolNumber(hndl, tNo)) != 0)
+            {
+                DoLogSG(commID, hndl, ret, "GetToolNumber");
+                return ret;
+            }
+            double[] geomData = new double[toolPostNum * 15 * 15];
+            if ((ret = SG.GetGeometryOffset(hndl, geomData)) != 0)
+            {
+                DoLogSG(commID, hndl, ret, "GetGeometryOffset");
+                return ret;
+            }
+            OfsInfoF gInfo;
+            if ((ret = GetOfsInfo(commID, hndl, 1, out gInfo)) != 0)
+            {
+                return ret;
+            }
+
+            foreach (string s in geomStr)
+            {
+                if (s.Trim().Length == 0 || s.IndexOf("M99") > -1)
+                {
+                    continue;
+                }
+                GOfsData g;
+                if ((ret = DecodeGeomOfsStr(s, gInfo.digit, gInfo.isInch, out g)) != 0)
+                {
+                    return ret;
+                }
+                int idx = -1;
+                for (int i = 0; i < toolPostNum && idx < 0; i++)
+                {
+                    if (g.q.isExist && (bFlg[i] == 1 ? 2 : pathNo[i]) != g.q.value)
+                    {
+                        continue;
+                    }
+                    for (int k = 0; k < 15 && idx < 0; k++)
+                    {
+                        if (tNo[i * 15 + k] == g.tNo)
+                        {
+                            idx = (i * 15 + k) * 15 + (g.tId1 > 0 ? g.tId1 - 1 : 0) * 3;
+                        }
+                    }
+                }
+                if (idx < 0)
+                {
+                    DoLog(commID, hndl, 1920, MethodBase.GetCurrentMethod().Name, s);
+                    return 1920;
+                }
+                if (g.x.isExist) geomData[idx] = g.x.value;
+                if (g.y.isExist) geomData[idx + 1] = g.y.value;
+                if (g.z.isExist) geomData[idx + 2] = g.z.value;
+                if (g.a.isExist) geomData[idx + 12] = g.a.value;
+            }
+
+            if ((ret = SG.SetGeometryOffset(hndl, geomData)) != 0)
+            {
+                DoLogSG(commID, hndl, ret, "SetGeometryOffset");
+                return ret;
+            }
+            return 0;
         }
 
         #endregion

@@ -202,18 +202,24 @@ namespace PelveRia.Tests
             Assert.Equal(0x0F, info);
             Assert.Equal(0, c.CncGetSupportPDAsync(id, 9003).Result.value);
             List<string> pd;
-            Assert.Equal(0, c.CncUploadPDStr(id, 9001, 0x09, 0, "O0100", "TEST", out pd));
+            Assert.Equal(0, c.CncUploadPDStr(id, 9001, 0x0F, 0, "O0100", "TEST", out pd));
             Assert.Contains("<INFORMATION>", pd);
             Assert.Contains("G10P1X0.1Y0.0Z-0.25R0.4Q3 ", pd);
-            Assert.Equal(0, c.CncUploadPD(id, 9001, Path.Combine(m.Work, "A.PD"), false, 0x09, 0, ""));
+            Assert.Contains("G264T1Q11 ", pd);
+            Assert.Contains("G265T100X1.5Y0.0Z-2.25Q1", pd);
+            Assert.Equal(0, c.CncUploadPD(id, 9001, Path.Combine(m.Work, "A.PD"), false, 0x0F, 0, ""));
             Assert.Equal(1997, c.CncUploadPDStr(id, 9003, 0x09, 0, "100", "", out List<string> pdM));   // FANUC only
-            Assert.Equal(1922, c.CncDownloadPD(id, 9001, Path.Combine(m.Work, "A.PD"), true, 0x09, 0));   // not in EDIT mode
+            Assert.Equal(1922, c.CncDownloadPD(id, 9001, Path.Combine(m.Work, "A.PD"), true, 0x0F, 0));   // not in EDIT mode
             m.Dir(Machines.P30, m.MachineTxt(Machines.P30).Replace("aut=1", "aut=3").Replace("main.1=O0100\nmain.2=O0100", "main.1=O1000\nmain.2=O2000"));
             pd[pd.IndexOf("<TOOLOFS2>") + 1] = "G10P1X1.5Z-0.5R0.2Q2";
-            Assert.Equal(0, c.CncDownloadPDStrAsync(id, 9001, pd, true, 0x09, 0).Result);
+            pd[pd.IndexOf("G264T1Q11 ")] = "G264T1Q12";
+            pd[pd.IndexOf("G265T100X1.5Y0.0Z-2.25Q1")] = "G265T100X2.5Q1";
+            Assert.Equal(0, c.CncDownloadPDStrAsync(id, 9001, pd, true, 0x0F, 0).Result);
             string txt = m.MachineTxt(Machines.P30);
             Assert.Contains("main.1=O0100", txt);      // the PA is selected as main program again
             Assert.Contains("tofs.2.1=1500 0 -500 200 0 0 0 0 2", txt);
+            Assert.Contains("pmc.9.1060=12", txt);
+            Assert.Contains("pmc.9.2620=2.5", txt);
             c.FreeCommId(id);
         }
 

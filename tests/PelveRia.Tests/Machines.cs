@@ -44,7 +44,7 @@ namespace PelveRia.Tests
             if (Directory.Exists(State)) Directory.Delete(State, true);
             if (Directory.Exists(Work)) Directory.Delete(Work, true);
             Directory.CreateDirectory(Work);
-            string m30 = Dir(P30, "maker=FANUC\nseries=30\npaths=2\nmain.1=O0100\nmain.2=O0100\naut=1\ntofsinfo=0,4,31\ntofs.1.1=100 0 -250 400 0 0 0 0 3\npmc.9.700=1\npmc.9.701=1\n" + extra30);
+            string m30 = Dir(P30, "maker=FANUC\nseries=30\npaths=2\nmain.1=O0100\nmain.2=O0100\naut=1\ntofsinfo=0,4,31\ntofs.1.1=100 0 -250 400 0 0 0 0 3\npmc.9.700=1\npmc.9.701=1\npmc.9.710=7\npmc.9.1000=1\npmc.9.1060=11\npmc.9.2620=1.5\npmc.9.2636=-2.25\n" + extra30);
             Prg(m30, "CNC_MEM/USER/PATH1/O0100", "O0100(MAIN1)\nG0X0\nM30\n");
             Prg(m30, "CNC_MEM/USER/PATH1/O1000", "O1000(SUB)\nG1X1\nM99\n");
             Prg(m30, "CNC_MEM/USER/PATH2/O0100", "O0100(MAIN2)\nG0Z0\nM30\n");
