@@ -12,6 +12,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading;
@@ -34,7 +35,9 @@ namespace IisHost
 
             string self = typeof(Program).Assembly.Location;
             string copy = Path.Combine(site, "bin", Path.GetFileName(self));
-            if (!string.Equals(Path.GetFullPath(self), copy, StringComparison.Ordinal))
+            // An unchanged copy is left alone: a new file in bin/ would restart a site already running.
+            if (!string.Equals(Path.GetFullPath(self), copy, StringComparison.Ordinal)
+                && !(File.Exists(copy) && File.ReadAllBytes(copy).SequenceEqual(File.ReadAllBytes(self))))
             {
                 File.Copy(self, copy, true);
             }
