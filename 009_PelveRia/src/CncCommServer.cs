@@ -665,7 +665,10 @@ namespace PelveRia
 
                     prgList.Add(dat);
                 }
-                min = recv[tmpRecvNum-1].number+1;
+                if (tmpRecvNum > 0)
+                {
+                    min = recv[tmpRecvNum - 1].number + 1;
+                }
 
                 if (GetCancel(commID))
                 {

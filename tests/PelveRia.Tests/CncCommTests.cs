@@ -105,6 +105,9 @@ namespace PelveRia.Tests
             Assert.Equal(100, c.GetProgress(id));
             PrgListResult r = c.CncGetPrgListAsync(id, "127.0.0.1", Machines.P18, 1, 1).Result;
             Assert.Equal(3, r.prgList.Count);
+            m.Dir(18196, "maker=FANUC\nseries=18\npaths=1\n");   // an 18i-group machine without programs
+            Assert.Equal(0, c.CncGetPrgList(id, "127.0.0.1", 18196, 1, 1, out l));
+            Assert.Empty(l);
             c.FreeCommId(id);
         }
 
