@@ -168,8 +168,9 @@ namespace NCMonitorMVC.Controllers
             // Calculate the production plan.
             if (calSv.CalProductionPlanData(PStartDate, PEndDate, PStartTime, PEndTime, C_PlanCycletime, C_PlanRunningRate, C_PlanSetuptime, ref plan, out CalcedRunningRate) < 0)
             {
-                // A negative status from CalProductionPlanData discards the input, and the user
-                // returns to the create form for the same machine.
+                // A negative status from CalProductionPlanData returns the user to the create form
+                // for the same machine, which shows the entered plan again.
+                TempData["CalPlan"] = plan;
                 return RedirectToAction("CreateCal", new { MachineId = PmachineId });
             }
 
@@ -279,6 +280,7 @@ namespace NCMonitorMVC.Controllers
                 if( calSv.CalProductionPlanData(PStartDate, PEndDate, PStartTime, PEndTime, C_PlanCycletime, C_PlanRunningRate, C_PlanSetuptime, ref plan, out CalcedRunningRate) < 0 ) {
                     // After a failed calculation the edit form reopens for the same record,
                     // identified by wplan1.C_sno.
+                    TempData["CalEditPlan"] = plan;
                     return RedirectToAction("EditCal", new { id = plan.wplan1.C_sno, MachineId = PmachineId });
                 }
                                 
