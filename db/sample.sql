@@ -18,6 +18,12 @@ UPDATE registermcn SET _holidatname = 'holiday', _worktname = 'day' WHERE _id IN
 INSERT INTO itemname (_page_name, _item_name, _item_value_jp, _item_value_en, _default_value)
 SELECT 'workplans', 'WorkplanReserve1', 'ロット', 'Lot', 'Lot'
 WHERE NOT EXISTS (SELECT 1 FROM itemname WHERE _page_name = 'workplans' AND _item_name = 'WorkplanReserve1');
+-- Monitor settings (msetting.page, made by 005's PageSettingService with this DDL; the other keys
+-- come from App_Data/DefPageSettingItems2.json on first use): show program, counter, target and
+-- completion time on the status list.
+CREATE TABLE IF NOT EXISTS public.page ( _sno SERIAL NOT NULL,  _id integer NOT NULL, _key text NOT NULL,  _value integer NOT NULL,  _reserve1 text,  _reserve2 text,  PRIMARY KEY(_sno));
+DELETE FROM page WHERE _id = 0 AND _key IN ('NCListVisProgramName', 'NCListVisMcCount', 'NCListVisTarget', 'NCListVisComplTime');
+INSERT INTO page (_id, _key, _value) VALUES (0, 'NCListVisProgramName', 1), (0, 'NCListVisMcCount', 1), (0, 'NCListVisTarget', 1), (0, 'NCListVisComplTime', 1);
 \ir schema.sql
 
 \connect mholiday
@@ -41,8 +47,8 @@ DELETE FROM information WHERE _id IN (1, 2, 3); DELETE FROM alarm WHERE _id IN (
 DELETE FROM power WHERE _id IN (1, 2, 3);
 -- 1 machining (20), 2 in alarm (10), 3 stopped (0); names and groups as registermcn above.
 INSERT INTO information (_sno, _id, _name, _group, _group2, _status, _onestop, _pathnum, _prgname1, _comment1, _preset, _count, _total, _stscntr, _cycletime, _ststlcntr, _cntchgdttm) VALUES
-    (1, 1, 'SR-30i', 'Line A', 'Lathe', 20, 0, 1, 'O0100', 'SHAFT', 1500, 1120, 5120, 1, '90 s', 1, now() - interval '1 minute'),
-    (2, 2, 'SR-18i', 'Line A', 'Lathe', 10, 1, 1, 'O0200', 'FLANGE', 400, 350, 2350, 1, '150 s', 1, now() - interval '1 minute'),
+    (1, 1, 'SR-30i', 'Line A', 'Lathe', 20, 0, 1, 'O0100', 'SHAFT', 1500, 120, 620, 1, '90 s', 1, now() - interval '1 minute'),
+    (2, 2, 'SR-18i', 'Line A', 'Lathe', 10, 1, 1, 'O0200', 'FLANGE', 400, 80, 310, 1, '150 s', 1, now() - interval '1 minute'),
     (3, 3, 'M-700', 'Line B', 'Mill', 0, 0, 1, 'O0300', '', 200, 0, 800, 1, '0', 1, now() - interval '1 minute');
 INSERT INTO alarm (_id) VALUES (1), (3);
 INSERT INTO alarm (_id, _almp1no1, _almp1prefix1, _almp1msg1, _almp1no2, _almp1prefix2, _almp1msg2)
@@ -51,7 +57,8 @@ INSERT INTO operator (_id) VALUES (1), (2);
 INSERT INTO operator (_id, _oprmno1, _oprmsg1) VALUES (3, 2001, 'CHANGE BAR STOCK');
 INSERT INTO power (_id, _seteco, _pwrcycle) VALUES (1, 1, 1234), (2, -1, 0), (3, -1, 0);
 DELETE FROM collectorstatus; INSERT INTO collectorstatus (_time) VALUES (now());
--- Tool life (infotlc_N): count-up tools (_stscntr 1), a time-counted one (2, 1/100 s), notices on.
+-- Tool life (infotlc_N), notices on: tool 1 counted, 5 left of notice 10; tool 2 counted, 380 left of
+-- notice 50; tool 3 timed (1/100 s), 1 h left of notice 1 h.
 DO $$
 BEGIN
   FOR m IN 1..3 LOOP
@@ -59,10 +66,11 @@ BEGIN
     EXECUTE format('DELETE FROM infotlc_%s', m);
     EXECUTE format('INSERT INTO infotlc_%s (_type, _back, _stscntr, _pathno, _stsnotice, _no, _idno, _preset, _count, _presettime, _counttime, _timepercycle, _notice, _numpercycle, _groupno) VALUES '
       '(0, 0, 1, 1, 1, 1, 0, 500, 495, 0, 0, 9000, 10, 1, 0), (0, 0, 1, 1, 1, 2, 0, 1000, 620, 0, 0, 9000, 50, 1, 0), '
-      '(0, 0, 2, 1, 1, 3, 0, 0, 0, 3600000, 3400000, 6000, 360000, 1, 0)', m);
+      '(0, 0, 2, 1, 1, 3, 0, 0, 0, 3600000, 3240000, 6000, 360000, 1, 0)', m);
   END LOOP;
 END $$;
 
+SELECT 'CREATE DATABASE mrecord' WHERE NOT EXISTS (SELECT 1 FROM pg_database WHERE datname = 'mrecord')\gexec
 \connect mrecord
 -- History: a status change every 3 hours over three days, the counter every 30 minutes today,
 -- the program set at the start and one alarm of machine 2.
