@@ -22,9 +22,8 @@ namespace PelveRia.Tests
         {
             Environment.SetEnvironmentVariable("CNC_STATE_DIR", State);
             Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);   // SGDB_M.txt
-            using (var cn = new NpgsqlConnection("Server=127.0.0.1;Port=5432;User Id=postgres;Database=msetting"))
+            using (var cn = Db())
             {
-                cn.Open();
                 foreach (var r in new[] { (9001, P30, "FANUC"), (9002, P18, "FANUC"), (9003, PM, "MITSUBISHI") })
                     using (var cmd = new NpgsqlCommand("insert into registermcn (_sno, _id, _name, _ipaddress, _portno, _ncmaker) values (@id, @id, 'test', '127.0.0.1', @port, @maker) on conflict (_id) do update set _ipaddress = '127.0.0.1', _portno = @port, _ncmaker = @maker", cn))
                     {
@@ -84,8 +83,18 @@ namespace PelveRia.Tests
             return id;
         }
 
+        static NpgsqlConnection Db()
+        {
+            var cn = new NpgsqlConnection("Server=127.0.0.1;Port=5432;User Id=postgres;Database=msetting");
+            cn.Open();
+            return cn;
+        }
+
         public void Dispose()
         {
+            using (var cn = Db())
+            using (var cmd = new NpgsqlCommand("delete from registermcn where _id in (9001, 9002, 9003)", cn))
+                cmd.ExecuteNonQuery();
             if (Directory.Exists(State)) Directory.Delete(State, true);
             if (Directory.Exists(Work)) Directory.Delete(Work, true);
         }
