@@ -208,8 +208,8 @@ namespace Npgsql
         private Rel Join(DbJoinExpression j, string keyword)
         {
             var row = (RowType)((CollectionType)j.ResultType.EdmType).TypeUsage.EdmType;
-            var left = JoinInput(j.Left, false);
-            var right = JoinInput(j.Right, true);
+            var left = JoinInput(j.Left);
+            var right = JoinInput(j.Right);
             var shape = new Rec();
             shape.Add(row.Properties[0].Name, left.Shape);
             shape.Add(row.Properties[1].Name, right.Shape);
@@ -218,7 +218,7 @@ namespace Npgsql
             return new Rel { S = new Stmt { From = from, IsJoin = true }, Shape = shape };
         }
 
-        private Rel JoinInput(DbExpressionBinding b, bool right)
+        private Rel JoinInput(DbExpressionBinding b)
         {
             var r = Relation(b.Expression);
             if (!r.S.IsPureFrom)
