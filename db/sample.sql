@@ -49,7 +49,7 @@ DELETE FROM power WHERE _id IN (1, 2, 3);
 INSERT INTO information (_sno, _id, _name, _group, _group2, _status, _onestop, _pathnum, _prgname1, _comment1, _preset, _count, _total, _stscntr, _cycletime, _ststlcntr, _cntchgdttm) VALUES
     (1, 1, 'SR-30i', 'Line A', 'Lathe', 20, 0, 1, 'O0100', 'SHAFT', 1500, 120, 620, 1, '90 s', 1, now() - interval '1 minute'),
     (2, 2, 'SR-18i', 'Line A', 'Lathe', 10, 1, 1, 'O0200', 'FLANGE', 400, 80, 310, 1, '150 s', 1, now() - interval '1 minute'),
-    (3, 3, 'M-700', 'Line B', 'Mill', 0, 0, 1, 'O0300', '', 200, 0, 800, 1, '0', 1, now() - interval '1 minute');
+    (3, 3, 'M-700', 'Line B', 'Mill', 0, 0, 1, 'O0300', '', 200, 0, 20, 1, '0', 1, now() - interval '1 minute');
 INSERT INTO alarm (_id) VALUES (1), (3);
 INSERT INTO alarm (_id, _almp1no1, _almp1prefix1, _almp1msg1, _almp1no2, _almp1prefix2, _almp1msg2)
     VALUES (2, 1001, 'EX', 'SPINDLE OVERLOAD', 2042, 'EX', 'COOLANT LEVEL LOW');
