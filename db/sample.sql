@@ -70,7 +70,6 @@ BEGIN
   END LOOP;
 END $$;
 
-SELECT 'CREATE DATABASE mrecord' WHERE NOT EXISTS (SELECT 1 FROM pg_database WHERE datname = 'mrecord')\gexec
 \connect mrecord
 -- History: a status change every 3 hours over three days, the counter every 30 minutes today,
 -- the program set at the start and one alarm of machine 2.

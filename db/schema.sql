@@ -32,7 +32,7 @@ CREATE TABLE IF NOT EXISTS common (
 -- ---------------------------------------------------------------------------------------------
 -- 005 NCMonitorMVC: tables its pages read that no part's code creates (columns from the entity
 -- classes in 005_NCMonitorMVC/src/Models; DateTimeOffset = timestamptz, TimeSpan = interval).
--- Per-machine tables (mworking.workplans_N) are made for every machine registered in
+-- Per-machine tables (mworking.workplans_N, mrecord.pwrrecord_N) are made for every machine registered in
 -- msetting.registermcn when this file is applied: apply it again after registering machines.
 \connect msetting
 -- Custom item names of a page (itemname.cs): CustomItemNameService, ItemName pages.
@@ -47,6 +47,12 @@ SELECT coalesce(string_agg(format('CREATE TABLE IF NOT EXISTS workplans_%s (_sno
     '_reserve1 text, _reserve2 text, _reserve3 text, _reserve4 text, _reserve5 text, _progname1 text, '
     '_progcommennt1 text, _plancycletime interval, _planrunningrate double precision, _plansetuptime interval)', _id), '; '),
     'SELECT 1') AS workplans_ddl FROM registermcn \gset
+SELECT coalesce(string_agg(format('CREATE TABLE IF NOT EXISTS pwrrecord_%s (_chgtmsno integer PRIMARY KEY, '
+    '_stseco smallint NOT NULL DEFAULT 0, _seteco smallint NOT NULL DEFAULT 0, _ecomode smallint NOT NULL DEFAULT 0, _coeco2 integer NOT NULL DEFAULT 0, '
+    '_pwrcycle integer NOT NULL DEFAULT 0, _pwrcyclemtr integer NOT NULL DEFAULT 0, _pwrcycleprp integer NOT NULL DEFAULT 0, _pwrinteg integer NOT NULL DEFAULT 0, _pwrmtr integer NOT NULL DEFAULT 0, _pwrsp integer NOT NULL DEFAULT 0, _pwrsv integer NOT NULL DEFAULT 0, _pwrprp integer NOT NULL DEFAULT 0, _pwrhydmtr integer NOT NULL DEFAULT 0, '
+    '_pwrclpmpmain integer NOT NULL DEFAULT 0, _pwrclpmpsub integer NOT NULL DEFAULT 0, _pwrclpmp07 integer NOT NULL DEFAULT 0, _pwrclpmp25 integer NOT NULL DEFAULT 0, _pwrclpmp69 integer NOT NULL DEFAULT 0, _pwrclpmp69_2 integer NOT NULL DEFAULT 0, _pwrpmp integer NOT NULL DEFAULT 0, _pwrpmp2 integer NOT NULL DEFAULT 0, _pwrlbr integer NOT NULL DEFAULT 0, _pwrfan integer NOT NULL DEFAULT 0, _pwrpartscnv integer NOT NULL DEFAULT 0, '
+    '_pwrdrsw integer NOT NULL DEFAULT 0, _pwrspdlclr integer NOT NULL DEFAULT 0, _pwrlights integer NOT NULL DEFAULT 0, _pwrair integer NOT NULL DEFAULT 0, _pwrbarfdr integer NOT NULL DEFAULT 0, _pwrchipcnv integer NOT NULL DEFAULT 0, _pwroilskmr integer NOT NULL DEFAULT 0, _pwroption1 integer NOT NULL DEFAULT 0, _pwroption2 integer NOT NULL DEFAULT 0, _pwroption3 integer NOT NULL DEFAULT 0, _pwroption4 integer NOT NULL DEFAULT 0, _pwroption5 integer NOT NULL DEFAULT 0)', _id), '; '),
+    'SELECT 1') AS pwrrecord_ddl FROM registermcn \gset
 
 -- mstatus is made (and remade) by 003 CollectorService with information, alarm, operator,
 -- infotlc_N and collectorstatus; power (power.cs, NCList and the status list) is made by no code.
@@ -59,6 +65,12 @@ CREATE TABLE IF NOT EXISTS power (
     _pwrinteg integer NOT NULL DEFAULT 0, _pwrmtr integer NOT NULL DEFAULT 0, _pwrsp integer NOT NULL DEFAULT 0,
     _pwrsv integer NOT NULL DEFAULT 0, _pwrprp integer NOT NULL DEFAULT 0
 );
+
+-- mrecord is made by 003 when missing (it keeps an existing one) with the per-machine history
+-- tables; the power history pwrrecord_N (pwrrecord_1.cs, status-record reports) is made by no code.
+SELECT 'CREATE DATABASE mrecord' WHERE NOT EXISTS (SELECT 1 FROM pg_database WHERE datname = 'mrecord')\gexec
+\connect mrecord
+:pwrrecord_ddl;
 
 -- Holiday calendars: one table per registermcn._holidatname; "holiday" is mholidayDBContext's default.
 SELECT 'CREATE DATABASE mholiday' WHERE NOT EXISTS (SELECT 1 FROM pg_database WHERE datname = 'mholiday')\gexec
