@@ -400,8 +400,10 @@ namespace NCMonitorMVC.Services
 			StartDayTime = this.PrdTimeSv.ChangeDSTDateTime(StartDayTime);
 			EndDayTime = this.PrdTimeSv.ChangeDSTDateTime(EndDayTime);
 			
+			// The end is pulled back one tick as in GetProgramMachiningRecord: a record stamped
+			// exactly at the window end would open a period past the end again and again.
 			List<MachiningResultBoth> CountList =
-				this.GetMachiningResultBoth(StartDayTime, EndDayTime);
+				this.GetMachiningResultBoth(StartDayTime, EndDayTime - new TimeSpan(1));
 
 			DateTimeOffset RecStartTime = StartDayTime;
 			DateTimeOffset RecEndTime = EndDayTime;
@@ -1221,7 +1223,7 @@ namespace NCMonitorMVC.Services
 			// Keeps the first setup and then only rows where any of the three program names
 			// differs from the last kept row. A later row with the same names only fills in a
 			// missing first comment.
-			SettingChangeInfo EndRec = list.ElementAt(0);
+			SettingChangeInfo EndRec = list.First();
 			SetChInfo.Add(EndRec);
 			// プログラム名が変更されたときのみ使用
 			foreach (SettingChangeInfo prg in list)
