@@ -23,6 +23,12 @@ public class CollectorTests
         return dir;
     }
 
+    /// <summary>The stand-in keeps open sessions of a machine whose folder is gone: close the gateway's handles.</summary>
+    internal static void DropConnections()
+    {
+        for (ushort h = 1; h < 100; h++) StarGate.SG.DisconnectNC(h);
+    }
+
     static object Scalar(string db, string sql)
     {
         using (var conn = new NpgsqlConnection(Db + db))
@@ -88,6 +94,17 @@ public class CollectorTests
             Wait(() => { api.GetDisconnectList(out list); return list.Exists(m => m._id == Gone); });
             api.GetReconnectList(out list);
             Assert.DoesNotContain(list, m => m._id == Gone);
+
+            // the running machine stops answering: recorded as disconnected and queued, then back when it answers
+            Assert.Equal(0, api.Set(new ParamData { _interval = 300, _retrySpan = 1, _retryNum = 30 }));
+            Directory.Move(dir, dir + ".off");
+            DropConnections();
+            Wait(() => Convert.ToInt32(Scalar("mstatus", "select _status from information where _id=9101")) == -1);
+            Assert.Equal(-1, Convert.ToInt32(Scalar("mrecord", "select _status from stsrecord_9101 order by _chgtmsno desc limit 1")));
+            api.GetReconnectList(out list);
+            Assert.Contains(list, m => m._id == Run);
+            Directory.Move(dir + ".off", dir);
+            Wait(() => Convert.ToInt32(Scalar("mstatus", "select _status from information where _id=9101")) == 10);
 
             Assert.Equal(0, api.MonitoringStop());
             Assert.True(api.GetIsBtnStart());

@@ -138,6 +138,15 @@ public class NotifyTests
                 Assert.Equal(0, api.SetNotifySettings(settings));
                 Wait(() => smtp.Output.Contains("EX1001 DOOR OPEN"));
                 Assert.Contains("To: all@example.com, machine@example.com, group@example.com", smtp.Output);
+
+                // back to running, then no answer: the disconnect mail after disConTm minutes (here 0)
+                settings.disConTm = 0;
+                Assert.Equal(0, api.SetNotifySettings(settings));
+                File.WriteAllLines(Path.Combine(dir, "machine.txt"), new[] { "maker=FANUC", "series=30", "paths=1", "main.1=O0100", "aut=1", "run=3" });
+                Wait(() => !machines.Find(m => m.id == 9201).isNotify);
+                Directory.Move(dir, dir + ".off");
+                CollectorTests.DropConnections();
+                Wait(() => smtp.Output.Contains(CollectorService.Properties.Resources.IDS_MAIL_DISCONHEAD));
             }
             finally
             {
