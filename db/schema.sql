@@ -28,6 +28,7 @@ CREATE TABLE IF NOT EXISTS common (
     _retryspan integer NOT NULL DEFAULT 300,
     _unitnum integer NOT NULL DEFAULT 10
 );
+INSERT INTO common (_sno) VALUES (1) ON CONFLICT (_sno) DO NOTHING;
 
 -- ---------------------------------------------------------------------------------------------
 -- 005 NCMonitorMVC: tables its pages read that no part's code creates (columns from the entity
