@@ -60,25 +60,25 @@ public class NotifyTests
     {
         var server = new CollectorCommServer();
         ICollector api = server;
-        using (var smtp = new SmtpServer(2526))
+        using (var smtp = new SmtpServer(25261))
         {
             try
             {
                 server.ServiceStart();
-                Assert.Equal(0, api.SetNotifySession(Session(2526)));
+                Assert.Equal(0, api.SetNotifySession(Session(25261)));
 
-                Assert.Equal(1, api.SendTestMail("collector@example.com", "admin@example.com", Session(2526), false));
+                Assert.Equal(1, api.SendTestMail("collector@example.com", "admin@example.com", Session(25261), false));
                 Wait(() => smtp.Output.Contains("To: admin@example.com"));
                 Assert.Contains("Subject: Test mail", smtp.Output);
 
-                Assert.Equal(NotifyDefine.ERR_ADR_TO, api.SendTestMail("collector@example.com", "", Session(2526), false));
-                Assert.Equal(NotifyDefine.ERR_SMTP_EXP_SOCKET, api.SendTestMail("collector@example.com", "admin@example.com", Session(2599), false));
+                Assert.Equal(NotifyDefine.ERR_ADR_TO, api.SendTestMail("collector@example.com", "", Session(25261), false));
+                Assert.Equal(NotifyDefine.ERR_SMTP_EXP_SOCKET, api.SendTestMail("collector@example.com", "admin@example.com", Session(25269), false));
 
                 // a test with other settings does not replace the saved session
                 NotifySession kept;
                 api.GetNotifySession(out kept);
-                Assert.Equal(2526, kept.portNo);
-                Assert.Equal(2526, new NotifyCommon().nSession.portNo);
+                Assert.Equal(25261, kept.portNo);
+                Assert.Equal(25261, new NotifyCommon().nSession.portNo);
             }
             finally
             {
@@ -102,12 +102,12 @@ public class NotifyTests
         ICollector api = server;
         NotifySettings settings = null;
         short interval = Convert.ToInt16(Sql("msetting", "select _interval from common"));
-        using (var smtp = new SmtpServer(2527))
+        using (var smtp = new SmtpServer(25262))
         {
             try
             {
                 server.ServiceStart();
-                Assert.Equal(0, api.SetNotifySession(Session(2527)));
+                Assert.Equal(0, api.SetNotifySession(Session(25262)));
                 api.GetNotifySettings(out settings);
                 settings.isEnableNotify = true;
                 settings.from = "collector@example.com";
