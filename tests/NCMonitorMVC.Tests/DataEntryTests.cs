@@ -253,13 +253,17 @@ public class DataEntryTests : IClassFixture<DataEntrySite>
     }
 
     [Fact]
-    public void ReportApiAnswersTheMachinesHolidaysWorkTimesAndProductionAsJson()
+    public void ReportApiAnswersTheMachinesHolidaysWorkTimesStatusAndProductionAsJson()
     {
         browser.DefaultRequestHeaders.Accept.ParseAdd("application/json");
         Assert.Contains("{\"MachineId\":1,\"MachineName\":\"SR-30i\",\"HolidayName\":\"holiday\",\"WorktimeName\":\"day\",\"Group1Name\":\"Line A\",\"Group2Name\":\"Lathe\"}", Get("api/ReportApi/GetMachineList"));
         Assert.Contains(DateTime.Today.AddDays(10).ToString("yyyy-MM-dd") + "T00:00:00", Get("api/ReportApi/GetHolidayList?HolidayName=holiday"));
         Assert.Contains("{\"WorktmId\":1,\"Name\":\"day\",\"StartTime\":\"08:00:00\",\"EndTime\":\"08:00:00\"}", Get("api/ReportApi/GetWorkTimeList"));
         string range = "MachineId=1&StartDateTime=" + Uri.EscapeDataString(DateTime.Today.AddDays(-1).ToString("o")) + "&EndDateTime=" + Uri.EscapeDataString(DateTime.Today.AddDays(1).ToString("o"));
+        // The sample's report day: machine 1 runs (20) from 08:00.
+        var day = new DateTimeOffset(new DateTime(2024, 6, 3));
+        Assert.Contains("{\"MachineId\":1,\"Start\":\"" + day.AddHours(8).ToString("yyyy-MM-ddTHH:mm:sszzz") + "\",\"Status\":20,",
+            Get("api/ReportApi/GetStsList?MachineId=1&StartDateTime=" + Uri.EscapeDataString(day.ToString("o")) + "&EndDateTime=" + Uri.EscapeDataString(day.AddDays(1).ToString("o"))));
         Assert.Contains("\"ProgramName\":\"O0100(SAMPLE)\"", Get("api/ReportApi/GetProductionList?" + range + "&SpanTime=1.00:00:00"));
     }
 
