@@ -51,7 +51,8 @@ namespace CollectorService
 
         public CollectorCommServer()
         {
-            SG.InitializeSG();
+            short ret = SG.InitializeSG();
+            if (ret != 0) DoLog("Err SG func=InitializeSG alm=" + ret);
         }
 
         //----------------------------------------------------------------------
