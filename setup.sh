@@ -10,7 +10,11 @@ if ! dpkg -s $pkgs >/dev/null 2>&1; then
 fi
 hba=$(ls /etc/postgresql/*/main/pg_hba.conf | head -n 1)
 rule="host all all 127.0.0.1/32 trust"
-grep -qxF "$rule" "$hba" || sed -i "1i $rule" "$hba"
-pg_ctlcluster "$(basename "$(dirname "$(dirname "$hba")")")" main restart
+ver=$(basename "$(dirname "$(dirname "$hba")")")
+if ! grep -qxF "$rule" "$hba"; then
+  sed -i "1i $rule" "$hba"
+  pg_ctlcluster "$ver" main restart
+fi
+pg_ctlcluster "$ver" main start 2>/dev/null || true
 until pg_isready -q -h 127.0.0.1 -p 5432; do sleep 1; done
 psql -q -h 127.0.0.1 -U postgres -d postgres -v ON_ERROR_STOP=1 -f "$(dirname "$0")/db/schema.sql"
