@@ -17,4 +17,4 @@ if ! grep -qxF "$rule" "$hba"; then
 fi
 pg_ctlcluster "$ver" main start 2>/dev/null || true
 until pg_isready -q -h 127.0.0.1 -p 5432; do sleep 1; done
-psql -q -h 127.0.0.1 -U postgres -d postgres -v ON_ERROR_STOP=1 -f "$(dirname "$0")/db/schema.sql"
+PGOPTIONS=--client-min-messages=warning psql -q -h 127.0.0.1 -U postgres -d postgres -v ON_ERROR_STOP=1 -f "$(dirname "$0")/db/schema.sql"

@@ -76,7 +76,7 @@ namespace NCMonitorMVC.Services
                     // 42P01 is the PostgreSQL SQLSTATE for an undefined table. In that case the
                     // table is created and the files are loaded again. Any error in this branch is
                     // swallowed, and the method returns -1.
-                    if (status.Contains("Code") && (status["Code"].ToString() == "42P01"))
+                    if (status.Contains("SqlState") && (status["SqlState"].ToString() == "42P01"))
                     {
                         string sql = "CREATE TABLE IF NOT EXISTS public.page ( _sno SERIAL NOT NULL,  _id integer NOT NULL, _key text NOT NULL,  _value integer NOT NULL,  _reserve1 text,  _reserve2 text,  PRIMARY KEY(_sno)); ";
                         MsettingDb.Database.ExecuteSqlCommand(sql);

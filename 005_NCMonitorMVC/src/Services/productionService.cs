@@ -41,7 +41,7 @@ namespace NCMonitorMVC.Services
                 try
                 {
                     var data = e.InnerException.Data;
-                    var errNo = data.Contains("Code") && data["Code"].ToString() == "42703";
+                    var errNo = data.Contains("SqlState") && data["SqlState"].ToString() == "42703";
                     if (errNo)
                     {
                         string qstr = "ALTER TABLE public.production " +
