@@ -35,7 +35,8 @@ public static class EZNc
 
     internal static Session S(int id)
     {
-        lock (Sessions) { Session s; return Sessions.TryGetValue(id, out s) ? s : null; }
+        // A machine whose folder is gone no longer answers.
+        lock (Sessions) { Session s; return Sessions.TryGetValue(id, out s) && Directory.Exists(s.M.Dir) ? s : null; }
     }
 
     /// <summary>Creates one communication object of the given kind bound to a session (0 = none yet).</summary>

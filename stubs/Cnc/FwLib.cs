@@ -40,7 +40,8 @@ namespace StarGate.CNC.FwLibNS
 
         static Session S(ushort h)
         {
-            lock (sessions) { Session s; return sessions.TryGetValue(h, out s) ? s : null; }
+            // A machine whose folder is gone no longer answers.
+            lock (sessions) { Session s; return sessions.TryGetValue(h, out s) && Directory.Exists(s.M.Dir) ? s : null; }
         }
 
         static short Detail(Session s, short ret, short errNo)

@@ -23,12 +23,6 @@ public class CollectorTests
         return dir;
     }
 
-    /// <summary>The stand-in keeps open sessions of a machine whose folder is gone: close the gateway's handles.</summary>
-    internal static void DropConnections()
-    {
-        for (ushort h = 1; h < 100; h++) StarGate.SG.DisconnectNC(h);
-    }
-
     static object Scalar(string db, string sql)
     {
         using (var conn = new NpgsqlConnection(Db + db))
@@ -98,7 +92,6 @@ public class CollectorTests
             // the running machine stops answering: recorded as disconnected and queued, then back when it answers
             Assert.Equal(0, api.Set(new ParamData { _interval = 300, _retrySpan = 1, _retryNum = 30 }));
             Directory.Move(dir, dir + ".off");
-            DropConnections();
             Wait(() => Convert.ToInt32(Scalar("mstatus", "select _status from information where _id=9101")) == -1);
             Assert.Equal(-1, Convert.ToInt32(Scalar("mrecord", "select _status from stsrecord_9101 order by _chgtmsno desc limit 1")));
             api.GetReconnectList(out list);

@@ -145,7 +145,6 @@ public class NotifyTests
                 File.WriteAllLines(Path.Combine(dir, "machine.txt"), new[] { "maker=FANUC", "series=30", "paths=1", "main.1=O0100", "aut=1", "run=3" });
                 Wait(() => !machines.Find(m => m.id == 9201).isNotify);
                 Directory.Move(dir, dir + ".off");
-                CollectorTests.DropConnections();
                 Wait(() => smtp.Output.Contains(CollectorService.Properties.Resources.IDS_MAIL_DISCONHEAD));
             }
             finally
