@@ -56,7 +56,7 @@ SELECT coalesce(string_agg(format('CREATE TABLE IF NOT EXISTS pwrrecord_%s (_chg
     'SELECT 1') AS pwrrecord_ddl FROM registermcn \gset
 
 -- mstatus is made (and remade) by 003 CollectorService with information, alarm, operator,
--- infotlc_N and collectorstatus; power (power.cs, NCList and the status list) is made by no code.
+-- infotlc_N, collectorstatus and an empty power (power.cs, read by NCList); this block makes them for the web alone.
 SELECT 'CREATE DATABASE mstatus' WHERE NOT EXISTS (SELECT 1 FROM pg_database WHERE datname = 'mstatus')\gexec
 \connect mstatus
 CREATE TABLE IF NOT EXISTS power (

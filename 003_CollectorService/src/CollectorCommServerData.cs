@@ -583,7 +583,12 @@ namespace CollectorService
                 {
                     conn.Open();
                     cmd.Connection = conn;
-                    cmd.CommandText = sql = "create table if not exists " + Constants.cltrsts_name + " (_time timestamp with time zone not null primary key)";
+                    // power (read by the web app's status list) goes with mstatus when it is remade; no code here fills it
+                    cmd.CommandText = sql = "create table if not exists " + Constants.cltrsts_name + " (_time timestamp with time zone not null primary key);" +
+                        " create table if not exists power (_id integer primary key, _stseco smallint not null default -1, _seteco smallint not null default -1," +
+                        " _ecomode smallint not null default 0, _pwrcycle integer not null default 0, _pwrcyclemtr integer not null default 0," +
+                        " _pwrcycleprp integer not null default 0, _pwrinteg integer not null default 0, _pwrmtr integer not null default 0," +
+                        " _pwrsp integer not null default 0, _pwrsv integer not null default 0, _pwrprp integer not null default 0)";
                     cmd.ExecuteNonQuery();
                     cmd.CommandText = sql = "delete from " + Constants.cltrsts_name + "; insert into " + Constants.cltrsts_name + " (_time) values (@t)";
                     cmd.Parameters.AddWithValue("t", DateTime.Now);
