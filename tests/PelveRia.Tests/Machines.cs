@@ -85,7 +85,7 @@ namespace PelveRia.Tests
 
         static NpgsqlConnection Db()
         {
-            var cn = new NpgsqlConnection("Server=127.0.0.1;Port=5432;User Id=postgres;Database=msetting");
+            var cn = new NpgsqlConnection("Server=127.0.0.1;Port=5432;User Id=postgres;Database=msetting;Enlist=false");
             cn.Open();
             return cn;
         }
