@@ -198,6 +198,7 @@ public partial class CncDataReader
                         case 2:
                             {
                                 // [No,プリセットカウンタ値,パートカウンタ加工数,パートカウンタ加工数＋空運転数＋模擬数,カウンタ設定数指示]
+                                // 5番目: 工具寿命・材料交換データの先頭デバイスNo（GetTLDataDevice）
                                 if (Int16.TryParse(tag, out LS_No) == false)
                                 {
                                     return 211;
@@ -1351,6 +1352,129 @@ public partial class CncDataReader
 			num = (UInt16)work;
 		}
 		return cfg;
+    }
+
+    /// <summary>
+    /// 工具寿命・材料交換データの先頭デバイス番号（[INFO2]の5番目の値）
+    /// </summary>
+    /// <param name="Hndl">接続機器のハンドル</param>
+    /// <param name="top">先頭デバイス番号（ロングワードは2番号分）</param>
+    private static short GetTLDataDevice(UInt16 Hndl, out Int32 top)
+    {
+		Int16[] s;
+		Int32[] I;
+
+		top = 0;
+
+		MID machineID;
+		machineID = (MID)MachineID[Hndl];
+		if (machineID == null)
+			return 212;
+
+		s = (Int16[])InfoType[machineID.SeriesKey];
+
+		if (s == null)
+		{
+			s = (Int16[])InfoType["00"];
+			if (s == null)
+			{
+				return 209;
+			}
+		}
+
+		I = (Int32[])Info2[s[1]];
+		if (I == null || I.Length < 5)
+		{
+			return 209;
+		}
+
+		top = I[4];
+		return 0;
+    }
+
+    /// <summary>
+    /// 工具交換停止（夜間停止）設定取得
+    /// </summary>
+    /// <param name="Hndl">接続機器のハンドル</param>
+    /// <param name="on">交換停止 0:OFF 1:ON</param>
+    /// <param name="startHour">停止開始時</param>
+    /// <param name="endHour">停止終了時</param>
+    public static short ReadTLCounterStopTime(UInt16 Hndl, out Int16 on, out Int16 startHour, out Int16 endHour)
+    {
+		Int32 top;
+		Int32[] D = new Int32[3];
+
+		on = 0;
+		startHour = 0;
+		endHour = 0;
+
+		short cfg = GetTLDataDevice(Hndl, out top);
+		if (cfg == 0)
+		{
+			cfg = ReadDeviceDataInt32(Hndl, (Int16)11, (UInt16)(top + 4), (UInt16)3, D);
+		}
+		if (cfg == 0)
+		{
+			on = (Int16)D[0];
+			startHour = (Int16)D[1];
+			endHour = (Int16)D[2];
+		}
+		return cfg;
+    }
+
+    /// <summary>
+    /// 材料交換データ取得
+    /// </summary>
+    /// <param name="Hndl">接続機器のハンドル</param>
+    /// <param name="barLength">材料長[mm]（デバイスは0.001mm単位）</param>
+    /// <param name="remnant">残材長[mm]</param>
+    /// <param name="partLength">製品長[mm]</param>
+    /// <param name="cutoffWidth">突切り幅[mm]</param>
+    /// <param name="numPart">1本あたりの製品数</param>
+    /// <param name="chgTime">材料交換時間[0.01s]</param>
+    public static short ReadBarChgData(UInt16 Hndl, out Double barLength, out Double remnant, out Double partLength, out Double cutoffWidth, out Int32 numPart, out Int32 chgTime)
+    {
+		Int32 top;
+		Int32[] D = new Int32[6];
+
+		barLength = remnant = partLength = cutoffWidth = 0;
+		numPart = chgTime = 0;
+
+		short cfg = GetTLDataDevice(Hndl, out top);
+		if (cfg == 0)
+		{
+			cfg = ReadDeviceDataInt32(Hndl, (Int16)11, (UInt16)(top + 10), (UInt16)6, D);
+		}
+		if (cfg == 0)
+		{
+			barLength = D[0] / 1000.0;
+			remnant = D[1] / 1000.0;
+			partLength = D[2] / 1000.0;
+			cutoffWidth = D[3] / 1000.0;
+			numPart = D[4];
+			chgTime = D[5];
+		}
+		return cfg;
+    }
+
+    /// <summary>
+    /// 工具寿命カウンタデータ取得（カウンタ1個分17ワード）
+    /// </summary>
+    /// <param name="Hndl">接続機器のハンドル</param>
+    /// <param name="pathNo">系統番号（1～3)</param>
+    /// <param name="no">カウンタ番号（1～50)</param>
+    /// <param name="data">種別,裏,カウンタ状態,予告有無,使用中,FCO,工具番号,ID番号,プリセット,カウント,
+    /// プリセット時間,カウント時間,1サイクル時間,予告値,1サイクル数,グループ番号,工具情報</param>
+    public static short ReadTLCounterData(UInt16 Hndl, Int16 pathNo, UInt16 no, Int32[] data)
+    {
+		Int32 top;
+
+		short cfg = GetTLDataDevice(Hndl, out top);
+		if (cfg != 0)
+		{
+			return cfg;
+		}
+		return ReadDeviceDataInt32(Hndl, (Int16)11, (UInt16)(top + 500 + (pathNo - 1) * 2500 + (no - 1) * 50), (UInt16)17, data);
     }
 
     /// <summary>

@@ -22,6 +22,10 @@ namespace StarGate.DeviceModel
         private const int D_GEOM_DISP = 710;        // 3 bytes
         private const int D_TOOLPOST = 1000;        // one block of 4000 per tool post:
         private const int D_TOOLPOST_SIZE = 4000;   // +0 tools(15 L) +60 units(15 L) +120 mount(75 L) +420 unit data(300 L) +1620 geometry(225 D)
+        private const int D_TLC = 20000;            // long words: +0 counter on, +4 tool-life counter on, +8 exchange stop on/start/end hour,
+                                                    // +20 bar length, remnant, part length, cut-off width (0.001 mm), parts per bar, bar change time (0.01 s),
+                                                    // +44 number of tool-life counters of path 1..3
+        private const int D_TLC_COUNTER = 21000;    // tool-life counters: 5000 per path, 100 per counter (17 long words)
 
         private static ushort L(UInt16 Hndl)
         {
@@ -343,6 +347,58 @@ namespace StarGate.DeviceModel
             short ret = ReadD(Hndl, D_MACHINE_INFO, 2, 6, v, 0);
             generation = v[0]; version = v[1]; classNo = v[2]; serial = v[3]; bearing = v[4]; motor = v[5];
             return ret;
+        }
+
+        /// <summary>Production counter function: 1 on, 0 off.</summary>
+        public static short CheckCounterFunc(UInt16 Hndl, out Int16 on)
+        {
+            int[] v = new int[1];
+            short ret = ReadD(Hndl, D_TLC, 2, 1, v, 0);
+            on = (short)v[0];
+            return ret;
+        }
+
+        /// <summary>Tool-life counter function: 1 on, 0 off.</summary>
+        public static short CheckTLCounterFunc(UInt16 Hndl, out Int16 on)
+        {
+            int[] v = new int[1];
+            short ret = ReadD(Hndl, D_TLC + 4, 2, 1, v, 0);
+            on = (short)v[0];
+            return ret;
+        }
+
+        /// <summary>Number of tool-life counters in use on a path (1-3).</summary>
+        public static short ReadTLCounterNumber(UInt16 Hndl, Int16 pathNo, out UInt16 num)
+        {
+            int[] v = new int[1];
+            short ret = ReadD(Hndl, D_TLC + 44 + 4 * (pathNo - 1), 2, 1, v, 0);
+            num = (UInt16)v[0];
+            return ret;
+        }
+
+        /// <summary>Tool exchange stop (night stop): on/off and its start and end hour.</summary>
+        public static short ReadTLCounterStopTime(UInt16 Hndl, out Int16 on, out Int16 startHour, out Int16 endHour)
+        {
+            int[] v = new int[3];
+            short ret = ReadD(Hndl, D_TLC + 8, 2, 3, v, 0);
+            on = (short)v[0]; startHour = (short)v[1]; endHour = (short)v[2];
+            return ret;
+        }
+
+        /// <summary>Bar feed data: lengths in mm, parts per bar, bar change time in 0.01 s.</summary>
+        public static short ReadBarChgData(UInt16 Hndl, out double barLength, out double remnant, out double partLength, out double cutoffWidth, out int numPart, out int chgTime)
+        {
+            int[] v = new int[6];
+            short ret = ReadD(Hndl, D_TLC + 20, 2, 6, v, 0);
+            barLength = v[0] / 1000.0; remnant = v[1] / 1000.0; partLength = v[2] / 1000.0; cutoffWidth = v[3] / 1000.0;
+            numPart = v[4]; chgTime = v[5];
+            return ret;
+        }
+
+        /// <summary>The 17 values of tool-life counter no (1..50) of a path (1-3).</summary>
+        public static short ReadTLCounterData(UInt16 Hndl, Int16 pathNo, UInt16 no, int[] data)
+        {
+            return ReadD(Hndl, D_TLC_COUNTER + (pathNo - 1) * 5000 + (no - 1) * 100, 2, 17, data, 0);
         }
 
         /// <summary>Run status in CncDataReader's numbering: 0 cycle stop (hold), 1 automatic run, 3 not running.</summary>

@@ -119,6 +119,39 @@ namespace StarGate
             return IsFanuc(Hndl) ? FANUC.ReadOperatorMessage(Hndl, pathNo, ref num, opeNo, prefix, opeMsg)
                 : CncDataReader.ReadOperatorMessage(Hndl, pathNo, ref num, opeNo, prefix, opeMsg);
         }
+
+        // 工具寿命・材料交換: FANUC is the PMC D area from D20000, Mitsubishi the devices from [INFO2]'s fifth value of SGDB_M.txt
+        static public Int16 CheckCounterFunc(UInt16 Hndl, out Int16 on)
+        {
+            return IsFanuc(Hndl) ? FANUC.CheckCounterFunc(Hndl, out on) : CncDataReader.CheckCounterFunc(Hndl, out on);
+        }
+
+        static public Int16 CheckTLCounterFunc(UInt16 Hndl, out Int16 on)
+        {
+            return IsFanuc(Hndl) ? FANUC.CheckTLCounterFunc(Hndl, out on) : CncDataReader.CheckTLCounterFunc(Hndl, out on);
+        }
+
+        static public Int16 ReadTLCounterNumber(UInt16 Hndl, Int16 pathNo, out UInt16 num)
+        {
+            return IsFanuc(Hndl) ? FANUC.ReadTLCounterNumber(Hndl, pathNo, out num) : CncDataReader.ReadTLCounterNumber(Hndl, pathNo, out num);
+        }
+
+        static public Int16 ReadTLCounterData(UInt16 Hndl, Int16 pathNo, UInt16 no, Int32[] data)
+        {
+            return IsFanuc(Hndl) ? FANUC.ReadTLCounterData(Hndl, pathNo, no, data) : CncDataReader.ReadTLCounterData(Hndl, pathNo, no, data);
+        }
+
+        static public Int16 ReadTLCounterStopTime(UInt16 Hndl, out Int16 on, out Int16 startHour, out Int16 endHour)
+        {
+            return IsFanuc(Hndl) ? FANUC.ReadTLCounterStopTime(Hndl, out on, out startHour, out endHour)
+                : CncDataReader.ReadTLCounterStopTime(Hndl, out on, out startHour, out endHour);
+        }
+
+        static public Int16 ReadBarChgData(UInt16 Hndl, out Double barLength, out Double remnant, out Double partLength, out Double cutoffWidth, out Int32 numPart, out Int32 chgTime)
+        {
+            return IsFanuc(Hndl) ? FANUC.ReadBarChgData(Hndl, out barLength, out remnant, out partLength, out cutoffWidth, out numPart, out chgTime)
+                : CncDataReader.ReadBarChgData(Hndl, out barLength, out remnant, out partLength, out cutoffWidth, out numPart, out chgTime);
+        }
         #endregion
 
         #region FANUC

@@ -163,13 +163,14 @@ public unsafe struct IEZNcGeneric2
 {
     public int Session;
 
-    /// <summary>Axis data ("axis.AXIS.SECTION.SUB"); axis 0, section 2, sub 1 is the number of paths.</summary>
+    /// <summary>Axis data ("axis.AXIS.SECTION.SUB.PATH" of the current path, else "axis.AXIS.SECTION.SUB"); axis 0, section 2, sub 1 is the number of paths.</summary>
     public int ReadAxisData(int axis, int sec, int subSec, out string value)
     {
         value = null;
         var s = EZNc.S(Session);
         if (s == null) return EZNc.E_CONNECT;
-        value = s.M.Get("axis." + axis + "." + sec + "." + subSec, axis == 0 && sec == 2 && subSec == 1 ? s.M.PathCount.ToString() : "0");
+        string key = "axis." + axis + "." + sec + "." + subSec;
+        value = s.M.Get(key + "." + s.M.CurrentPath) ?? s.M.Get(key, axis == 0 && sec == 2 && subSec == 1 ? s.M.PathCount.ToString() : "0");
         return EZNc.S_OK;
     }
 }
