@@ -75,6 +75,7 @@ namespace CollectorService
     /// </summary>
     public class BarChgCalcData
     {
+        public short stscntr = 0;   // 生産カウンタ有効(1)
         public double barlength = 0;
         public double remnant = 0;
         public double partlength = 0;
@@ -535,6 +536,7 @@ namespace CollectorService
                     if (upInfo.total) add(Constants.ColTotal, md.total);
                     if (upInfo.tlcdata)
                     {
+                        add(Constants.ColStsCntr, barChgData.stscntr);
                         add(Constants.ColStsTlCntr, tlcSetData.ststlcntr);
                         add(Constants.ColStsTlcnstp, tlcSetData.ststlcnstp);
                         add(Constants.ColTlcnstpTmS, tlcSetData.tlcnstptms);
@@ -549,6 +551,54 @@ namespace CollectorService
                     cmd.Parameters.AddWithValue("id", id);
                     cmd.CommandText = sql = "update information set " + string.Join(", ", set) + " where _id=@id";
                     cmd.ExecuteNonQuery();
+                }
+                catch (Exception ex)
+                {
+                    DoLogNpgsqlException(MethodBase.GetCurrentMethod().Name, ex.Message, sql, conn.Database);
+                }
+            }
+        }
+
+        /// <summary>
+        /// infotlc_IDを読んだ工具寿命カウンタで入れ替える。1行は パス,種別,裏,カウンタ状態,予告有無,使用中,FCO,
+        /// 工具番号,ID番号,プリセット,カウント,プリセット時間,カウント時間,1サイクル時間,予告値,1サイクル数,グループ番号,工具情報
+        /// </summary>
+        private void UpdateInfotlcTbl(int id, List<int[]> rows)
+        {
+            string[] cols = { Constants.ColPathNo, Constants.ColType, Constants.ColBack, Constants.ColStsCntr, Constants.ColStsNotice,
+                              Constants.ColUseTool, Constants.ColFco, Constants.ColNo, Constants.ColIdNo, Constants.ColPreset,
+                              Constants.ColCount, Constants.ColPresetTime, Constants.ColCountTime, Constants.ColTimePCycle,
+                              Constants.ColNotice, Constants.ColNumPCycle, Constants.ColGroupNo, Constants.ColToolInf };
+            string sql = "";
+            using (NpgsqlConnection conn = new NpgsqlConnection(connStr + Constants.mondb_name))
+            {
+                try
+                {
+                    conn.Open();
+                    using (NpgsqlTransaction tran = conn.BeginTransaction())
+                    {
+                        using (NpgsqlCommand cmd = new NpgsqlCommand("delete from " + Constants.tlctbl_name + id, conn, tran))
+                        {
+                            sql = cmd.CommandText;
+                            cmd.ExecuteNonQuery();
+                        }
+                        foreach (int[] row in rows)
+                        {
+                            using (NpgsqlCommand cmd = new NpgsqlCommand("insert into " + Constants.tlctbl_name + id + " (" + string.Join(", ", cols) +
+                                   ") values (" + string.Join(", ", cols.Select(c => "@" + c.TrimStart('_'))) + ")", conn, tran))
+                            {
+                                sql = cmd.CommandText;
+                                for (int i = 0; i < cols.Length; i++)
+                                {
+                                    // smallint列はshortで渡す
+                                    bool isShort = i < 7;
+                                    cmd.Parameters.AddWithValue(cols[i].TrimStart('_'), isShort ? (object)(short)row[i] : row[i]);
+                                }
+                                cmd.ExecuteNonQuery();
+                            }
+                        }
+                        tran.Commit();
+                    }
                 }
                 catch (Exception ex)
                 {

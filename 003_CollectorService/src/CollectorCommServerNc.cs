@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using StarGate;
 
 namespace CollectorService
@@ -193,22 +194,79 @@ namespace CollectorService
             return num;
         }
 
-        // 工具寿命カウンタ設定
+        // 工具寿命カウンタ設定: カウンタ有効と工具交換停止(夜間停止)の有無・開始時・終了時
         private bool GetTlcSettingData(int index, ushort hndl, TlcSettingData tlcSetData)
         {
+            short ret, on, stop, start, end;
+            if ((ret = SG.CheckTLCounterFunc(hndl, out on)) != 0) { AlarmManagement(index, ret, "CheckTLCounterFunc"); return false; }
+            if ((ret = SG.ReadTLCounterStopTime(hndl, out stop, out start, out end)) != 0) { AlarmManagement(index, ret, "ReadTLCounterStopTime"); return false; }
+            tlcSetData.ststlcntr = on;
+            tlcSetData.ststlcnstp = stop;
+            tlcSetData.tlcnstptms = start;
+            tlcSetData.tlcnstptme = end;
             return true;
         }
 
-        // 材料交換計算データ
+        // 材料交換計算データ: 生産カウンタ有効と材料長・残材長・製品長・突切り幅・1本の製品数・交換時間(0.01秒)
         private bool GetBarChgCalcData(int index, ushort hndl, BarChgCalcData barChgData)
         {
+            short ret, on;
+            int numPart, chgTime;
+            if ((ret = SG.CheckCounterFunc(hndl, out on)) != 0) { AlarmManagement(index, ret, "CheckCounterFunc"); return false; }
+            if ((ret = SG.ReadBarChgData(hndl, out barChgData.barlength, out barChgData.remnant, out barChgData.partlength,
+                                         out barChgData.cutoffwidth, out numPart, out chgTime)) != 0)
+            {
+                AlarmManagement(index, ret, "ReadBarChgData");
+                return false;
+            }
+            barChgData.stscntr = on;
+            barChgData.numpart = numPart;
+            barChgData.barchgtime = TimeSpan.FromMilliseconds(chgTime * 10.0);
             return true;
         }
 
-        // 工具寿命カウンタ情報をinfotlcへ
+        // 機械の工具寿命種別をinfotlcの種別に: 番号=0、FTLife=2、それ以外(工具1,2,4,5)=1
+        internal static short ToInfotlcType(int tlifeType)
+        {
+            if (tlifeType == Constants.TLifeTypeNum) return Constants.InfotlcTypeNum;
+            if (tlifeType == Constants.TLifeTypeFTLife) return Constants.InfotlcTypeFTLife;
+            return Constants.InfotlcTypeTool;
+        }
+
+        // 工具寿命カウンタ情報をinfotlcへ: パス毎に使用カウンタ数だけ読み、全部読めたら表を入れ替える。
+        // 読み取り中(FE_BUSY)はbusyTLDataで次回に回す
         private bool SetToolLifeCounterInfoToDB(int index, short pathNum, out bool busyTLData)
         {
+            short ret;
             busyTLData = false;
+            List<int[]> rows = new List<int[]>();
+            for (short path = 1; path <= Math.Min((int)pathNum, 3); path++)
+            {
+                ushort num;
+                if ((ret = SG.ReadTLCounterNumber(handleList[index], path, out num)) != 0)
+                {
+                    AlarmManagement(index, ret, "ReadTLCounterNumber");
+                    return false;
+                }
+                for (ushort no = 1; no <= num; no++)
+                {
+                    int[] data = new int[17];
+                    ret = SG.ReadTLCounterData(handleList[index], path, no, data);
+                    if (ret == Constants.FE_BUSY)
+                    {
+                        busyTLData = true;
+                        return false;
+                    }
+                    if (ret != 0)
+                    {
+                        AlarmManagement(index, ret, "ReadTLCounterData");
+                        return false;
+                    }
+                    data[0] = ToInfotlcType(data[0]);
+                    rows.Add(new[] { (int)path }.Concat(data).ToArray());
+                }
+            }
+            UpdateInfotlcTbl(idList[index], rows);
             return true;
         }
     }

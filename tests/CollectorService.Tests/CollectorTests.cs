@@ -44,7 +44,13 @@ public class CollectorTests
     {
         Environment.SetEnvironmentVariable("CNC_STATE_DIR", Path.Combine(Path.GetTempPath(), "collector-tests-" + Guid.NewGuid().ToString("N")));
         Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
-        string dir = Machine(Run, "maker=FANUC", "series=30", "paths=1", "main.1=O0100", "aut=1", "run=3", "param.6711=5");
+        string dir = Machine(Run, "maker=FANUC", "series=30", "paths=1", "main.1=O0100", "aut=1", "run=3", "param.6711=5",
+                             // counters on, exchange stop 22-6 h, bar 1000/100/40/5 mm, change 120 s; path 1: one counter,
+                             // tool 12 back, by count, notice on, preset 100, count 80, notice 10, 1 per cycle, registered
+                             "pmc.9.20000=1", "pmc.9.20004=1", "pmc.9.20008=1", "pmc.9.20012=22", "pmc.9.20016=6", "pmc.9.20020=1000000",
+                             "pmc.9.20024=100000", "pmc.9.20028=40000", "pmc.9.20032=5000", "pmc.9.20040=12000", "pmc.9.20044=1",
+                             "pmc.9.21004=1", "pmc.9.21008=1", "pmc.9.21012=1", "pmc.9.21016=1", "pmc.9.21024=12", "pmc.9.21032=100",
+                             "pmc.9.21036=80", "pmc.9.21052=10", "pmc.9.21056=1", "pmc.9.21064=1");
         File.WriteAllLines(Path.Combine(dir, "CNC_MEM", "USER", "PATH1", "O0100"), new[] { "O0100(SHAFT)", "M30" });
         Scalar("msetting", "insert into common (_sno) values (1) on conflict do nothing");
         if (Convert.ToInt32(Scalar("postgres", "select count(*) from pg_database where datname='mrecord'")) > 0)
@@ -75,12 +81,18 @@ public class CollectorTests
             Assert.Equal(1L, Scalar("mrecord", "select count(*) from chgtmrecord_9101"));   // unchanged passes write no history
             Assert.NotNull(Scalar("mstatus", "select _time from collectorstatus"));
 
+            // tool-life data: the counter in infotlc_<id>, the counter settings and bar data in information
+            Assert.Equal("0,1,1,1,12,100,80,10,1", Scalar("mstatus", "select concat_ws(',', _type, _back, _pathno, _stscntr, _no, _preset, _count, _notice, _toolinf) from infotlc_9101"));
+            Assert.Equal("1,1,1,22,6,1000,100,40,5,00:02:00", Scalar("mstatus", "select concat_ws(',', _stscntr, _ststlcntr, _ststlcnstp, _tlcnstptms, _tlcnstptme, _barlength, _remnant, _partlength, _cutoffwidth, _barchgtime) from information where _id=9101"));
+
             // an alarm: mstatus.alarm and almrecord, tied to the status record of the change
-            File.AppendAllLines(Path.Combine(dir, "machine.txt"), new[] { "alarm.1.1=401|SV|SERVO ALARM||", "param.6711=6" });
+            File.AppendAllLines(Path.Combine(dir, "machine.txt"), new[] { "alarm.1.1=401|SV|SERVO ALARM||", "param.6711=6", "pmc.9.21036=92" });
             Wait(() => Convert.ToInt32(Scalar("mstatus", "select _status from information where _id=9101")) == 10);
             Assert.Equal("SERVO ALARM", Scalar("mstatus", "select _almp1msg1 from alarm where _id=9101"));
             Assert.Equal(401, Scalar("mrecord", "select a._almno from almrecord_9101 a join stsrecord_9101 s on s._chgtmsno=a._chgtmsno where s._status=10"));
             Assert.Equal(6, Scalar("mrecord", "select _count from cntrecord_9101 order by _chgtmsno desc limit 1"));
+            // a new part count reads the tool counters again: 8 left reaches the notice value 10 the web shows
+            Assert.Equal(true, Scalar("mstatus", "select _preset - _count <= _notice from infotlc_9101 where _no=12"));
 
             // a machine that does not answer: no connection, queued for reconnect, then given up
             Assert.Equal(-1, Convert.ToInt32(Scalar("mstatus", "select _status from information where _id=9102")));
@@ -119,6 +131,16 @@ public class CollectorTests
     public void MachineStatusFromAlarmRunAndMessage(bool alarm, short run, bool message, short status)
     {
         Assert.Equal(status, CollectorCommServer.ToMachineStatus(alarm, run, message));
+    }
+
+    [Theory]
+    [InlineData(0, 0)]      // tool number counters: the web's "tool" rows
+    [InlineData(1, 1)]      // tool management types 1, 2, 4, 5: the web's "group" rows
+    [InlineData(4, 1)]
+    [InlineData(3, 2)]      // FTLife
+    public void InfotlcTypeFromToolLifeType(int tlifeType, short type)
+    {
+        Assert.Equal(type, CollectorCommServer.ToInfotlcType(tlifeType));
     }
 
     [Fact]
