@@ -291,6 +291,7 @@ namespace PelveRia
                     {
                         tmp.Add("%");
                         prgData.Add(tmp);
+                        tmp = new List<string>();
                     }
                 }
                 else if (first == true)

@@ -197,6 +197,19 @@ namespace PelveRia.Tests
         }
 
         [Fact]
+        public void DownloadFileOfProgramsEachClosedByPercent()
+        {
+            ushort id = m.Id();
+            string file = Path.Combine(m.Work, "TWO.M");
+            File.WriteAllLines(file, new[] { "%", "O1234", "G0X1", "M30", "%", "%", "O1235", "G0X2", "M30", "%" });
+            Assert.Equal(0, c.CncDownloadPrg(id, 9002, 1, file, false));
+            string dir = Path.Combine(m.State, "127.0.0.1_" + Machines.P18, "CNC_MEM/USER/PATH1");
+            Assert.Contains("G0X1", File.ReadAllText(Path.Combine(dir, "O1234")));
+            Assert.Contains("G0X2", File.ReadAllText(Path.Combine(dir, "O1235")));
+            c.FreeCommId(id);
+        }
+
+        [Fact]
         public void PDPackage()
         {
             ushort id = m.Id();
