@@ -1,5 +1,5 @@
 // The report jobs (conditions page, machining record of one machine, of a group and per program,
-// processing, status record and its day view, alarms, CSV download) through the site as a browser
+// processing and status record (one machine or all), the day view, alarms, CSV download) through the site as a browser
 // reaches them: PageCondition/Update stores the conditions, the report controller reads them with
 // [PageCondition] and asks its service. Against db/schema.sql and db/sample.sql (its fixed report day
 // 2024-06-03) loaded into databases of their own (ncmreport_*); then the rules under the reports.
@@ -179,6 +179,32 @@ public class ReportTests : IClassFixture<ReportSite>
         Assert.Contains("06/04/2024(Tue)|" + Label(0) + "|24:00:00|100|", rows);
         // All machines at once is not a day view: back to its conditions.
         Assert.Equal("/PageCondition", Report("NCStatusRecordDayView", -1, Day, Day16, 24).RequestMessage.RequestUri.AbsolutePath);
+    }
+
+    /// <summary>A page of all machines or a group split at each machine's heading: name, then its table's cells.</summary>
+    private static Dictionary<string, string> PerMachine(HttpResponseMessage r) =>
+        Regex.Split(Cells(r), @"\|(?=(?:SR-30i|SR-18i|M-700)\|)").Skip(1).ToDictionary(p => p.Substring(0, p.IndexOf('|')));
+
+    [Fact]
+    public void ProcessingOfAllMachinesOrAGroupShowsEachMachineAsItsOwnPageDoes()
+    {
+        // 全機 on the processing conditions goes on to the page of all machines.
+        var m = PerMachine(Report("NCProcessing", -1, Day, Day16, 4));
+        Assert.Equal(new[] { "SR-30i", "SR-18i", "M-700" }, m.Keys);
+        Assert.Contains("|06/03/2024(Mon) 08:00|06/03/2024(Mon) 12:00|O1000(SHAFT-A)|16|115|5|3:00:00|75|0:01:30.0|16|115|5|3:00:00|75|", m["SR-30i"]);
+        Assert.Contains("|06/03/2024(Mon) 12:00|06/03/2024(Mon) 16:00|O1000(SHAFT-A)|10|60|0|2:00:00|50|0:02:00.0|20|175|5|5:00:00|62.5", m["SR-30i"]);
+        Assert.Equal(new[] { "SR-30i", "SR-18i" }, PerMachine(Report("PluralNCProcessing", -1, Day, Day16, 4, group1: "Line A")).Keys);
+        Assert.Equal("/NCProcessing", Report("PluralNCProcessing", 1, Day, Day16, 4).RequestMessage.RequestUri.AbsolutePath);
+    }
+
+    [Fact]
+    public void StatusRecordOfAGroupShowsEachMachineAsItsOwnPageDoes()
+    {
+        var m = PerMachine(Report("NCStatusRecord", -1, Day, Day16, 4, group1: "Line A"));
+        Assert.Equal(new[] { "SR-30i", "SR-18i" }, m.Keys);
+        Assert.Contains("|20|" + Label(20) + "|6:00:00|75|0|" + Label(0) + "|1:00:00|12.5|10|" + Label(10) + "|1:00:00|12.5|", m["SR-30i"]);
+        Assert.Contains("|0|" + Label(0) + "|4:00:00|50|20|" + Label(20) + "|4:00:00|50|", m["SR-18i"]);
+        Assert.Equal("/NCStatusRecord", Report("PluralNCStatusRecord", 2, Day, Day16, 4).RequestMessage.RequestUri.AbsolutePath);
     }
 
     [Fact]
