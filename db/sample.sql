@@ -82,55 +82,51 @@ BEGIN
     EXECUTE format('create table if not exists setrecord_%s (_chgtmsno integer not null primary key, _preset integer, _prgname1 text not null default '''', _prgname2 text not null default '''', _prgname3 text not null default '''', _comment1 text not null default '''', _comment2 text not null default '''', _comment3 text not null default '''')', m);
     EXECUTE format('create table if not exists almrecord_%s (_sno serial not null primary key, _chgtmsno integer not null, _pathno smallint not null, _almno integer not null, _almprefix text not null default '''', _almmsg text not null default '''')', m);
     EXECUTE format('TRUNCATE chgtmrecord_%1$s, stsrecord_%1$s, cntrecord_%1$s, setrecord_%1$s, almrecord_%1$s RESTART IDENTITY', m);
-    EXECUTE format('INSERT INTO chgtmrecord_%s (_sno, _time) SELECT g, date_trunc(''hour'', now()) - interval ''72 hours'' + (g - 1) * interval ''3 hours'' FROM generate_series(1, 24) g', m);
-    EXECUTE format('INSERT INTO stsrecord_%s (_chgtmsno, _status, _runningtime) SELECT g, (ARRAY[20, 0, 20, 11, 20, 10])[1 + g %% 6], (g * interval ''2 hours'') FROM generate_series(1, 24) g', m);
-    EXECUTE format('INSERT INTO setrecord_%s (_chgtmsno, _preset, _prgname1, _comment1) VALUES (1, 1500, ''O0%s00'', ''SAMPLE'')', m, m);
-    EXECUTE format('INSERT INTO chgtmrecord_%s (_sno, _time) SELECT 100 + g, current_date + time ''08:00'' + g * interval ''30 minutes'' FROM generate_series(0, 47) g WHERE current_date + time ''08:00'' + g * interval ''30 minutes'' < now()', m);
-    EXECUTE format('INSERT INTO cntrecord_%s (_chgtmsno, _count, _cycletime, _preset, _runningtime) SELECT _sno, (_sno - 100) * 20, interval ''90 s'', 1500, (_sno - 100) * interval ''30 minutes'' FROM chgtmrecord_%s WHERE _sno > 100', m, m);
-    PERFORM setval(format('chgtmrecord_%s__sno_seq', m), 200);
+    -- change numbers rise with time over both series
+    EXECUTE format('INSERT INTO chgtmrecord_%s (_sno, _time) SELECT 1000 + row_number() OVER (ORDER BY t), t FROM (SELECT date_trunc(''hour'', now()) - interval ''72 hours'' + (g - 1) * interval ''3 hours'' t FROM generate_series(1, 24) g UNION SELECT current_date + time ''08:00'' + g * interval ''30 minutes'' FROM generate_series(0, 47) g WHERE current_date + time ''08:00'' + g * interval ''30 minutes'' < now()) u', m);
+    EXECUTE format('INSERT INTO stsrecord_%s (_chgtmsno, _status, _runningtime) SELECT c._sno, (ARRAY[20, 0, 20, 11, 20, 10])[1 + g %% 6], (g * interval ''2 hours'') FROM generate_series(1, 24) g JOIN chgtmrecord_%s c ON c._time = date_trunc(''hour'', now()) - interval ''72 hours'' + (g - 1) * interval ''3 hours''', m, m);
+    EXECUTE format('INSERT INTO setrecord_%s (_chgtmsno, _preset, _prgname1, _comment1) VALUES (1001, 1500, ''O0%s00'', ''SAMPLE'')', m, m);
+    EXECUTE format('INSERT INTO cntrecord_%s (_chgtmsno, _count, _cycletime, _preset, _runningtime) SELECT c._sno, g * 20, interval ''90 s'', 1500, g * interval ''30 minutes'' FROM generate_series(0, 47) g JOIN chgtmrecord_%s c ON c._time = current_date + time ''08:00'' + g * interval ''30 minutes''', m, m);
+    PERFORM setval(format('chgtmrecord_%s__sno_seq', m), 1200);
   END LOOP;
-  INSERT INTO almrecord_2 (_chgtmsno, _pathno, _almno, _almprefix, _almmsg) VALUES (23, 1, 1001, 'EX', 'SPINDLE OVERLOAD');
+  INSERT INTO almrecord_2 (_chgtmsno, _pathno, _almno, _almprefix, _almmsg) SELECT _sno, 1, 1001, 'EX', 'SPINDLE OVERLOAD' FROM chgtmrecord_2 WHERE _time = date_trunc('hour', now()) - interval '6 hours';
 END $$;
 
 -- ---------------------------------------------------------------------------------------------
 -- 005 NCMonitorMVC reports (machining record, processing, status record, alarms, CSV): one fixed
--- past day, Monday 2024-06-03, for machines 1 and 2 (change numbers from 900000, clear of the
--- collector's own), a production entry with defects and a holiday on the day after.
+-- past day, Monday 2024-06-03, for machines 1 and 2 (change numbers from 500, below the recent
+-- history's, so that the newest change is the newest row), a production entry with defects and a
+-- holiday on the day after.
 -- Machine 1 from 08:00 to 16:00: O1000 runs 08:00-11:00 (40 parts an hour, cycle 80/90/130 s),
 -- alarms and stops 11:00-13:00 (EX1001 10 min twice, EX2042 40 min once, stopped 60 min),
 -- O2000 runs 13:00-16:00 (30 parts an hour, cycle 120 s): 6 of 8 hours machining.
 -- Machine 2: O2100 runs 08:00-12:00, 100 parts, cycle 144 s.
 \connect mrecord
-DELETE FROM chgtmrecord_1 WHERE _sno > 900000; DELETE FROM stsrecord_1 WHERE _chgtmsno > 900000;
-DELETE FROM cntrecord_1 WHERE _chgtmsno > 900000; DELETE FROM setrecord_1 WHERE _chgtmsno > 900000;
-DELETE FROM almrecord_1 WHERE _chgtmsno > 900000;
-DELETE FROM chgtmrecord_2 WHERE _sno > 900000; DELETE FROM stsrecord_2 WHERE _chgtmsno > 900000;
-DELETE FROM cntrecord_2 WHERE _chgtmsno > 900000; DELETE FROM setrecord_2 WHERE _chgtmsno > 900000;
-INSERT INTO chgtmrecord_1 (_sno, _time) VALUES (900000, '2024-06-03 07:30'), (900001, '2024-06-03 08:00'),
-    (900002, '2024-06-03 09:00'), (900003, '2024-06-03 10:00'), (900004, '2024-06-03 11:00'),
-    (900005, '2024-06-03 11:10'), (900006, '2024-06-03 11:30'), (900007, '2024-06-03 12:10'),
-    (900008, '2024-06-03 12:40'), (900009, '2024-06-03 12:50'), (900010, '2024-06-03 13:00'),
-    (900011, '2024-06-03 14:00'), (900012, '2024-06-03 15:00'), (900013, '2024-06-03 16:00');
-INSERT INTO stsrecord_1 (_chgtmsno, _status, _ctrlmode, _runningtime) VALUES (900000, 0, 0, '0'),
-    (900001, 20, 1, '0'), (900004, 10, 0, '3 h'), (900005, 0, 0, '3 h'), (900006, 10, 0, '3 h'),
-    (900007, 0, 0, '3 h'), (900008, 10, 0, '3 h'), (900009, 0, 0, '3 h'), (900010, 20, 1, '3 h'),
-    (900013, 0, 0, '6 h');
-INSERT INTO setrecord_1 (_chgtmsno, _preset, _prgname1, _comment1) VALUES (900000, 100, 'O1000', 'SHAFT-A'),
-    (900010, 60, 'O2000', 'SHAFT-B');
+INSERT INTO chgtmrecord_1 (_sno, _time) VALUES (500, '2024-06-03 07:30'), (501, '2024-06-03 08:00'),
+    (502, '2024-06-03 09:00'), (503, '2024-06-03 10:00'), (504, '2024-06-03 11:00'),
+    (505, '2024-06-03 11:10'), (506, '2024-06-03 11:30'), (507, '2024-06-03 12:10'),
+    (508, '2024-06-03 12:40'), (509, '2024-06-03 12:50'), (510, '2024-06-03 13:00'),
+    (511, '2024-06-03 14:00'), (512, '2024-06-03 15:00'), (513, '2024-06-03 16:00');
+INSERT INTO stsrecord_1 (_chgtmsno, _status, _ctrlmode, _runningtime) VALUES (500, 0, 0, '0'),
+    (501, 20, 1, '0'), (504, 10, 0, '3 h'), (505, 0, 0, '3 h'), (506, 10, 0, '3 h'),
+    (507, 0, 0, '3 h'), (508, 10, 0, '3 h'), (509, 0, 0, '3 h'), (510, 20, 1, '3 h'),
+    (513, 0, 0, '6 h');
+INSERT INTO setrecord_1 (_chgtmsno, _preset, _prgname1, _comment1) VALUES (500, 100, 'O1000', 'SHAFT-A'),
+    (510, 60, 'O2000', 'SHAFT-B');
 INSERT INTO cntrecord_1 (_chgtmsno, _count, _cycletime, _preset, _runningtime) VALUES
-    (900001, 0, '0', 100, '0'), (900002, 40, '80 s', 100, '1 h'), (900003, 80, '90 s', 100, '2 h'),
-    (900004, 120, '130 s', 100, '3 h'), (900011, 150, '120 s', 60, '4 h'), (900012, 180, '120 s', 60, '5 h'),
-    (900013, 210, '120 s', 60, '6 h');
+    (501, 0, '0', 100, '0'), (502, 40, '80 s', 100, '1 h'), (503, 80, '90 s', 100, '2 h'),
+    (504, 120, '130 s', 100, '3 h'), (511, 150, '120 s', 60, '4 h'), (512, 180, '120 s', 60, '5 h'),
+    (513, 210, '120 s', 60, '6 h');
 INSERT INTO almrecord_1 (_chgtmsno, _pathno, _almno, _almprefix, _almmsg) VALUES
-    (900004, 1, 1001, 'EX', 'SPINDLE OVERLOAD'), (900006, 1, 2042, 'EX', 'COOLANT LEVEL LOW'),
-    (900008, 1, 1001, 'EX', 'SPINDLE OVERLOAD');
-INSERT INTO chgtmrecord_2 (_sno, _time) VALUES (900000, '2024-06-03 07:30'), (900001, '2024-06-03 08:00'),
-    (900002, '2024-06-03 12:00');
-INSERT INTO stsrecord_2 (_chgtmsno, _status, _ctrlmode, _runningtime) VALUES (900000, 0, 0, '0'),
-    (900001, 20, 1, '0'), (900002, 0, 0, '4 h');
-INSERT INTO setrecord_2 (_chgtmsno, _preset, _prgname1, _comment1) VALUES (900000, 100, 'O2100', 'FLANGE-A');
+    (504, 1, 1001, 'EX', 'SPINDLE OVERLOAD'), (506, 1, 2042, 'EX', 'COOLANT LEVEL LOW'),
+    (508, 1, 1001, 'EX', 'SPINDLE OVERLOAD');
+INSERT INTO chgtmrecord_2 (_sno, _time) VALUES (500, '2024-06-03 07:30'), (501, '2024-06-03 08:00'),
+    (502, '2024-06-03 12:00');
+INSERT INTO stsrecord_2 (_chgtmsno, _status, _ctrlmode, _runningtime) VALUES (500, 0, 0, '0'),
+    (501, 20, 1, '0'), (502, 0, 0, '4 h');
+INSERT INTO setrecord_2 (_chgtmsno, _preset, _prgname1, _comment1) VALUES (500, 100, 'O2100', 'FLANGE-A');
 INSERT INTO cntrecord_2 (_chgtmsno, _count, _cycletime, _preset, _runningtime) VALUES
-    (900001, 0, '0', 100, '0'), (900002, 100, '144 s', 100, '4 h');
+    (501, 0, '0', 100, '0'), (502, 100, '144 s', 100, '4 h');
 \connect muserinput
 DELETE FROM production WHERE _time = '2024-06-03 10:30';
 INSERT INTO production (_id, _time, _defective_count, _production_count) VALUES (1, '2024-06-03 10:30', 5, 0);
