@@ -78,6 +78,8 @@ namespace CollectorService
                         cmd.ExecuteNonQuery();
                         cmd.CommandText = SqlCmdMakeOperatorTable();
                         cmd.ExecuteNonQuery();
+                        cmd.CommandText = SqlCmdMakeCollectorStatusTable();
+                        cmd.ExecuteNonQuery();
 
                         // idList, groupList, group2List and machineList are read in step by the
                         // same index, so all of them must be at least as long as idList.

@@ -224,6 +224,16 @@ namespace CollectorService
             return sb.Append(")").ToString();
         }
 
+        // collectorstatus, and power (read by the web app's status list; no code here fills it)
+        private string SqlCmdMakeCollectorStatusTable()
+        {
+            return "create table if not exists " + Constants.cltrsts_name + " (_time timestamp with time zone not null primary key);" +
+                " create table if not exists power (_id integer primary key, _stseco smallint not null default -1, _seteco smallint not null default -1," +
+                " _ecomode smallint not null default 0, _pwrcycle integer not null default 0, _pwrcyclemtr integer not null default 0," +
+                " _pwrcycleprp integer not null default 0, _pwrinteg integer not null default 0, _pwrmtr integer not null default 0," +
+                " _pwrsp integer not null default 0, _pwrsv integer not null default 0, _pwrprp integer not null default 0)";
+        }
+
         private string SqlCmdInitInformationTable(int sno, int id, string group, string group2, string name)
         {
             return "insert into information (_sno, _id, _group, _group2, _name) values (" + sno + ", " + id + ", " +
@@ -633,12 +643,7 @@ namespace CollectorService
                 {
                     conn.Open();
                     cmd.Connection = conn;
-                    // power (read by the web app's status list) goes with mstatus when it is remade; no code here fills it
-                    cmd.CommandText = sql = "create table if not exists " + Constants.cltrsts_name + " (_time timestamp with time zone not null primary key);" +
-                        " create table if not exists power (_id integer primary key, _stseco smallint not null default -1, _seteco smallint not null default -1," +
-                        " _ecomode smallint not null default 0, _pwrcycle integer not null default 0, _pwrcyclemtr integer not null default 0," +
-                        " _pwrcycleprp integer not null default 0, _pwrinteg integer not null default 0, _pwrmtr integer not null default 0," +
-                        " _pwrsp integer not null default 0, _pwrsv integer not null default 0, _pwrprp integer not null default 0)";
+                    cmd.CommandText = sql = SqlCmdMakeCollectorStatusTable();
                     cmd.ExecuteNonQuery();
                     cmd.CommandText = sql = "delete from " + Constants.cltrsts_name + "; insert into " + Constants.cltrsts_name + " (_time) values (@t)";
                     cmd.Parameters.AddWithValue("t", DateTime.Now);

@@ -68,6 +68,7 @@ public class CollectorTests
         try
         {
             Assert.True(server.ServiceStart());
+            Assert.Equal(2L, Scalar("mstatus", "select count(*) from pg_tables where tablename in ('power', 'collectorstatus')"));   // the web's status list reads them
             Assert.Equal(0, api.Set(new ParamData { _interval = 300, _retrySpan = 1, _retryNum = 1 }));
             Assert.Equal(0, api.MonitoringStart());
             Assert.Equal(CollectorService.Constants.moniStsRun, api.GetMonitoringStatus());

@@ -90,14 +90,23 @@ public class NotifyTests
     [Fact]
     public void AlarmMailGoesToTheMachinesAddresses()
     {
-        Environment.SetEnvironmentVariable("CNC_STATE_DIR", Path.Combine(Path.GetTempPath(), "collector-notify-" + Guid.NewGuid().ToString("N")));
+        // sample machine 1 with its history as db/sample.sql writes it, beside the other two simulated machines
+        string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../.."));
+        var psql = Process.Start(new ProcessStartInfo("psql", "-q -h 127.0.0.1 -U postgres -v ON_ERROR_STOP=1 -f \"" + Path.Combine(root, "db", "sample.sql") + "\"")
+        { UseShellExecute = false, RedirectStandardError = true });
+        string err = psql.StandardError.ReadToEnd();
+        psql.WaitForExit();
+        Assert.True(psql.ExitCode == 0, err);
+        string state = Path.Combine(Path.GetTempPath(), "collector-notify-" + Guid.NewGuid().ToString("N")), machines0 = Path.Combine(root, "stubs", "Cnc", "machines");
+        Environment.SetEnvironmentVariable("CNC_STATE_DIR", state);
         Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
-        string dir = Path.Combine(Environment.GetEnvironmentVariable("CNC_STATE_DIR"), "127.0.0.1_9201");
-        Directory.CreateDirectory(Path.Combine(dir, "CNC_MEM", "USER", "PATH1"));
+        foreach (string f in Directory.GetFiles(machines0, "*", SearchOption.AllDirectories))
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(state + f.Substring(machines0.Length)));
+            File.Copy(f, state + f.Substring(machines0.Length));
+        }
+        string dir = Path.Combine(state, "127.0.0.1_8193");
         File.WriteAllLines(Path.Combine(dir, "machine.txt"), new[] { "maker=FANUC", "series=30", "paths=1", "main.1=O0100", "aut=1", "run=3" });
-        Sql("msetting", "insert into common (_sno) values (1) on conflict do nothing");
-        Sql("msetting", "insert into registermcn (_sno, _id, _group, _group2, _name, _ipaddress, _portno, _ncmaker, _ncmodel) values " +
-                        "(9201, 9201, 'TN', 'G2', 'watched', '127.0.0.1', 9201, 'FANUC', '30i') on conflict do nothing");
         var server = new CollectorCommServer();
         ICollector api = server;
         NotifySettings settings = null;
@@ -118,20 +127,20 @@ public class NotifyTests
                 Assert.Equal(0, api.Set(new ParamData { _interval = 300 }));
                 List<NotifyMachineData> machines;
                 api.GetNotifyMachineList(out machines);
-                machines.Find(m => m.id == 9201).addressto = "machine@example.com";
+                machines.Find(m => m.id == 1).addressto = "machine@example.com";
                 Assert.Equal(0, api.SetNotifyMachineList(machines));
                 List<NotifyGroupData> groups;
                 api.GetNotifyGroupList(out groups);
-                groups.Find(g => g.name == "TN" && g.name2 == "G2").addressto = "group@example.com";
+                groups.Find(g => g.name == "Line A" && g.name2 == "Lathe").addressto = "group@example.com";
                 Assert.Equal(0, api.SetNotifyGroupList(groups));
                 Assert.Equal(1, api.NotifyRunning());
 
                 Assert.Equal(0, api.MonitoringStart());
                 // the notifier has seen the machine running (status 20 clears isNotify)
                 api.GetNotifyMachineList(out machines);
-                Wait(() => !machines.Find(m => m.id == 9201).isNotify);
+                Wait(() => !machines.Find(m => m.id == 1).isNotify);
                 File.AppendAllLines(Path.Combine(dir, "machine.txt"), new[] { "alarm.1.1=1001|EX|DOOR OPEN||" });
-                Wait(() => Convert.ToInt32(Sql("mstatus", "select _status from information where _id=9201")) == 10);
+                Wait(() => Convert.ToInt32(Sql("mstatus", "select _status from information where _id=1")) == 10);
                 Thread.Sleep(1500);
                 Assert.DoesNotContain("DOOR OPEN", smtp.Output);
                 settings.mailSendStart = settings.mailSendEnd;              // the window opens: the pending alarm goes out
@@ -143,7 +152,7 @@ public class NotifyTests
                 settings.disConTm = 0;
                 Assert.Equal(0, api.SetNotifySettings(settings));
                 File.WriteAllLines(Path.Combine(dir, "machine.txt"), new[] { "maker=FANUC", "series=30", "paths=1", "main.1=O0100", "aut=1", "run=3" });
-                Wait(() => !machines.Find(m => m.id == 9201).isNotify);
+                Wait(() => !machines.Find(m => m.id == 1).isNotify);
                 Directory.Move(dir, dir + ".off");
                 Wait(() => smtp.Output.Contains(CollectorService.Properties.Resources.IDS_MAIL_DISCONHEAD));
             }
@@ -156,7 +165,6 @@ public class NotifyTests
                 }
                 server.ServiceStop();
                 api.Set(new ParamData { _interval = interval });
-                Sql("msetting", "delete from registermcn where _id = 9201");
             }
         }
     }
