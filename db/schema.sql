@@ -30,6 +30,17 @@ CREATE TABLE IF NOT EXISTS common (
 );
 INSERT INTO common (_sno) VALUES (1) ON CONFLICT (_sno) DO NOTHING;
 
+-- CSV sources of the machines registered with _ncmaker 'CSV': 003 CollectorCommServerCsv (names in
+-- 002 Constants.cs). _readtype 1 reads the newest file in _fldrpath, any other value the file _filepath.
+CREATE TABLE IF NOT EXISTS csv (
+    _csvid integer PRIMARY KEY,
+    _enable boolean NOT NULL DEFAULT true,
+    _deffile text NOT NULL DEFAULT '',
+    _readtype smallint NOT NULL DEFAULT 0,
+    _fldrpath text NOT NULL DEFAULT '',
+    _filepath text NOT NULL DEFAULT ''
+);
+
 -- ---------------------------------------------------------------------------------------------
 -- 005 NCMonitorMVC: tables its pages read that no part's code creates (columns from the entity
 -- classes in 005_NCMonitorMVC/src/Models; DateTimeOffset = timestamptz, TimeSpan = interval).

@@ -336,6 +336,13 @@ namespace CollectorService
                     threadList.Add(t);
                     t.Start(slice);
                 }
+                if (ncmakerList.Contains(Constants.CSV))
+                {
+                    Thread c = new Thread(CsvMonitoringLoop);
+                    c.IsBackground = true;
+                    threadList.Add(c);
+                    c.Start();
+                }
                 Thread r = new Thread(ReconnectLoop);
                 r.IsBackground = true;
                 threadList.Add(r);
