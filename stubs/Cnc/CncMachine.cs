@@ -35,7 +35,9 @@ namespace CncStandIn
         {
             var d = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
             if (File.Exists(StateFile))
-                foreach (string line in File.ReadAllLines(StateFile))
+                // shared for writing, so that a tester (or a test in this process) can edit the file meanwhile
+                using (var r = new StreamReader(new FileStream(StateFile, FileMode.Open, FileAccess.Read, FileShare.ReadWrite | FileShare.Delete)))
+                for (string line; (line = r.ReadLine()) != null; )
                 {
                     int i = line.IndexOf('=');
                     if (i > 0 && !line.StartsWith("#")) d[line.Substring(0, i).Trim()] = line.Substring(i + 1).Trim();
