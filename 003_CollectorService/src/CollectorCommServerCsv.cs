@@ -53,7 +53,8 @@ namespace CollectorService
         private List<string[]> ReadCsvSetting()
         {
             List<string[]> list = new List<string[]>();
-            string sql = "select _deffile, _readtype, _fldrpath, _filepath from " + Constants.csvtbl_name + " where _enable order by _csvid";
+            string sql = "select " + Constants.ColDefFile + ", " + Constants.ColReadType + ", " + Constants.ColFolderPath + ", " + Constants.ColFilePath +
+                         " from " + Constants.csvtbl_name + " where " + Constants.ColEnable + " order by " + Constants.ColCsvID;
             using (NpgsqlConnection conn = new NpgsqlConnection(connStr + Constants.setdb_name))
             using (NpgsqlCommand cmd = new NpgsqlCommand(sql, conn))
             {
@@ -64,7 +65,7 @@ namespace CollectorService
                     {
                         while (dr.Read())
                         {
-                            list.Add(new string[] { dr["_deffile"].ToString(), dr["_readtype"].ToString(), dr["_fldrpath"].ToString(), dr["_filepath"].ToString() });
+                            list.Add(new string[] { dr[0].ToString(), dr[1].ToString(), dr[2].ToString(), dr[3].ToString() });
                         }
                     }
                 }
