@@ -23,7 +23,7 @@ public class CollectorTests
         return dir;
     }
 
-    static object Scalar(string db, string sql)
+    internal static object Scalar(string db, string sql)
     {
         using (var conn = new NpgsqlConnection(Db + db))
         using (var cmd = new NpgsqlCommand(sql, conn))
@@ -33,7 +33,7 @@ public class CollectorTests
         }
     }
 
-    static void Wait(Func<bool> done)
+    internal static void Wait(Func<bool> done)
     {
         for (int i = 0; i < 100 && !done(); i++) Thread.Sleep(200);
         Assert.True(done());

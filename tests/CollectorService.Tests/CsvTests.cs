@@ -2,22 +2,12 @@ using System;
 using System.IO;
 using System.Threading;
 using CollectorService;
-using Npgsql;
 using Xunit;
+using static CollectorTests;
 
 /// <summary>Machines registered with the maker "CSV", collected from a CSV source (msetting.csv).</summary>
 public class CsvTests
 {
-    static object Scalar(string db, string sql)
-    {
-        using (var conn = new NpgsqlConnection("Server=127.0.0.1;Port=5432;User Id=postgres;Database=" + db))
-        using (var cmd = new NpgsqlCommand(sql, conn))
-        {
-            conn.Open();
-            return cmd.ExecuteScalar();
-        }
-    }
-
     static void Wait(string sql, object value)
     {
         for (int i = 0; i < 100 && !value.Equals(Scalar("mstatus", sql)); i++) Thread.Sleep(200);

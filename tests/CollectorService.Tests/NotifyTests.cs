@@ -8,8 +8,8 @@ using System.Threading;
 using CollectorService;
 using CollectorServiceApi;
 using NotifyData;
-using Npgsql;
 using Xunit;
+using static CollectorTests;
 
 /// <summary>Mail notification through the service's ICollector operations, received by Debian's aiosmtpd.</summary>
 public class NotifyTests
@@ -37,22 +37,6 @@ public class NotifyTests
     static NotifySession Session(int port)
     {
         return new NotifySession { hostName = "127.0.0.1", portNo = port, timeout = 5000 };
-    }
-
-    static object Sql(string db, string sql)
-    {
-        using (var conn = new NpgsqlConnection("Server=127.0.0.1;Port=5432;User Id=postgres;Database=" + db))
-        using (var cmd = new NpgsqlCommand(sql, conn))
-        {
-            conn.Open();
-            return cmd.ExecuteScalar();
-        }
-    }
-
-    static void Wait(Func<bool> done)
-    {
-        for (int i = 0; i < 100 && !done(); i++) Thread.Sleep(200);
-        Assert.True(done());
     }
 
     [Fact]
@@ -110,7 +94,7 @@ public class NotifyTests
         var server = new CollectorCommServer();
         ICollector api = server;
         NotifySettings settings = null;
-        short interval = Convert.ToInt16(Sql("msetting", "select _interval from common"));
+        short interval = Convert.ToInt16(Scalar("msetting", "select _interval from common"));
         using (var smtp = new SmtpServer(25262))
         {
             try
@@ -140,7 +124,7 @@ public class NotifyTests
                 api.GetNotifyMachineList(out machines);
                 Wait(() => !machines.Find(m => m.id == 1).isNotify);
                 File.AppendAllLines(Path.Combine(dir, "machine.txt"), new[] { "alarm.1.1=1001|EX|DOOR OPEN||" });
-                Wait(() => Convert.ToInt32(Sql("mstatus", "select _status from information where _id=1")) == 10);
+                Wait(() => Convert.ToInt32(Scalar("mstatus", "select _status from information where _id=1")) == 10);
                 Thread.Sleep(1500);
                 Assert.DoesNotContain("DOOR OPEN", smtp.Output);
                 settings.mailSendStart = settings.mailSendEnd;              // the window opens: the pending alarm goes out
