@@ -624,8 +624,9 @@ namespace Collector2
             settings.mailSendEnd = dateTimePickerMailSendEnd.Value;
             //▼【20220121】メール累積送信設定チェックボックス追加
             settings.isMailCntup = checkBoxMailCountup.Checked;
-            settings.disConTm = Convert.ToInt16(textBoxDisConTm.Text);
-            settings.resendNum = Convert.ToInt16(textBoxResendNum.Text);
+            short disConTm, resendNum;
+            if (Int16.TryParse(textBoxDisConTm.Text, out disConTm)) settings.disConTm = disConTm;
+            if (Int16.TryParse(textBoxResendNum.Text, out resendNum)) settings.resendNum = resendNum;
             //▲【20220121】メール累積送信設定チェックボックス追加
             if (settings.isEnableNotify == true)
             {
@@ -823,8 +824,8 @@ namespace Collector2
             }
             else
             {
-                textBoxPassword.Enabled = true;
-                checkBoxShowPassword.Enabled = true;
+                textBoxPassword.Enabled = checkBoxNeedAuth.Checked;
+                checkBoxShowPassword.Enabled = checkBoxNeedAuth.Checked;
             }
         }
 
