@@ -913,6 +913,9 @@ namespace CollectorService
                         if (ret == 1)
                         {
                             mData.isNotify = true;
+                            mData.isRetry = false;
+                            mData.retryNum = 0;
+                            mData.retryLastSendDT = new DateTime();
                         }
                         else
                         {
@@ -955,6 +958,9 @@ namespace CollectorService
                         if (ret == 1)
                         {
                             mData.isNotify = true;
+                            mData.isRetry = false;
+                            mData.retryNum = 0;
+                            mData.retryLastSendDT = new DateTime();
                         }
                         else
                         {
