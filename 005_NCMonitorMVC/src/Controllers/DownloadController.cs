@@ -579,6 +579,7 @@ namespace NCMonitorMVC.Controllers
             // order, so stsRcds[i] belongs to MachiningRecords[i] in the writing loop.
             short j = 0;
 
+            if (mcnRecord != null)
             foreach(var mcnRcd in mcnRecord.MachiningRecords)
             {
                 NCStatusRecordService statusService = new NCStatusRecordService(PageItem.MachineId, mcnRcd.Start_time, mcnRcd.End_time);
@@ -590,7 +591,7 @@ namespace NCMonitorMVC.Controllers
                 mcnRcdDtl.stsRcds.Add(stsRcd);
             }
 
-            if (mcnRcdDtl != null)
+            if (mcnRcdDtl.mcnRcd != null)
             {
                 DateTimeStringService dtSvc = new DateTimeStringService();
                 for (int i = 0 ; i < mcnRcdDtl.mcnRcd.MachiningRecords.Count; i++)
@@ -1118,9 +1119,9 @@ namespace NCMonitorMVC.Controllers
             DateTimeStringService dtSvc = new DateTimeStringService();
 
             //consumtion = cumulative power usage (kW)
-            double consumtion = (double)ncStatusRecord.PowerIncrese.C_pwrinteg / 1000;
+            double consumtion = ncStatusRecord != null ? (double)ncStatusRecord.PowerIncrese.C_pwrinteg / 1000 : 0;
             //co2 = cumulative CO2 emissions (kg)
-            double co2 = (double)ncStatusRecord.PowerIncrese.C_coeco2 / 1000;
+            double co2 = ncStatusRecord != null ? (double)ncStatusRecord.PowerIncrese.C_coeco2 / 1000 : 0;
 
             //累計電力使用量
             sb.AppendFormat("{0},{1}", SharedString.PowerConsumption +" (kWh)", consumtion.ToString("0.00"));
@@ -1247,7 +1248,7 @@ namespace NCMonitorMVC.Controllers
                         sb.Append(',');
                         // Line breaks inside an alarm text become a single backslash, so the
                         // message stays in one CSV row.
-                        sb.Append(statusItem.almString[i].Replace("\n","\\"));//app_rcnh1～app_rcnh3
+                        sb.Append(GetCSVFieldString(statusItem.almString[i].Replace("\n","\\")));//app_rcnh1～app_rcnh3
                     }
                     sb.AppendLine();
                 }
@@ -1332,6 +1333,7 @@ namespace NCMonitorMVC.Controllers
                             ncStatus = -1;
                             break;
                     }
+                    sb.Append(',');
                     foreach (NCStatusRecord statusItem in item.NCStatusRecordContext.NCStatusRecordRates)
                     {
                         if (statusItem.C_status == ncStatus)
@@ -1339,7 +1341,7 @@ namespace NCMonitorMVC.Controllers
                             // Shares are fractions scaled to percent, e.g. 0.25 becomes 25.
                             rate = statusItem.status_propotion * 100;
                             string val = rate.ToString("0.##");
-                            sb.AppendFormat(",{0}", val);
+                            sb.Append(val);
                         }
                     }
                 }
@@ -1403,7 +1405,7 @@ namespace NCMonitorMVC.Controllers
                 {
                     sb.Append(item.Kind);
                     sb.Append(',');
-                    sb.Append(item.Msg);
+                    sb.Append(GetCSVFieldString(item.Msg == null ? null : item.Msg.Replace("\r", "").Replace("\n", "\\")));
                     sb.Append(',');
                     sb.Append(item.Count);
                     sb.Append(',');
@@ -1444,7 +1446,7 @@ namespace NCMonitorMVC.Controllers
                     sb.Append(',');
                     sb.Append(item.C_almident);
                     sb.Append(',');
-                    sb.Append(item.C_almmsg);
+                    sb.Append(GetCSVFieldString(item.C_almmsg == null ? null : item.C_almmsg.Replace("\r", "").Replace("\n", "\\")));
                     sb.Append(',');
                     sb.Append(dtSvc.GetDateTimeString(item.C_date, true, false));
                     sb.Append(',');
@@ -1733,7 +1735,8 @@ namespace NCMonitorMVC.Controllers
                 else
                 {
                     /*マシン登録情報よりマシン名称を取得*/
-                    msettingDBContext db = new msettingDBContext();
+                    using (msettingDBContext db = new msettingDBContext())
+                    {
                     // Reads the registered machine with this id; its name and both group names
                     // replace the current values.
                     var query = db.registermcn.Where(p => p.C_id == Id);
@@ -1749,6 +1752,7 @@ namespace NCMonitorMVC.Controllers
                     }
                     catch
                     {
+                    }
                     }
                 }
 
