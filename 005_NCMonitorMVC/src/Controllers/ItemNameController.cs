@@ -146,6 +146,11 @@ namespace NCMonitorMVC.Controllers
             // The delete form posts back here under the action name Delete, and the record is
             // looked up again by id before it is removed.
             itemname itemname = db.itemname.Find(id);
+            if (itemname == null)
+            {
+                return HttpNotFound();
+            }
+
             db.itemname.Remove(itemname);
             db.SaveChanges();
             return RedirectToAction("Index");
