@@ -21,8 +21,10 @@ namespace NCMonitorMVC.Controllers
 
             // 実施したページにリダイレクト
             HttpContext.Response.Redirect(
+                HttpContext.Request.UrlReferrer != null ?
                 HttpContext.Request.UrlReferrer.AbsolutePath +
-                HttpContext.Request.UrlReferrer.Query
+                HttpContext.Request.UrlReferrer.Query :
+                Url.Content("~/")
                 );
         }
 
