@@ -620,12 +620,12 @@ namespace NCMonitorMVC.Controllers
             if (TimeSpan.Compare(calcData.barChgTime, new TimeSpan(0, 0, 0, 0, 0)) == 0)
             {
                 // With no bar-change time, the cycle time is cut to tenths of a second using the
-                // first digit of its milliseconds. Example: 12.456 s becomes 12.400 s, and 12.000
+                // hundreds digit of its milliseconds. Example: 12.456 s becomes 12.400 s, and 12.000
                 // s stays as it is. calcData is a class, so the cut value remains for later calls
                 // and for the output. Cutting it a second time changes nothing.
                 calcData.cycleTime = new TimeSpan(calcData.cycleTime.Days, calcData.cycleTime.Hours,
                     calcData.cycleTime.Minutes, calcData.cycleTime.Seconds,
-                   int.Parse(calcData.cycleTime.Milliseconds.ToString().Substring(0, 1) + "00"));
+                   calcData.cycleTime.Milliseconds / 100 * 100);
             }
 
             // Multiplying ticks keeps full precision. Example: preset 100, count 40 and a 30 s
@@ -906,8 +906,7 @@ namespace NCMonitorMVC.Controllers
         {
             // Reads one machine's tool rows from a context built with that machine's id. The sort
             // by path, group, back, no and idno keeps each path/group block together, which the
-            // group scans below depend on. On a connection failure it also returns true, with an
-            // empty or partial list.
+            // group scans below depend on. On a connection failure it returns false.
             dat = new List<InfotlcData>();
 
             try
@@ -944,7 +943,7 @@ namespace NCMonitorMVC.Controllers
             catch (System.Data.Entity.Core.EntityException)
             {
                 /* DBに接続できず */
-                return true;
+                return false;
             }
 
             return true;
@@ -1121,7 +1120,7 @@ namespace NCMonitorMVC.Controllers
                     // Applying it twice does not change the value again.
                     calcData.cycleTime = new TimeSpan(calcData.cycleTime.Days, calcData.cycleTime.Hours,
                         calcData.cycleTime.Minutes, calcData.cycleTime.Seconds,
-                       int.Parse(calcData.cycleTime.Milliseconds.ToString().Substring(0, 1) + "00"));
+                       calcData.cycleTime.Milliseconds / 100 * 100);
                 }
             }
 
@@ -1553,7 +1552,7 @@ namespace NCMonitorMVC.Controllers
             {
                 calcData.cycleTime = new TimeSpan(calcData.cycleTime.Days, calcData.cycleTime.Hours,
                     calcData.cycleTime.Minutes, calcData.cycleTime.Seconds,
-                   int.Parse(calcData.cycleTime.Milliseconds.ToString().Substring(0, 1) + "00"));
+                   calcData.cycleTime.Milliseconds / 100 * 100);
             }
 
             // Gives each counting tool row its own remaining time: cycles left × cycle time, plus
