@@ -54,7 +54,8 @@ namespace NCMonitorMVC.Controllers
             }
 
             // DB作成
-            mstatusDBContext db = new mstatusDBContext();
+            using (mstatusDBContext db = new mstatusDBContext())
+            {
 
             //名称設置
 
@@ -158,6 +159,7 @@ namespace NCMonitorMVC.Controllers
             }
             // 取得したデータを返す
             return NCList;
+            }
         }
     }
 }
