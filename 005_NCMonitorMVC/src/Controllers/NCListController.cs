@@ -163,7 +163,11 @@ namespace NCMonitorMVC.Controllers
             ViewBag.InvOS = InvOnecycleStop;
 
             //パワーモニタの項目を表示可能かどうか取得
-            List<power> listPower = new mstatusDBContext().power.ToList();
+            List<power> listPower;
+            using (mstatusDBContext db = new mstatusDBContext())
+            {
+                listPower = db.power.ToList();
+            }
             bool powerSupport = false;
             foreach (var power in listPower)
             {
