@@ -308,7 +308,7 @@ namespace NCMonitorMVC.Controllers
             CultureInfo info;
             var ci = new CultureInfo("ja-JP");
             // The same culture test as the form, with date and time joined by a space. Input that
-            // does not match the format makes ParseExact throw.
+            // does not match the format shows the menu page again.
             if (Thread.CurrentThread.CurrentCulture.CompareInfo == ci.CompareInfo)
             {
                 dateFormat = "yyyy/MM/dd HH:mm";
@@ -324,8 +324,21 @@ namespace NCMonitorMVC.Controllers
             DateTimeOffset dtEnd;
             dtEnd = new DateTimeOffset();
             // The string has no offset, so the parsed value takes the local time zone's offset.
-            dt = DateTimeOffset.ParseExact(IMenu.StartDate + " " + IMenu.StartTime, dateFormat, info, DateTimeStyles.None);
-            dtEnd = DateTimeOffset.ParseExact(IMenu.EndDate + " " + IMenu.EndTime, dateFormat, info, DateTimeStyles.None);
+            if (!DateTimeOffset.TryParseExact(IMenu.StartDate + " " + IMenu.StartTime, dateFormat, info, DateTimeStyles.None, out dt)
+                || !DateTimeOffset.TryParseExact(IMenu.EndDate + " " + IMenu.EndTime, dateFormat, info, DateTimeStyles.None, out dtEnd))
+            {
+                return RedirectToAction("Index", new
+                {
+                    PageName = IMenu.PageName,
+                    ActionName = IMenu.ActionName,
+                    BMachineGroup = IMenu.BGroupName,
+                    BMachineName = IMenu.BMachineName,
+                    BDateTime = IMenu.BDate,
+                    BSpanTime = IMenu.BSpanTime,
+                    BDownload = IMenu.BDownload,
+                    BMultiMachine = IMenu.BMultiMachine
+                });
+            }
             TempData["StartDateTime"] = dt;
             TempData["EndDateTime"] = dtEnd;
             PageCndItem.StartDateTime = dt;
