@@ -211,7 +211,7 @@ namespace NCMonitorMVC.Controllers
             }
 
             //作成処理
-            if (Create != null)
+            if (Create != null && machineid != null)
             {
                 List<int> macList = new List<int>();
                 foreach (string p in machineid)
@@ -235,7 +235,7 @@ namespace NCMonitorMVC.Controllers
         [Filters.PageCondition]
         public ActionResult GanttView(Models.PageConditionItem PageItem)
         {
-            List<ProductionPlan> lstwp = null;
+            List<ProductionPlan> lstwp = new List<ProductionPlan>();
 
             WorkPlanService ws = new WorkPlanService();
             ViewBag.ListLinkCnt = "PluralWorkplan";
