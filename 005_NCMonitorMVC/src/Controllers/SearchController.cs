@@ -129,6 +129,8 @@ namespace NCMonitorMVC.Controllers
             }
             catch
             {
+                MachineName = IMenu.MachineName;
+                return -1;
             }
 
             PageItem.Group1Name = IMenu.Group1Name;
@@ -166,11 +168,11 @@ namespace NCMonitorMVC.Controllers
                 RetItem.MachineID = (int)TempData.Peek("SearchMachineId");
                 RetItem.MachineName = (string)TempData.Peek("SearchMachineName");
             }
-            if (TempData["SearchGroup1"] != null)
+            if (TempData.Peek("SearchGroup1") != null)
             {
                 RetItem.Group1Name = (string)TempData.Peek("SearchGroup1");
             }
-            if (TempData["SearchGroup2"] != null)
+            if (TempData.Peek("SearchGroup2") != null)
             {
                 RetItem.Group2Name = (string)TempData.Peek("SearchGroup2");
             }
