@@ -65,7 +65,7 @@ namespace NCMonitorMVC.Controllers
                 myCookie.Expires = DateTime.Now.AddDays(-1);
                 Response.Cookies.Add(myCookie);
 
-                var data = new { Message = "Error ID or Passwoord", Id = login.ID, Pw = login.PassWord };
+                var data = new { Message = "Error ID or Passwoord", Id = login.ID };
                 return RedirectToAction("Login", data);
             }
         }
