@@ -145,7 +145,9 @@ namespace NCMonitorMVC.Controllers
             // several give an empty string. Any exception while querying gives a fixed error text
             // instead of failing the page; the query runs at Count.
             string MachineName = "";
-            IQueryable<string> MachineNameValue = from p in new msettingDBContext().registermcn
+            using (msettingDBContext mdb = new msettingDBContext())
+            {
+            IQueryable<string> MachineNameValue = from p in mdb.registermcn
                                             where (p.C_id == MachineId)
                                             select p.C_name;
             try
@@ -155,6 +157,7 @@ namespace NCMonitorMVC.Controllers
             }
             catch (Exception)
             {   MachineName = "registermcn Database Error";   }
+            }
             return MachineName;
         }
 
@@ -259,9 +262,20 @@ namespace NCMonitorMVC.Controllers
                     }
                     DateTimeOffset NewTime = new DateTimeOffset();
                     // Date and time text are joined with one space and must match the format
-                    // exactly, or ParseExact throws. With no offset in the text, the local offset
+                    // exactly, or the form is shown again with an error. With no offset in the text, the local offset
                     // is applied. The range is then widened as on create.
-                    NewTime = DateTimeOffset.ParseExact(OpDate + " " + OpTime, TimeFormat , TimeCuture , DateTimeStyles.None);
+                    if (!DateTimeOffset.TryParseExact(OpDate + " " + OpTime, TimeFormat , TimeCuture , DateTimeStyles.None, out NewTime))
+                    {
+                        ModelState.AddModelError("", "The date or time is not in the expected format.");
+                        operationTitle pageInfo = new operationRecordService().GetPageTitleInfo(PageNo);
+                        if (pageInfo == null)
+                            return RedirectToAction("SelectPage");
+                        ViewBag.TitleInfo = pageInfo;
+                        ViewBag.PageTitle = pageInfo.PageTitle + " > " + SharedString.LinkEdit;
+                        ViewBag.MachineName = GetMachineName(operation.C_id);
+                        SetCheckButtonMode();
+                        return View(operation);
+                    }
                     operation.C_time = NewTime;
                     SetPageConditionDayTime(operation.C_time, operation.C_id);
                 }
