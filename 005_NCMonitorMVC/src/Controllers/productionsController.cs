@@ -191,9 +191,12 @@ namespace NCMonitorMVC.Controllers
                     //
                     // date and Time生成
                     DateTimeOffset Dt;
-                    // ParseExact throws a FormatException when the joined text does not match the
-                    // pattern. The text has no offset, so the local time zone's offset is applied.
-                    Dt = DateTimeOffset.ParseExact(OpDate + " " + OpTime, pattern, culture, DateTimeStyles.None);
+                    // When the joined text does not match the pattern, the form is shown again.
+                    // The text has no offset, so the local time zone's offset is applied.
+                    if (!DateTimeOffset.TryParseExact(OpDate + " " + OpTime, pattern, culture, DateTimeStyles.None, out Dt))
+                    {
+                        return View(production);
+                    }
                     //
                     production.C_time = Dt;
 
@@ -288,7 +291,10 @@ namespace NCMonitorMVC.Controllers
                     //
                     // date and Time生成
                     DateTimeOffset Dt;
-                    Dt = DateTimeOffset.ParseExact(OpDate + " " + OpTime, pattern, culture, DateTimeStyles.None);
+                    if (!DateTimeOffset.TryParseExact(OpDate + " " + OpTime, pattern, culture, DateTimeStyles.None, out Dt))
+                    {
+                        return View(production);
+                    }
                     //
                     production.C_time = Dt;
                     //
@@ -297,11 +303,11 @@ namespace NCMonitorMVC.Controllers
                 try
                 {
                     // Marking the whole entity as modified writes every bound column. A failed
-                    // save is ignored and the user is still sent to Index.
+                    // save shows the form again with the entered values.
                     db.Entry(production).State = System.Data.Entity.EntityState.Modified;
                     db.SaveChanges();
                 }
-                catch (Exception) { }
+                catch (Exception) { return View(production); }
 
                 return RedirectToAction("Index");
             }
@@ -346,13 +352,16 @@ namespace NCMonitorMVC.Controllers
             production production = null;
             try
             {
-                // If the id no longer exists, Find returns null and Remove throws. The catch
-                // absorbs that, and the redirect happens either way.
+                // If the id no longer exists, Find returns null and 404 is returned.
                 production = db.productions.Find(id);
+                if (production == null)
+                {
+                    return HttpNotFound();
+                }
                 db.productions.Remove(production);
                 db.SaveChanges();
             }
-            catch (Exception) { }
+            catch (Exception) { throw; }
 
             return RedirectToAction("Index");
         }
@@ -377,14 +386,16 @@ namespace NCMonitorMVC.Controllers
         {
             // A name is returned only when exactly one registered machine has this id; no match or
             // several matches give an empty string.
-            var db = new msettingDBContext();
             string MachineName = "";
-            //
-            var query = db.registermcn.Where(p => p.C_id == MachineId).Select(p => p.C_name);
-            //
-            if (query.Count() == 1)
+            using (var db = new msettingDBContext())
             {
-                MachineName = query.First();
+                //
+                var query = db.registermcn.Where(p => p.C_id == MachineId).Select(p => p.C_name);
+                //
+                if (query.Count() == 1)
+                {
+                    MachineName = query.First();
+                }
             }
             //
             return MachineName;
