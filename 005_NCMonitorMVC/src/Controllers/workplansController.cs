@@ -299,6 +299,7 @@ namespace NCMonitorMVC.Controllers
                     }
                     catch (Exception)
                     {
+                        throw;
                     }
                     // Set date time to page condition page.
                     SetPageConditionDayTime(plan.wplan1.C_periods, plan.wplan1.C_periode, PmachineId);
@@ -326,6 +327,7 @@ namespace NCMonitorMVC.Controllers
             ViewBag.PageTitle = Resources.SharedString.TitleWorkPlan + " > " + Resources.SharedString.LinkDelete;
             ViewBag.MachineName = GetMachineName(MachineId);
             ViewBag.MachineId = MachineId;
+            TempData["MachineId"] = MachineId;
 
 
             // The machine is set before Find so that the lookup uses this machine's context.
@@ -371,11 +373,16 @@ namespace NCMonitorMVC.Controllers
             {
                 db.SetMachineId(MachineId);
                 workplan = db.workplans.Find(id);
+                if (workplan == null)
+                {
+                    return HttpNotFound();
+                }
                 db.workplans.Remove(workplan);
                 db.SaveChanges();
             }
             catch (Exception)
             {
+                throw;
             }
             return RedirectToAction("Index");
         }
@@ -423,12 +430,14 @@ namespace NCMonitorMVC.Controllers
 
             // Machine names are read from the settings database through a separate context, not
             // from db.
-            Models.msettingDBContext mset = new Models.msettingDBContext();
+            using (Models.msettingDBContext mset = new Models.msettingDBContext())
+            {
             var MNameData = mset.registermcn.Where(p => p.C_id == MachineId).Select(p => p.C_name);
             // An empty string is returned when no row matches the id or when more than one does.
             if (MNameData.Count() == 1)
             {
                 MachineName = MNameData.First();
+            }
             }
 
             return MachineName;
