@@ -63,11 +63,12 @@ namespace NCMonitorMVC.Models
 
 
             // True when the interval starts at or before the span's start and ends after the
-            // span's end, or when End lies in [StartDayTime, EndDayTime). With a span of
+            // span's end, or when End or Start lies in [StartDayTime, EndDayTime). With a span of
             // 08:00–17:00, 06:00–09:00 is true through End, and 06:00–18:00 is true through the
             // first test.
             if((Start <= this.StartDayTime && this.EndDayTime < End) ||
-                (this.StartDayTime <= End && End < this.EndDayTime))
+                (this.StartDayTime <= End && End < this.EndDayTime) ||
+                (this.StartDayTime <= Start && Start < this.EndDayTime))
             {
                 ret = true;
             }
