@@ -61,6 +61,10 @@ namespace NCMonitorMVC.Services
             {
                 return -1;
             }
+            finally
+            {
+                Db.Dispose();
+            }
             return 1;
         }
 
@@ -108,6 +112,10 @@ namespace NCMonitorMVC.Services
             {
                 string text = e.InnerException?.Message;
                 return -1;
+            }
+            finally
+            {
+                Db.Dispose();
             }
             return 1;
         }
@@ -218,6 +226,10 @@ namespace NCMonitorMVC.Services
                 {
                     string text = e.InnerException?.Message;
                     return -1;
+                }
+                finally
+                {
+                    Db.Dispose();
                 }
 
             }
