@@ -606,11 +606,11 @@ namespace NCMonitorMVC.Services
 				}
 			}
 			// After the last record, the open row is closed as in the loop. Here actual2 grows
-			// only by the user defects, and total Actual is reduced by dddefect.
+			// by the row's defect count as in the loop, and total Actual is reduced by dddefect.
 			Defect = GetDefectiveCount(CureMachiningRec.Start_time, CureMachiningRec.End_time);
 			dddefect += Defect;
-			actual2 += Defect;
 			CureMachiningRec.CurrentResult.Defective += Defect;
+			actual2 += CureMachiningRec.CurrentResult.Defective;
 			CureMachiningRec.TotalResult.Defective = actual2;
 
 			if (this.DecDefecttive == 1)
@@ -1010,7 +1010,7 @@ namespace NCMonitorMVC.Services
 		// カウント記録テーブルから記録を取得
 		private int GetCountRecord(DateTimeOffset Start, DateTimeOffset End, out List<cntrecordTime> Record)
 		{
-			// Returns 1 on every path. Record holds rows in serial order whose joined time lies in
+			// Returns 1, or -1 when the counter query fails. Record holds rows in serial order whose joined time lies in
 			// [Start, End], preceded by at most one earlier baseline row. An empty range returns
 			// at once without a baseline.
 			Record = new List<cntrecordTime>();
@@ -1036,13 +1036,18 @@ namespace NCMonitorMVC.Services
 			{
 				Record = list.ToList();
 				if (list.Count() == 0)
+				{
+					db.Dispose();
 					return 1;
+				}
 
 				psno = list.First().C_sno;
 			}
 			catch(Exception ex)
 			{
-				string errmsg = ex.InnerException.Message;
+				string errmsg = ex.Message;
+				db.Dispose();
+				return -1;
 			}
 
 			// Start時刻より前のレコードの中から
@@ -1118,6 +1123,7 @@ namespace NCMonitorMVC.Services
 			{
 				Record.Insert(0, tmp1);
 			}
+			db.Dispose();
 			return 1;
 		}
 		// 対象期間可能のプログラム名を取得
@@ -1218,7 +1224,8 @@ namespace NCMonitorMVC.Services
 			}
 			catch(Exception ex)
 			{
-				string errmsg = ex.InnerException.Message;
+				string errmsg = ex.Message;
+				return;
 			}
 			// Keeps the first setup and then only rows where any of the three program names
 			// differs from the last kept row. A later row with the same names only fills in a
@@ -1309,6 +1316,8 @@ namespace NCMonitorMVC.Services
 			{
 				return null;
 			}
+			if (this.MachineId != machinid)
+				this.SetChInfo = null;
 			this.MachineId = machinid;
 			List<MachiningResultBoth> PeriodList =
 				this.GetMachiningResultBoth(this.StartTime, this.EndTime);
@@ -1344,6 +1353,10 @@ namespace NCMonitorMVC.Services
 			catch (Exception ex)
 			{
 				string errmsg = ex.InnerException.Message;
+			}
+			finally
+			{
+				db.Dispose();
 			}
 			return result;
 		}
@@ -1388,6 +1401,10 @@ namespace NCMonitorMVC.Services
 			{
 				string errmsg = ex.InnerException.Message;
 			}
+			finally
+			{
+				dbSetting.Dispose();
+			}
 			return result;
 		}
 		/// <summary>
@@ -1419,6 +1436,10 @@ namespace NCMonitorMVC.Services
 			catch (Exception ex)
 			{
 				string errmsg = ex.InnerException.Message;
+			}
+			finally
+			{
+				db.Dispose();
 			}
 
 			return Result;
