@@ -183,11 +183,12 @@ namespace NCMonitorMVC.Controllers
         }
 
         /// <summary>
-        /// Rounds to two decimal places for percentage display.
+        /// Rounds to two decimal places for percentage display, midpoints away from zero as in
+        /// NCAlertRecordService.
         /// </summary>
         public static double FractionRounding(double x)
         {
-            return System.Math.Round(x,2);
+            return System.Math.Round(x,2,System.MidpointRounding.AwayFromZero);
         }
 
         protected List<NCAlertStatus> ChangeToPiGraphData(List<NCAlertStatus> AlertList,int? unit)

@@ -191,9 +191,8 @@ namespace NCMonitorMVC.Services
         //小数値の第3桁目での四捨五入
         protected static double FractionRounding(double x)
         {
-            // Math.Round here uses .NET's default midpoint rule, which rounds to even, so 0.125
-            // becomes 0.12.
-            return Math.Round(x, 2);
+            // Math.Round here rounds midpoints away from zero, so 0.125 becomes 0.13.
+            return Math.Round(x, 2, MidpointRounding.AwayFromZero);
         }
 
         //時間変換
