@@ -426,8 +426,9 @@ namespace NCMonitorMVC.Services
             catch {
             }
             IEnumerable<NCMonitorMVC.Models.information> info = null;
+            mstatusDBContext db = null;
             try {
-                mstatusDBContext db = new mstatusDBContext();
+                db = new mstatusDBContext();
                 // info is typed IEnumerable, so the MachineId join runs in memory after all rows
                 // are read. The query itself runs only when the loop below enumerates it, and a
                 // failure there returns -1.
@@ -444,6 +445,7 @@ namespace NCMonitorMVC.Services
             }
             // info is null only if creating the context or the query threw.
             if (info == null) {
+                db?.Dispose();
                 return (-1);
             }
 
@@ -486,6 +488,9 @@ namespace NCMonitorMVC.Services
             catch {
                 return (-1);
             }
+            finally {
+                db.Dispose();
+            }
             // The collector check is reached only when the loop finished without an early return.
             if (IsCollectorError() == 1) {
                 UpdateFlag.CollectorErr = 1;
@@ -523,6 +528,9 @@ namespace NCMonitorMVC.Services
             }
             catch (Exception) {
             }
+            finally {
+                db.Dispose();
+            }
             return (0); // タイムアウトでない
         }
 
@@ -546,6 +554,9 @@ namespace NCMonitorMVC.Services
             catch (Exception e) {
                 string s = e.InnerException?.Message;
                 return (-1);
+            }
+            finally {
+                db.Dispose();
             }
             // 所定の機械を取り出す
             if (MachineId != null) {
