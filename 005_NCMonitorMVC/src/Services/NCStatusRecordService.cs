@@ -134,8 +134,9 @@ namespace NCMonitorMVC.Services
             int pwr_time_cutting = 0;                       // 稼働時間の消費電力量[Wh]
             
             // In the backward walk this holds the time of the next newer record, which ends the
-            // interval of the record being read; it starts at the seed record's time.
-            DateTimeOffset qBefore_Time_cutting = DateTimeOffset.MinValue;  // Reconの対象区間の直前における稼働時間
+            // interval of the record being read; it starts at the clamped range end, or at the
+            // seed record's time when one is found.
+            DateTimeOffset qBefore_Time_cutting = tmpEnd;  // Reconの対象区間の直前における稼働時間
             TimeSpan TmpTimeSpanAfter_cutting = new TimeSpan(0, 0, 0);      // 1つ後のReconにおける稼働時間
             int pwr_time_cutting_after = 0;                // Reconの対象区間の直後における稼働時間の消費電力量[Wh]
             // Time of the most recently read record with C_stseco above zero; because the walk
@@ -688,8 +689,13 @@ namespace NCMonitorMVC.Services
             }
             catch (Exception e)
             {
-                // A query failure returns the list as built so far, which is empty here.
-                return NCStatusList;
+                // A machine whose history tables are not made yet (42P01) has an empty list here;
+                // any other query failure is passed on to the caller.
+                if (e.InnerException != null && e.InnerException.Data.Contains("SqlState") && e.InnerException.Data["SqlState"].ToString() == "42P01")
+                {
+                    return NCStatusList;
+                }
+                throw;
             }
 
             // 開始時間と終了時間との時間差
@@ -750,9 +756,8 @@ namespace NCMonitorMVC.Services
             }
             catch (Exception e)
             {
-                // On failure the entries built so far are returned as they are, and the open entry
-                // gets no duration here.
-                return NCStatusList;
+                // On failure the error is passed on to the caller.
+                throw;
             }
 
             return NCStatusList;
@@ -918,9 +923,8 @@ namespace NCMonitorMVC.Services
             }
             catch (Exception e)
             {
-                // A failure while reading returns an empty list, because rows are added only after
-                // the whole read succeeds.
-                return tmpAlarmList;
+                // A failure while reading is passed on to the caller.
+                throw;
             }
 
 
