@@ -14,6 +14,7 @@ using System.IO;
 using System.Text;
 using System.Web;
 using System.Diagnostics;
+using System.Threading;
 using System.Collections.Generic;
 
 using NCMonitorMVC.Models;
@@ -62,8 +63,8 @@ namespace NCMonitorMVC.Services
                 }
                 else
                 {
-                    // When no row is found, the value comes from the files. This match needs the
-                    // exact Id and does not fall back to Id 0, and it gives -1 if no such entry
+                    // When no row is found, the value comes from the files. This match prefers the
+                    // exact Id and falls back to Id 0, and it gives -1 if neither entry
                     // exists.
                     retval = InitDataBase(Key, Id);
                 }
@@ -193,17 +194,17 @@ namespace NCMonitorMVC.Services
         }
 
         /// <summary>
-        /// While another pass is under way (InitCount above 0), it returns 1 without reading
-        /// anything. Otherwise it returns the file value that matches both Key and Id, or -1 if
-        /// there is none.
+        /// While another pass is under way (InitCount above 0), it returns -1 without reading
+        /// anything. Otherwise it returns the file value for Key under Id, else under Id 0, or -1
+        /// if there is none.
         /// </summary>
         protected int InitDataBase(string Key, int Id)
         {
             int retval = -1;
-            if(InitCount > 0) {
-                return 1;
+            bool found = false;
+            if(Interlocked.CompareExchange(ref InitCount, 1, 0) != 0) {
+                return -1;
             }
-            InitCount = 1;
             // The order matters: the second file overwrites the first for the same id and key, so
             // site values win over defaults.
             ReadItemSetting(DefItemsFilePath);
@@ -221,11 +222,16 @@ namespace NCMonitorMVC.Services
                         if(value.Key == Key && RecID == Id)
                         {
                             retval = value.Value;
+                            found = true;
+                        }
+                        else if(value.Key == Key && RecID == 0 && !found)
+                        {
+                            retval = value.Value;
                         }
                     }
                 }
             }
-            InitCount = 0;
+            Interlocked.Exchange(ref InitCount, 0);
             return retval;
         }
 
