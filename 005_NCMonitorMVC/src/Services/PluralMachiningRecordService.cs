@@ -99,7 +99,11 @@ namespace NCMonitorMVC.Services
             }
             catch (Exception ex)
             {
-                string err = ex.InnerException.Message;
+                string err = ex.InnerException != null ? ex.InnerException.Message : ex.Message;
+            }
+            finally
+            {
+                msettingDBContext.Dispose();
             }
             return MachineIdList;
         }
