@@ -66,6 +66,7 @@ namespace NCMonitorMVC.Services
                 // Keeps the last cumulative reading across days, so the first increase of each day
                 // is measured from the previous day's last reading.
                 double LastChgSno = 0;
+                bool HasLastChgSno = false;
 
                 for (int i = 0; i < days; i++)
                 {
@@ -84,9 +85,9 @@ namespace NCMonitorMVC.Services
                     // Takes power rows whose change-time row falls within the day, ordered by
                     // change-time serial number.
                     var recordData = from m in recordpwr.Join(recordchg, m => m.C_chgtmsno, n => n.C_sno, (m, n) => new { m, n }).Where(h => h.n.C_time >= SAT && h.n.C_time <= END).OrderBy(h => h.n.C_sno).Select(h => h.m) select m;
-                    // On the first day the baseline is that day's first reading, so that reading
-                    // adds 0. On later days, and on days with no data, the baseline is LastChgSno.
-                    double BfPower = (recordData.Count() != 0) ? ((i == 0) ? recordData.FirstOrDefault().C_pwrinteg : LastChgSno) : LastChgSno;
+                    // Until a first reading has been seen, the baseline is that reading, so it
+                    // adds 0. After that, and on days with no data, the baseline is LastChgSno.
+                    double BfPower = (recordData.Count() != 0) ? ((!HasLastChgSno) ? recordData.FirstOrDefault().C_pwrinteg : LastChgSno) : LastChgSno;
                     double CalPowerValue = 0;
                     foreach (pwrrecord_1 res in recordData)
                     {
@@ -98,7 +99,10 @@ namespace NCMonitorMVC.Services
                         BfPower = res.C_pwrinteg;
 
                         LastChgSno = (double)res.C_pwrinteg;
+                        HasLastChgSno = true;
                     }
+
+                    mrecordContext.Dispose();
 
                     StackedLineChartData stackedLineChartData = new StackedLineChartData();
                     stackedLineChartData.DayValue = DayValue[i];
@@ -141,8 +145,9 @@ namespace NCMonitorMVC.Services
             }
             catch (Exception ex)
             {
-                string err = ex.InnerException.Message;
+                string err = (ex.InnerException != null) ? ex.InnerException.Message : ex.Message;
             }
+            msettingDBContext.Dispose();
             return MachineIdList;
         }
     }
