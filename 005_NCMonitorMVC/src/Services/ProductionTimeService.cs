@@ -355,6 +355,9 @@ namespace NCMonitorMVC.Services
             if (ed.Date == st.Date)
                 return 1;
 
+            if (AllHolidays == null || WorkTime == null)
+                return -1;
+
             // Holidays are counted by date in [st.Date, ed.Date), and each removes a full 24
             // hours.
             var q = AllHolidays.Where(m => m.C_holiday >= st.Date && m.C_holiday < ed.Date);
@@ -677,12 +680,14 @@ namespace NCMonitorMVC.Services
             {
                 try
                 {
-                    mworkingDBContext workingDb = new mworkingDBContext();
-                    workingDb.SetMachineId(MachineId);
+                    using (mworkingDBContext workingDb = new mworkingDBContext())
+                    {
+                        workingDb.SetMachineId(MachineId);
 
-                    var q = workingDb.worktime.Where(m => m.C_worktname == wtName).OrderBy(m => m.C_sno);
-                    if (q.Count() > 0)
-                        WorkTime = q.First();
+                        var q = workingDb.worktime.Where(m => m.C_worktname == wtName).OrderBy(m => m.C_sno);
+                        if (q.Count() > 0)
+                            WorkTime = q.First();
+                    }
 
                 }
                 catch
@@ -712,7 +717,7 @@ namespace NCMonitorMVC.Services
                 }
                 catch (Exception e)
                 {
-                    var msg = e.InnerException.Message;
+                    var msg = e.InnerException?.Message ?? e.Message;
                 }
             }
 
@@ -924,7 +929,7 @@ namespace NCMonitorMVC.Services
         {
             if (TransTime.IsFixedDateRule)
             {
-                return new DateTime(Year, TransTime.Month, TransTime.Day);
+                return new DateTime(Year, TransTime.Month, TransTime.Day, TransTime.TimeOfDay.Hour, TransTime.TimeOfDay.Minute, TransTime.TimeOfDay.Second);
             }
 
             var cal = System.Globalization.CultureInfo.CurrentCulture.Calendar;
