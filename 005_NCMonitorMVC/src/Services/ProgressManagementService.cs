@@ -163,7 +163,13 @@ namespace NCMonitorMVC.Services
             //現在の稼働時間に含まれる作業計画のリストからもっとも時間を含むレコードを取得する。
             workplan WPlan = new workplan();
             CWorkPlanType = CPlanWork;
-            if ( GetWorkPlan(Start, End, out WPlan) != CPlanWork)
+            int gp = GetWorkPlan(Start, End, out WPlan);
+            if (gp < -1)
+            {
+                //エラー
+                return gp;
+            }
+            if ( gp != CPlanWork)
             {
                 //現在時刻が含まれる作業計画がなかった
                 //指定した時間で作業計画を作成する
@@ -280,7 +286,8 @@ namespace NCMonitorMVC.Services
             }
             catch (Exception)
             {
-                ;
+                //データ取得エラー
+                return -2;
             }
 
             if (ResPlan == false)
@@ -311,7 +318,13 @@ namespace NCMonitorMVC.Services
                 {
                     //既存の計画がなければ新規に作成
                     //既存の計画があれば製数0で作成
-                    if (GetWorkPlan(TStartTime, TEndTime, out WP) == CPlanWork)
+                    int gp = GetWorkPlan(TStartTime, TEndTime, out WP);
+                    if (gp < -1)
+                    {
+                        //エラー
+                        return gp;
+                    }
+                    if (gp == CPlanWork)
                     {
                         WorkPlan.C_target = 0;
                         if (TStartTime < WP.C_periods)
@@ -328,7 +341,13 @@ namespace NCMonitorMVC.Services
                 {
                     //計画開始時間付近計画作成
                     //計画開始時刻よりまえの計画
-                    if (GetWorkPlan(TStartTime, Start, out WP, false) == CPlanWork)
+                    int gp = GetWorkPlan(TStartTime, Start, out WP, false);
+                    if (gp < -1)
+                    {
+                        //エラー
+                        return gp;
+                    }
+                    if (gp == CPlanWork)
                     {
                         WorkPlan = WP;
                         rt = 2;
