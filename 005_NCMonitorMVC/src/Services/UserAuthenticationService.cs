@@ -89,7 +89,7 @@ namespace NCMonitorMVC.Services
                     string[] str = fs.ReadLine().Split(',');
                     if (str.Length == 2)
                     {
-                        DicUsers.Add(str[0], str[1]);
+                        DicUsers[str[0]] = str[1];
                     }
                 }
             }
@@ -119,10 +119,10 @@ namespace NCMonitorMVC.Services
             string[] WriredDate = null;
             int foot = 0;
 
-            if (System.IO.File.Exists(LogPath))
+            if (LogPath != "")
             {
                 //既存ログ
-                WriredDate = System.IO.File.ReadAllLines(LogPath);
+                WriredDate = System.IO.File.Exists(LogPath) ? System.IO.File.ReadAllLines(LogPath) : new string[0];
                 foot = WriredDate.Length;
                 int head = 0;
                 if (foot > 1000)
