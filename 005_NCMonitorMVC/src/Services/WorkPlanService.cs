@@ -192,6 +192,7 @@ namespace NCMonitorMVC.Services
         public int DeleteWorkPlanList(List<string> Workplanid)
         {
             int mid;
+            int ret = 1;
             List<WorkplanList> PlanList = new List<WorkplanList>();
             foreach (string worplanid in Workplanid)
             {
@@ -225,9 +226,9 @@ namespace NCMonitorMVC.Services
                 db.SetMachineId(work.MachineId);
                 foreach (int sno in work.WorkplanSno)
                 {
-                    // Each plan is saved on its own. A missing row or a failed save is ignored and
-                    // the loop moves on to the next plan, so the method returns 1 whatever
-                    // happened.
+                    // Each plan is saved on its own. A missing row or a failed save makes the
+                    // result -1, pending changes are dropped with a fresh context, and the loop
+                    // moves on to the next plan.
                     try
                     {
                         workplan wpdata = db.workplans.Find(sno);
@@ -236,11 +237,14 @@ namespace NCMonitorMVC.Services
                     }
                     catch (Exception)
                     {
+                        ret = -1;
+                        db = new mworkingDBContext();
+                        db.SetMachineId(work.MachineId);
                     }
                 }
             }
 
-            return 1;
+            return ret;
         }
         /// <summary>
         /// 工程計画情報を設定する。(複製による工程計画の追加）
@@ -515,16 +519,24 @@ namespace NCMonitorMVC.Services
                 ciSysDef = new CultureInfo("en-US", false);
             }
             Setuptime = -1;
+            DateTimeOffset periodDt;
             if (PStartDate != null && PStartTime != null)
             {
-                // ParseExact throws on input that does not match the chosen format, and nothing
-                // here catches it. A date or time that is null leaves the stored period end
-                // unchanged.
-                Plan.wplan1.C_periods = DateTimeOffset.ParseExact(PStartDate + " " + PStartTime, format, ciSysDef, DateTimeStyles.None);
+                // Input that does not match the chosen format returns -1. A date or time that is
+                // null leaves the stored period end unchanged.
+                if (!DateTimeOffset.TryParseExact(PStartDate + " " + PStartTime, format, ciSysDef, DateTimeStyles.None, out periodDt))
+                {
+                    return -1;
+                }
+                Plan.wplan1.C_periods = periodDt;
             }
             if (PEndDate != null && PEndTime != null)
             {
-                Plan.wplan1.C_periode = DateTimeOffset.ParseExact(PEndDate + " " + PEndTime, format, ciSysDef, DateTimeStyles.None);
+                if (!DateTimeOffset.TryParseExact(PEndDate + " " + PEndTime, format, ciSysDef, DateTimeStyles.None, out periodDt))
+                {
+                    return -1;
+                }
+                Plan.wplan1.C_periode = periodDt;
             }
             if (C_PlanCycletime != null)
             {
