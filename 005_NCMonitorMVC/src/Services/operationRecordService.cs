@@ -138,6 +138,10 @@ namespace NCMonitorMVC.Services
             {
                 return null;
             }
+            finally
+            {
+                UserinputContext.Dispose();
+            }
         }
 
         /// <summary>
@@ -157,6 +161,10 @@ namespace NCMonitorMVC.Services
             {
                 return null;
             }
+            finally
+            {
+                UserinputContext.Dispose();
+            }
         }
 
         public int SetOperationRecord(operation Record, int PageNo)
@@ -171,6 +179,10 @@ namespace NCMonitorMVC.Services
             catch (Exception ex)
             {
                 return 0;
+            }
+            finally
+            {
+                UserinputContext.Dispose();
             }
 
             return 1;
@@ -192,6 +204,10 @@ namespace NCMonitorMVC.Services
             catch (Exception ex)
             {
                 return 0;
+            }
+            finally
+            {
+                UserinputContext.Dispose();
             }
 
             return 1;
@@ -215,6 +231,10 @@ namespace NCMonitorMVC.Services
             catch (Exception ex)
             {
                 return 0;
+            }
+            finally
+            {
+                UserinputContext.Dispose();
             }
         }
     }
