@@ -76,24 +76,23 @@ namespace NCMonitorMVC.Services
             int ret = CheckDBColumn();
             if(ret<0) return ret;
 
-            DataStartTime = Start;
-            DataEndTime = End;
-
             List<production> ProdDataList = null;
 
             try
             {
                 ProdDataList = new muserinputDBContext().productions.OrderBy(m => m.C_time).Where(
-                    m => m.C_time >= DataStartTime && m.C_time <= DataEndTime).ToList();
+                    m => m.C_time >= Start && m.C_time <= End).ToList();
             }
             catch(Exception e)
             {
-                var msg = e.InnerException.Message;
+                var msg = e.InnerException != null ? e.InnerException.Message : e.Message;
 
                 return -1;
             }
 
             ProductionList = ProdDataList;
+            DataStartTime = Start;
+            DataEndTime = End;
 
             return 1;
         }
