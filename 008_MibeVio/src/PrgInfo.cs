@@ -65,9 +65,8 @@ namespace MibeVio
             this.comment = src.comment;
             this.pathNo = src.pathNo;
             this.size = src.size;
-            // Rebuilding from Ticks keeps the instant but sets Kind to Unspecified, whatever Kind
-            // the source had.
-            this.dateTime = new DateTime(src.dateTime.Ticks);
+            // Rebuilding from Ticks and Kind keeps both the instant and the Kind the source had.
+            this.dateTime = new DateTime(src.dateTime.Ticks, src.dateTime.Kind);
         }
 
         /// <summary>
