@@ -454,7 +454,7 @@ namespace PelveRia
                 }
             }
 
-            double perStep = 0;
+            double perStep = progS;
             double perPath = ((double)progE - (double)progS) / pathNum;
             for (short i = 1; i <= pathNum; i++)
             {
