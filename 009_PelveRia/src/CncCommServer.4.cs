@@ -997,9 +997,9 @@ namespace PelveRia
 
             if (rotAxis > 0)
             {
-                // The A value is read at offset 12 from the current unit's start, so its position
-                // shifts with the unit index.
-                str += "A" + geomDat[idx + 12].ToString("0.0");
+                // The A value is read at offset 12 from the tool's 15-value block start, so every
+                // unit of the tool uses the same A value.
+                str += "A" + geomDat[idx - idx % 15 + 12].ToString("0.0");
             }
 
             str += "Q" + qNo.ToString();

@@ -481,7 +481,7 @@ namespace PelveRia
                 if (g.x.isExist) geomData[idx] = g.x.value;
                 if (g.y.isExist) geomData[idx + 1] = g.y.value;
                 if (g.z.isExist) geomData[idx + 2] = g.z.value;
-                if (g.a.isExist) geomData[idx + 12] = g.a.value;
+                if (g.a.isExist) geomData[idx - idx % 15 + 12] = g.a.value;
             }
 
             if ((ret = SG.SetGeometryOffset(hndl, geomData)) != 0)
