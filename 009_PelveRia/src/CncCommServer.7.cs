@@ -22,7 +22,8 @@ namespace PelveRia
             // Splits a file into per-path programs (paths 1 to 3). Outputs are parallel lists
             // ordered path 1, 2, 3, holding only the paths that had a "<name...>" header, so
             // pNameData[i] names prgData[i]. Returns 0 on success, 1904 for a malformed "&F=/"
-            // line, 1999 for a header missing ">" or ".", and 1906 for a bad path digit.
+            // line, 1999 for a header missing ">" or ".", and 1906 for a bad path digit or a
+            // path left out below a later one.
             pNameData = new List<string>();
             prgData = new List<List<string>>();
             prgName = "";
@@ -62,13 +63,13 @@ namespace PelveRia
                         DoLog("Err=" + ((short)1904).ToString() + " func=" + MethodBase.GetCurrentMethod().Name);
                         return 1904;
                     }
-                    if (index0 > index1)
+                    if (index0 >= index1)
                     {
                         DoLog("Err=" + ((short)1904).ToString() + " func=" + MethodBase.GetCurrentMethod().Name);
                         return 1904;
                     }
-                    // If the line has only one "/", index0 equals index1 and the length is -1,
-                    // which makes Substring throw instead of returning 1904.
+                    // If the line has only one "/", index0 equals index1 and 1904 is returned
+                    // above.
                     prgName = s.Substring(index0 + 1, (index1 - index0) - 1);
                 }
                 else if (s.Length > 0 && string.Equals(s.Substring(0, 1), "<"))
@@ -146,6 +147,13 @@ namespace PelveRia
                 }
             }
 
+            // Paths are numbered by their position in prgData, so a path without a header below
+            // one that has a header is refused.
+            if ((main2 && !main1) || (main3 && !main2))
+            {
+                DoLog("Err=" + ((short)1906).ToString() + " func=" + MethodBase.GetCurrentMethod().Name);
+                return 1906;
+            }
             // The trailing "%" closes each block. Output order is fixed at path 1, 2, 3, whatever
             // order the headers appeared in.
             if (main1)
@@ -230,11 +238,11 @@ namespace PelveRia
             double progE2 = progBase + progAdd;
 
 
-            // Paths are numbered 1 upward by their position in downPa. That position matches the
-            // path number only when the sections present run from 1 with no gaps.
+            // Each section's path number is the digit of its "$n" line, which DivPrgPAM stores as
+            // the second line of the section.
             for (short n = 0; n < downPa.Count; n++)
             {
-                if ((ret = DownloadPrgM(commID, hndl, (short)(n + 1), downPa[n], overWrite, (short)progBase, (short)progE2)) != 0)
+                if ((ret = DownloadPrgM(commID, hndl, (short)(downPa[n][1][1] - '0'), downPa[n], overWrite, (short)progBase, (short)progE2)) != 0)
                 {
                     return ret;
                 }
@@ -283,9 +291,8 @@ namespace PelveRia
                     if (s.Length >= "$".Length && string.Equals(s.Substring(0, "$".Length), "$"))
                     {
                         int pathNo;
-                        // If the line is just "$" with nothing after it, Substring throws instead
-                        // of returning 1906.
-                        if (!int.TryParse(s.Substring(1, 1), out pathNo))
+                        // If the line is just "$" with nothing after it, 1906 is returned.
+                        if (s.Length < 2 || !int.TryParse(s.Substring(1, 1), out pathNo))
                         {
                             DoLog("Err=" + ((short)1906).ToString() + " func=" + MethodBase.GetCurrentMethod().Name);
                             return 1906;
