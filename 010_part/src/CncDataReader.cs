@@ -73,6 +73,14 @@ public partial class CncDataReader
         infoType[6] = 1;
         // Hashtable.Add throws on a duplicate key, so a [TABLE] line keyed "00" or a repeated key
         // in any section ends up in the catch below and returns 211.
+        InfoType.Clear();
+        Info1.Clear();
+        Info2.Clear();
+        Info4.Clear();
+        Info5.Clear();
+        Info6.Clear();
+        Info12.Clear();
+        Info14.Clear();
         InfoType.Add("00", infoType);
 
         Int16[] info;
@@ -362,8 +370,8 @@ public partial class CncDataReader
             if (file != null)
                 file.Close();
         }
-        // The tables are static and never cleared, so calling Initialize a second time re-adds
-        // "00" and fails with 211.
+        // The tables are static and cleared at the start, so calling Initialize a second time
+        // reloads them.
         return 0;
     }
 
@@ -1819,9 +1827,8 @@ public partial class CncDataReader
 			return cfg;
 		}
 
-		// Both values are narrowed to short, so an accumulated count above 32767 wraps even though
-		// hour is declared Int32.
-		hour = (short)D[1];
+		// Only the minute value is narrowed to short; hour keeps the full 32-bit count.
+		hour = D[1];
 		min = (short)D[0];
 		
 		return 0;
