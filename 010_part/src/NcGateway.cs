@@ -71,6 +71,9 @@ public static partial class SG
         {
             // 他と同時に呼べないように排他制御
             mtx.WaitOne();
+            Int16 err;
+            try
+            {
 
             if (Handle > MAX_HANDLE)
             {
@@ -81,7 +84,6 @@ public static partial class SG
             UInt16 newHndl = (UInt16)(Handle + 1);
 
             Hndl = 0;
-            Int16 err;
             switch (ncType)
             {
                 case FANUC_NC:
@@ -89,8 +91,7 @@ public static partial class SG
                     if (err == 0)
                     {
                         // Hashtable.Add throws if the key already exists, so after a wrap a handle
-                        // that is still connected makes this call throw while the mutex is held
-                        // and never released.
+                        // that is still connected makes this call throw.
                         NCID.Add(newHndl, FANUC_NC);
                         Hndl = newHndl;
                         // The counter moves on only when the driver accepts the connection, so a
@@ -131,8 +132,12 @@ public static partial class SG
                     err = 213;
                     break;
             }
+            }
+            finally
+            {
             // 同時呼び出し制限を解除
             mtx.ReleaseMutex();
+            }
 
             return err;
 
@@ -157,6 +162,9 @@ public static partial class SG
         {
             // 他と同時に呼べないように排他制御
             mtx.WaitOne();
+            Int16 err;
+            try
+            {
 
             if (Handle > MAX_HANDLE)
             {
@@ -165,7 +173,6 @@ public static partial class SG
             UInt16 newHndl = (UInt16)(Handle + 1);
 
             Hndl = 0;
-            Int16 err;
 
             // The sign of ncType picks the controller mode: values of zero or more are normal
             // connections, negative values are the OpenCNC variants of the same series.
@@ -223,8 +230,12 @@ public static partial class SG
                     }
                 }
             }
+            }
+            finally
+            {
             // 同時呼び出し制限を解除
             mtx.ReleaseMutex();
+            }
             return err;
         }
 
@@ -243,9 +254,9 @@ public static partial class SG
             {
                 err = CncDataReader.Initialize();
             }
-            // The flag is set even when a driver fails to start, so a later call returns 0 and
-            // does not try again.
-            AlreadyInitialize = true;
+            // The flag is set only when both drivers start, so a later call tries again after a failure.
+            if (err == 0)
+                AlreadyInitialize = true;
 
             return err;
         }
@@ -281,9 +292,10 @@ public static partial class SG
                 }
                 while (j < i);
             }
-            // Only the Mitsubishi driver is shut down here; AlreadyInitialize is not reset, so a
-            // later InitializeSG returns 0 without starting the drivers again.
+            // Only the Mitsubishi driver is shut down here; AlreadyInitialize is reset, so a
+            // later InitializeSG starts the drivers again.
             CncDataReader.Uninitialize();
+            AlreadyInitialize = false;
             return;
         }
 
