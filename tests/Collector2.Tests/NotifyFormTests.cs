@@ -204,6 +204,20 @@ namespace Collector2.Tests
         }
 
         [Fact]
+        public void OkWithAnEmptyOrTooLargeCountKeepsTheOldValue()
+        {
+            using (NotifyForm form = OpenForm())
+            {
+                Field<TextBox>(form, "textBoxDisConTm").Text = "";
+                Field<TextBox>(form, "textBoxResendNum").Text = "40000";
+                WithDialogs(() => Field<Button>(form, "buttonOK").PerformClick(), f => { });
+                Assert.Equal(DialogResult.OK, form.DialogResult);
+                Assert.Equal(15, svc.settings.disConTm);
+                Assert.Equal(15, svc.settings.resendNum);
+            }
+        }
+
+        [Fact]
         public void PortResetFollowsAuthenticationAndSsl()
         {
             using (NotifyForm form = OpenForm())

@@ -197,6 +197,35 @@ namespace PelveRia.Tests
         }
 
         [Fact]
+        public void PASectionForAPathTheMachineLacksIsNotWrittenToAnotherPath()
+        {
+            ushort id = m.Id();
+            var pa = new List<string> { "%", "&F=/O0300/", "<O0300.P1>", "G0X3", "M30", "<O0300.P3>", "G0Z3", "M30", "%" };
+            Assert.Equal(1906, c.CncDownloadPAStr(id, 9001, pa, false));   // two paths: sections 1 and 3
+            Assert.False(File.Exists(Path.Combine(m.State, "127.0.0.1_" + Machines.P30, "CNC_MEM/USER/PATH2/O0300")));
+            string mm = m.Dir(18197, "maker=MITSUBISHI\ncnctype=5\npaths=2\nmain.1=100\nmode=5\n");
+            Assert.NotEqual(0, c.CncDownloadPAStr(id, "127.0.0.1", 18197, 2, new List<string> { "300", "$1", "G0X1", "M30", "%", "$3", "G0X3", "M30", "%" }, false));
+            Assert.False(File.Exists(Path.Combine(mm, "PRG/USER/$2$300")));
+            c.FreeCommId(id);
+        }
+
+        [Fact]
+        public void RotaryAxisValueIsTheToolsForEveryGeometryUnit()
+        {
+            // tool 1 with two units (1002) and a rotary axis; A at value 12 of its block, the next tool's X at 15
+            m.Reset("pmc.9.1420=1002\npmc.9.1464=1\npmc.9.2716=30\npmc.9.2740=99\n");
+            ushort id = m.Id();
+            List<string> pd;
+            Assert.Equal(0, c.CncUploadPDStr(id, 9001, 0x0F, 0, "O0100", "TEST", out pd));
+            Assert.Contains("G265T101X1.5Y0.0Z-2.25A30.0Q1 ", pd);
+            Assert.Contains("G265T102X0.0Y0.0Z0.0A30.0Q1 ", pd);
+            m.Dir(Machines.P30, m.MachineTxt(Machines.P30).Replace("aut=1", "aut=3").Replace("main.1=O0100\nmain.2=O0100", "main.1=O1000\nmain.2=O2000"));
+            Assert.Equal(0, c.CncDownloadPDStr(id, 9001, pd, true, 0x0F, 0));
+            Assert.Contains("pmc.9.2740=99", m.MachineTxt(Machines.P30));
+            c.FreeCommId(id);
+        }
+
+        [Fact]
         public void DownloadFileOfProgramsEachClosedByPercent()
         {
             ushort id = m.Id();

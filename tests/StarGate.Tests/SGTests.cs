@@ -351,6 +351,30 @@ public class SGTests
             AppDomain.Unload(d);
         }
     }
+
+    [Fact]
+    public void InitializeRetriedOnceSgdbIsThereLoadsIt()
+    {
+        string empty = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "sg-empty-" + Guid.NewGuid().ToString("N"))).FullName;
+        AppDomain d = AppDomain.CreateDomain("sgdb", null, AppDomain.CurrentDomain.SetupInformation);
+        string cwd = Directory.GetCurrentDirectory();
+        try
+        {
+            Directory.SetCurrentDirectory(empty);
+            d.DoCallBack(OtherDomain.Initialize);
+            Assert.Equal((short)210, d.GetData("ret"));
+            Directory.SetCurrentDirectory(cwd);
+            d.DoCallBack(OtherDomain.Initialize);
+            Assert.Equal((short)0, d.GetData("ret"));
+            d.DoCallBack(OtherDomain.ReadMitsubishiRunningTime);
+            Assert.Equal((short)0, d.GetData("ret"));
+        }
+        finally
+        {
+            Directory.SetCurrentDirectory(cwd);
+            AppDomain.Unload(d);
+        }
+    }
 }
 
 /// <summary>Runs in a fresh AppDomain, where StarGate has not been initialised yet.</summary>
@@ -359,5 +383,16 @@ static class OtherDomain
     public static void Initialize()
     {
         AppDomain.CurrentDomain.SetData("ret", SG.InitializeSG());
+    }
+
+    public static void ReadMitsubishiRunningTime()
+    {
+        ushort h;
+        int hour;
+        short min, sec, msec;
+        short ret = SG.ConnectNC("127.0.0.1", 18195, 3, (short)2, out h);
+        if (ret == 0)
+            ret = SG.ReadRunningTime(h, out hour, out min, out sec, out msec);
+        AppDomain.CurrentDomain.SetData("ret", ret);
     }
 }
