@@ -110,8 +110,7 @@ namespace CncStandIn
         public string FolderOf(string cncDir)
         {
             string rel = cncDir.Replace('\\', '/').Trim('/');
-            string dir = Path.Combine(Dir, rel.Replace('/', Path.DirectorySeparatorChar));
-            return dir;
+            return Path.Combine(Dir, rel.Replace('/', Path.DirectorySeparatorChar));
         }
 
         /// <summary>The file of a program in a folder; O-numbers match by number ("O1" = "O0001").</summary>

@@ -22,7 +22,7 @@ public static class EZNc
 
     internal class Session
     {
-        public CncMachine M;
+        public CncMachine Machine;
         public List<string> Found;      // file enumeration
         public int FoundPos;
         public string OpenFile;
@@ -33,10 +33,10 @@ public static class EZNc
     internal static readonly Dictionary<int, Session> Sessions = new Dictionary<int, Session>();
     static int next = 0;
 
-    internal static Session S(int id)
+    internal static Session SessionOf(int id)
     {
         // A machine whose folder is gone no longer answers.
-        lock (Sessions) { Session s; return Sessions.TryGetValue(id, out s) && Directory.Exists(s.M.Dir) ? s : null; }
+        lock (Sessions) { Session s; return Sessions.TryGetValue(id, out s) && Directory.Exists(s.Machine.Dir) ? s : null; }
     }
 
     /// <summary>Creates one communication object of the given kind bound to a session (0 = none yet).</summary>
@@ -56,7 +56,7 @@ public static class EZNc
     {
         CncMachine m = CncMachine.Find(ip, port);
         if (m == null || !m.Maker.Equals("MITSUBISHI", StringComparison.OrdinalIgnoreCase)) return 0;
-        lock (Sessions) { next++; Sessions[next] = new Session { M = m }; return next; }
+        lock (Sessions) { next++; Sessions[next] = new Session { Machine = m }; return next; }
     }
 
     /// <summary>"PRG\USER\$2$NAME" gives the folder PRG/USER and the file "$2$NAME".</summary>
@@ -64,7 +64,7 @@ public static class EZNc
     {
         string p = cncPath.Replace('\\', '/');
         int i = p.LastIndexOf('/');
-        return Path.Combine(s.M.FolderOf(p.Substring(0, i + 1)), p.Substring(i + 1));
+        return Path.Combine(s.Machine.FolderOf(p.Substring(0, i + 1)), p.Substring(i + 1));
     }
 
     /// <summary>True when the file is the selected main program of its path ("main.PATH").</summary>
@@ -77,7 +77,7 @@ public static class EZNc
             int.TryParse(name.Substring(1, name.IndexOf('$', 1) - 1), out path);
             name = name.Substring(name.IndexOf('$', 1) + 1);
         }
-        return name == s.M.Get("main." + path);
+        return name == s.Machine.Get("main." + path);
     }
 }
 
@@ -106,10 +106,10 @@ public unsafe struct IEZNcSystem2
     /// <summary>Selects the path (head) that later calls work on.</summary>
     public int SetHead(int path)
     {
-        var s = EZNc.S(Session);
+        var s = EZNc.SessionOf(Session);
         if (s == null) return EZNc.E_CONNECT;
-        if (path < 1 || path > s.M.PathCount) return EZNc.E_INVALIDARG;
-        s.M.CurrentPath = (short)path;
+        if (path < 1 || path > s.Machine.PathCount) return EZNc.E_INVALIDARG;
+        s.Machine.CurrentPath = (short)path;
         return EZNc.S_OK;
     }
 
@@ -117,9 +117,9 @@ public unsafe struct IEZNcSystem2
     public int GetSystemType(out int type)
     {
         type = 0;
-        var s = EZNc.S(Session);
+        var s = EZNc.SessionOf(Session);
         if (s == null) return EZNc.E_CONNECT;
-        type = (int)s.M.GetLong("cnctype", 8);
+        type = (int)s.Machine.GetLong("cnctype", 8);
         return EZNc.S_OK;
     }
 
@@ -127,9 +127,9 @@ public unsafe struct IEZNcSystem2
     public int GetMode(out int mode)
     {
         mode = 0;
-        var s = EZNc.S(Session);
+        var s = EZNc.SessionOf(Session);
         if (s == null) return EZNc.E_CONNECT;
-        mode = (int)s.M.GetLong("mode", 9);
+        mode = (int)s.Machine.GetLong("mode", 9);
         return EZNc.S_OK;
     }
 
@@ -137,9 +137,9 @@ public unsafe struct IEZNcSystem2
     public int GetAlarm(int kind, out string[][] alarms)
     {
         alarms = new string[0][];
-        var s = EZNc.S(Session);
+        var s = EZNc.SessionOf(Session);
         if (s == null) return EZNc.E_CONNECT;
-        alarms = s.M.Messages(kind == 1024 ? "opmsg" : "alarm");
+        alarms = s.Machine.Messages(kind == 1024 ? "opmsg" : "alarm");
         return EZNc.S_OK;
     }
 }
@@ -152,9 +152,9 @@ public unsafe struct IEZNcParameter3
     public int Read(int no, int axis, out string value)
     {
         value = null;
-        var s = EZNc.S(Session);
+        var s = EZNc.SessionOf(Session);
         if (s == null) return EZNc.E_CONNECT;
-        value = s.M.Param(no, axis);
+        value = s.Machine.Param(no, axis);
         return EZNc.S_OK;
     }
 }
@@ -167,10 +167,10 @@ public unsafe struct IEZNcGeneric2
     public int ReadAxisData(int axis, int sec, int subSec, out string value)
     {
         value = null;
-        var s = EZNc.S(Session);
+        var s = EZNc.SessionOf(Session);
         if (s == null) return EZNc.E_CONNECT;
         string key = "axis." + axis + "." + sec + "." + subSec;
-        value = s.M.Get(key + "." + s.M.CurrentPath) ?? s.M.Get(key, axis == 0 && sec == 2 && subSec == 1 ? s.M.PathCount.ToString() : "0");
+        value = s.Machine.Get(key + "." + s.Machine.CurrentPath) ?? s.Machine.Get(key, axis == 0 && sec == 2 && subSec == 1 ? s.Machine.PathCount.ToString() : "0");
         return EZNc.S_OK;
     }
 }
@@ -182,11 +182,11 @@ public unsafe struct IEZNcDevice
     /// <summary>num values from device sNo on ("device.TYPE.NO"); a long word (access 24) spans two device numbers.</summary>
     public int Read(int devType, int access, int sNo, int num, int[] dat)
     {
-        var s = EZNc.S(Session);
+        var s = EZNc.SessionOf(Session);
         if (s == null) return EZNc.E_CONNECT;
         int step = access == 24 ? 2 : 1;
         for (int i = 0; i < num; i++)
-            dat[i] = (int)s.M.GetLong("device." + devType + "." + (sNo + i * step));
+            dat[i] = (int)s.Machine.GetLong("device." + devType + "." + (sNo + i * step));
         return EZNc.S_OK;
     }
 }
@@ -199,9 +199,9 @@ public unsafe struct IEZNcProgram2
     public int GetProgramName(out string name)
     {
         name = null;
-        var s = EZNc.S(Session);
+        var s = EZNc.SessionOf(Session);
         if (s == null) return EZNc.E_CONNECT;
-        name = s.M.Get("main." + s.M.CurrentPath, "");
+        name = s.Machine.Get("main." + s.Machine.CurrentPath, "");
         return EZNc.S_OK;
     }
 
@@ -209,11 +209,11 @@ public unsafe struct IEZNcProgram2
     public int GetInformation(int kind, out int value)
     {
         value = 0;
-        var s = EZNc.S(Session);
+        var s = EZNc.SessionOf(Session);
         if (s == null) return EZNc.E_CONNECT;
-        string dir = s.M.FolderOf("PRG/USER/");
+        string dir = s.Machine.FolderOf("PRG/USER/");
         string[] files = Directory.Exists(dir) ? Directory.GetFiles(dir) : new string[0];
-        int max = (int)s.M.GetLong("prgmax", 1000), chars = (int)files.Sum(f => new FileInfo(f).Length), maxChars = (int)s.M.GetLong("prgchars", 1000000);
+        int max = (int)s.Machine.GetLong("prgmax", 1000), chars = (int)files.Sum(f => new FileInfo(f).Length), maxChars = (int)s.Machine.GetLong("prgchars", 1000000);
         int[] v = { max, files.Length, max - files.Length, chars, maxChars - chars };
         if (kind < 0 || kind >= v.Length) return EZNc.E_INVALIDARG;
         value = v[kind];
@@ -228,10 +228,10 @@ public unsafe struct IEZNcFile6
     /// <summary>Starts listing a folder; name is null when there is no (further) file.</summary>
     public int FindFirst(string cncDir, out string name, out uint size, out string date, out string comment)
     {
-        var s = EZNc.S(Session);
+        var s = EZNc.SessionOf(Session);
         name = date = comment = null; size = 0;
         if (s == null) return EZNc.E_CONNECT;
-        string dir = s.M.FolderOf(cncDir);
+        string dir = s.Machine.FolderOf(cncDir);
         s.Found = Directory.Exists(dir) ? Directory.GetFiles(dir).OrderBy(f => f, StringComparer.Ordinal).ToList() : new List<string>();
         s.FoundPos = 0;
         return FindNext(out name, out size, out date, out comment);
@@ -239,7 +239,7 @@ public unsafe struct IEZNcFile6
 
     public int FindNext(out string name, out uint size, out string date, out string comment)
     {
-        var s = EZNc.S(Session);
+        var s = EZNc.SessionOf(Session);
         name = date = comment = null; size = 0;
         if (s == null) return EZNc.E_CONNECT;
         if (s.Found == null || s.FoundPos >= s.Found.Count) return EZNc.S_OK;
@@ -253,7 +253,7 @@ public unsafe struct IEZNcFile6
 
     public int FindReset()
     {
-        var s = EZNc.S(Session);
+        var s = EZNc.SessionOf(Session);
         if (s == null) return EZNc.E_CONNECT;
         s.Found = null;
         return EZNc.S_OK;
@@ -262,7 +262,7 @@ public unsafe struct IEZNcFile6
     /// <summary>Opens an NC file: mode 1 read, 2 write a new file, 3 write over.</summary>
     public int Open(string cncPath, int mode)
     {
-        var s = EZNc.S(Session);
+        var s = EZNc.SessionOf(Session);
         if (s == null) return EZNc.E_CONNECT;
         string file = EZNc.FileOf(s, cncPath);
         if (mode == 1)
@@ -284,7 +284,7 @@ public unsafe struct IEZNcFile6
     public int Read(uint size, out string buf)
     {
         buf = null;
-        var s = EZNc.S(Session);
+        var s = EZNc.SessionOf(Session);
         if (s == null) return EZNc.E_CONNECT;
         if (s.ToRead == null) return EZNc.E_INVALIDARG;
         buf = s.ToRead.Substring(0, (int)Math.Min(size, (uint)s.ToRead.Length));
@@ -294,7 +294,7 @@ public unsafe struct IEZNcFile6
 
     public int Write(string data)
     {
-        var s = EZNc.S(Session);
+        var s = EZNc.SessionOf(Session);
         if (s == null) return EZNc.E_CONNECT;
         if (s.Written == null) return EZNc.E_INVALIDARG;
         s.Written.Append(data);
@@ -304,7 +304,7 @@ public unsafe struct IEZNcFile6
     /// <summary>Closes the NC file; a file opened for writing is stored now.</summary>
     public int Close()
     {
-        var s = EZNc.S(Session);
+        var s = EZNc.SessionOf(Session);
         if (s == null) return EZNc.E_CONNECT;
         if (s.OpenFile == null) return EZNc.E_INVALIDARG;
         if (s.Written != null)
@@ -320,7 +320,7 @@ public unsafe struct IEZNcFile6
 
     public int Delete(string cncPath)
     {
-        var s = EZNc.S(Session);
+        var s = EZNc.SessionOf(Session);
         if (s == null) return EZNc.E_CONNECT;
         string file = EZNc.FileOf(s, cncPath);
         if (!File.Exists(file)) return EZNc.E_NOTFOUND;

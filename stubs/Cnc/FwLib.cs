@@ -28,7 +28,7 @@ namespace StarGate.CNC.FwLibNS
 
         class Session
         {
-            public CncMachine M;
+            public CncMachine Machine;
             public string Upload;       // text still to upload
             public StringBuilder Download;
             public string DownloadDir;
@@ -38,10 +38,10 @@ namespace StarGate.CNC.FwLibNS
         static readonly Dictionary<ushort, Session> sessions = new Dictionary<ushort, Session>();
         static ushort next = 0;
 
-        static Session S(ushort h)
+        static Session SessionOf(ushort h)
         {
             // A machine whose folder is gone no longer answers.
-            lock (sessions) { Session s; return sessions.TryGetValue(h, out s) && Directory.Exists(s.M.Dir) ? s : null; }
+            lock (sessions) { Session s; return sessions.TryGetValue(h, out s) && Directory.Exists(s.Machine.Dir) ? s : null; }
         }
 
         static short Detail(Session s, short ret, short errNo)
@@ -61,7 +61,7 @@ namespace StarGate.CNC.FwLibNS
             {
                 do { next++; } while (next == 0 || sessions.ContainsKey(next));
                 h = next;
-                sessions[h] = new Session { M = m };
+                sessions[h] = new Session { Machine = m };
             }
             return EW_OK;
         }
@@ -74,37 +74,37 @@ namespace StarGate.CNC.FwLibNS
         public static short cnc_getpath(ushort h, out short path, out short maxPath)
         {
             path = maxPath = 0;
-            Session s = S(h);
+            Session s = SessionOf(h);
             if (s == null) return EW_HANDLE;
-            path = s.M.CurrentPath;
-            maxPath = s.M.PathCount;
+            path = s.Machine.CurrentPath;
+            maxPath = s.Machine.PathCount;
             return EW_OK;
         }
 
         public static short cnc_setpath(ushort h, short path)
         {
-            Session s = S(h);
+            Session s = SessionOf(h);
             if (s == null) return EW_HANDLE;
-            if (path < 1 || path > s.M.PathCount) return EW_PATH;
-            s.M.CurrentPath = path;
+            if (path < 1 || path > s.Machine.PathCount) return EW_PATH;
+            s.Machine.CurrentPath = path;
             return EW_OK;
         }
 
         public static short cnc_rdparam(ushort h, short no, short axis, out double value)
         {
             value = 0;
-            Session s = S(h);
+            Session s = SessionOf(h);
             if (s == null) return EW_HANDLE;
-            double.TryParse(s.M.Param(no, axis), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value);
+            double.TryParse(s.Machine.Param(no, axis), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out value);
             return EW_OK;
         }
 
         public static short cnc_diagnoss(ushort h, short no, short axis, out int value)
         {
             value = 0;
-            Session s = S(h);
+            Session s = SessionOf(h);
             if (s == null) return EW_HANDLE;
-            value = (int)s.M.GetLong("diag." + no);
+            value = (int)s.Machine.GetLong("diag." + no);
             return EW_OK;
         }
 
@@ -113,9 +113,9 @@ namespace StarGate.CNC.FwLibNS
         {
             name = "";
             oNumber = 0;
-            Session s = S(h);
+            Session s = SessionOf(h);
             if (s == null) return EW_HANDLE;
-            name = s.M.Get("main." + s.M.CurrentPath, "");
+            name = s.Machine.Get("main." + s.Machine.CurrentPath, "");
             oNumber = Math.Max(0, CncMachine.ONumber(name));
             return EW_OK;
         }
@@ -125,10 +125,10 @@ namespace StarGate.CNC.FwLibNS
         {
             cncType = "";
             paths = 0;
-            Session s = S(h);
+            Session s = SessionOf(h);
             if (s == null) return EW_HANDLE;
-            cncType = s.M.Get("series", "30");
-            paths = s.M.PathCount;
+            cncType = s.Machine.Get("series", "30");
+            paths = s.Machine.PathCount;
             return EW_OK;
         }
 
@@ -137,12 +137,12 @@ namespace StarGate.CNC.FwLibNS
         public static short cnc_statinfo(ushort h, out short aut, out short run, out short alarm)
         {
             aut = run = alarm = 0;
-            Session s = S(h);
+            Session s = SessionOf(h);
             if (s == null) return EW_HANDLE;
-            aut = (short)s.M.GetLong("aut");
-            run = (short)s.M.GetLong("run");
-            for (short p = 1; p <= s.M.PathCount; p++)
-                if (s.M.Get("alarm." + p + ".1") != null) alarm = 1;
+            aut = (short)s.Machine.GetLong("aut");
+            run = (short)s.Machine.GetLong("run");
+            for (short p = 1; p <= s.Machine.PathCount; p++)
+                if (s.Machine.Get("alarm." + p + ".1") != null) alarm = 1;
             return EW_OK;
         }
 
@@ -150,9 +150,9 @@ namespace StarGate.CNC.FwLibNS
         public static short cnc_rdalmmsg(ushort h, out string[][] alarms)
         {
             alarms = null;
-            Session s = S(h);
+            Session s = SessionOf(h);
             if (s == null) return EW_HANDLE;
-            alarms = s.M.Messages("alarm");
+            alarms = s.Machine.Messages("alarm");
             return EW_OK;
         }
 
@@ -160,29 +160,29 @@ namespace StarGate.CNC.FwLibNS
         public static short cnc_rdopmsg(ushort h, out string[][] msgs)
         {
             msgs = null;
-            Session s = S(h);
+            Session s = SessionOf(h);
             if (s == null) return EW_HANDLE;
-            msgs = s.M.Messages("opmsg");
+            msgs = s.Machine.Messages("opmsg");
             return EW_OK;
         }
 
         /// <summary>PMC area values ("pmc.TYPE.ADDRESS"); element i sits at s + i * width.</summary>
         public static short pmc_rdpmcrng(ushort h, short adrType, short dataType, ushort sNo, ushort eNo, double[] values)
         {
-            Session s = S(h);
+            Session s = SessionOf(h);
             if (s == null) return EW_HANDLE;
             int width = dataType == 0 ? 1 : dataType == 1 ? 2 : dataType == 5 ? 8 : 4;
             int n = (eNo - sNo + 1) / width;
             if (n < 1 || n > values.Length) return EW_LENGTH;
             for (int i = 0; i < n; i++)
-                values[i] = s.M.GetDouble("pmc." + adrType + "." + (sNo + i * width));
+                values[i] = s.Machine.GetDouble("pmc." + adrType + "." + (sNo + i * width));
             return EW_OK;
         }
 
         /// <summary>Writes PMC area values, laid out as pmc_rdpmcrng reads them.</summary>
         public static short pmc_wrpmcrng(ushort h, short adrType, short dataType, ushort sNo, ushort eNo, double[] values)
         {
-            Session s = S(h);
+            Session s = SessionOf(h);
             if (s == null) return EW_HANDLE;
             int width = dataType == 0 ? 1 : dataType == 1 ? 2 : dataType == 5 ? 8 : 4;
             int n = (eNo - sNo + 1) / width;
@@ -190,7 +190,7 @@ namespace StarGate.CNC.FwLibNS
             var set = new Dictionary<string, string>();
             for (int i = 0; i < n; i++)
                 set["pmc." + adrType + "." + (sNo + i * width)] = values[i].ToString(System.Globalization.CultureInfo.InvariantCulture);
-            s.M.SetAll(set);
+            s.Machine.SetAll(set);
             return EW_OK;
         }
 
@@ -212,9 +212,9 @@ namespace StarGate.CNC.FwLibNS
         public static short cnc_rdpdf_subdirn(ushort h, string cncDir, out short dirNum, out short fileNum)
         {
             dirNum = fileNum = 0;
-            Session s = S(h);
+            Session s = SessionOf(h);
             if (s == null) return EW_HANDLE;
-            var all = List(s.M, cncDir).ToList();
+            var all = List(s.Machine, cncDir).ToList();
             dirNum = (short)all.Count(e => e.Kind == 0);
             fileNum = (short)all.Count(e => e.Kind == 1);
             return EW_OK;
@@ -223,9 +223,9 @@ namespace StarGate.CNC.FwLibNS
         /// <summary>Up to num entries of a folder from entry number reqNum on; num gives back how many.</summary>
         public static short cnc_rdpdf_alldir(ushort h, string cncDir, short reqNum, ref short num, FwDirEntry[] entries)
         {
-            Session s = S(h);
+            Session s = SessionOf(h);
             if (s == null) return EW_HANDLE;
-            var page = List(s.M, cncDir).Skip(reqNum).Take(Math.Min(num, (short)entries.Length)).ToList();
+            var page = List(s.Machine, cncDir).Skip(reqNum).Take(Math.Min(num, (short)entries.Length)).ToList();
             page.CopyTo(entries);
             num = (short)page.Count;
             return EW_OK;
@@ -234,10 +234,10 @@ namespace StarGate.CNC.FwLibNS
         /// <summary>Up to num O-number programs of the current path from number top on.</summary>
         public static short cnc_rdprogdir3(ushort h, short type, ref int top, ref short num, FwDirEntry[] entries)
         {
-            Session s = S(h);
+            Session s = SessionOf(h);
             if (s == null) return EW_HANDLE;
             int from = top;
-            var page = List(s.M, PathDir(s.M.CurrentPath)).Where(e => e.Kind == 1 && e.Number >= from)
+            var page = List(s.Machine, PathDir(s.Machine.CurrentPath)).Where(e => e.Kind == 1 && e.Number >= from)
                 .OrderBy(e => e.Number).Take(Math.Min(num, (short)entries.Length)).ToList();
             page.CopyTo(entries);
             num = (short)page.Count;
@@ -247,8 +247,8 @@ namespace StarGate.CNC.FwLibNS
         /// <summary>True while "busy=N" is above 0: the controller refuses N transfer starts, one less each time.</summary>
         static bool Busy(Session s)
         {
-            long n = s.M.GetLong("busy");
-            if (n > 0) s.M.Set("busy", (n - 1).ToString());
+            long n = s.Machine.GetLong("busy");
+            if (n > 0) s.Machine.Set("busy", (n - 1).ToString());
             return n > 0;
         }
 
@@ -262,24 +262,24 @@ namespace StarGate.CNC.FwLibNS
 
         public static short cnc_upstart3(ushort h, short type, int start, int end)
         {
-            Session s = S(h);
+            Session s = SessionOf(h);
             if (s == null) return EW_HANDLE;
-            return UpStart(s, CncMachine.FindProgram(s.M.FolderOf(PathDir(s.M.CurrentPath)), "O" + start));
+            return UpStart(s, CncMachine.FindProgram(s.Machine.FolderOf(PathDir(s.Machine.CurrentPath)), "O" + start));
         }
 
         public static short cnc_upstart4(ushort h, short type, string cncFile)
         {
-            Session s = S(h);
+            Session s = SessionOf(h);
             if (s == null) return EW_HANDLE;
             int i = cncFile.LastIndexOf('/');
-            return UpStart(s, CncMachine.FindProgram(s.M.FolderOf(cncFile.Substring(0, i + 1)), cncFile.Substring(i + 1)));
+            return UpStart(s, CncMachine.FindProgram(s.Machine.FolderOf(cncFile.Substring(0, i + 1)), cncFile.Substring(i + 1)));
         }
 
         /// <summary>Gives up to len characters of the program being uploaded; len gives back how many.</summary>
         public static short cnc_upload(ushort h, ref int len, out string data)
         {
             data = "";
-            Session s = S(h);
+            Session s = SessionOf(h);
             if (s == null) return EW_HANDLE;
             if (s.Upload == null) return Detail(s, EW_DATA, 0);
             if (s.Upload.Length == 0) return EW_BUFFER;
@@ -291,7 +291,7 @@ namespace StarGate.CNC.FwLibNS
 
         public static short cnc_upend(ushort h)
         {
-            Session s = S(h);
+            Session s = SessionOf(h);
             if (s == null) return EW_HANDLE;
             s.Upload = null;
             return EW_OK;
@@ -299,17 +299,17 @@ namespace StarGate.CNC.FwLibNS
 
         public static short cnc_dwnstart(ushort h, short type, string cncDir)
         {
-            Session s = S(h);
+            Session s = SessionOf(h);
             if (s == null) return EW_HANDLE;
             if (Busy(s)) return EW_BUSY;
             s.Download = new StringBuilder();
-            s.DownloadDir = cncDir ?? PathDir(s.M.CurrentPath);
+            s.DownloadDir = cncDir ?? PathDir(s.Machine.CurrentPath);
             return EW_OK;
         }
 
         public static short cnc_download(ushort h, ref int len, string data)
         {
-            Session s = S(h);
+            Session s = SessionOf(h);
             if (s == null) return EW_HANDLE;
             if (s.Download == null) return Detail(s, EW_DATA, 0);
             len = Math.Min(len, data.Length);
@@ -320,7 +320,7 @@ namespace StarGate.CNC.FwLibNS
         /// <summary>Stores the downloaded program ("%", first line "Onnnn..." or "&lt;NAME&gt;", ..., "%") under its name.</summary>
         public static short cnc_dwnend(ushort h)
         {
-            Session s = S(h);
+            Session s = SessionOf(h);
             if (s == null) return EW_HANDLE;
             if (s.Download == null) return Detail(s, EW_DATA, 0);
             var lines = s.Download.ToString().Replace("\r", "").Split('\n').Select(l => l.Trim()).SkipWhile(l => l == "%" || l == "").TakeWhile(l => l != "%").ToList();
@@ -334,7 +334,7 @@ namespace StarGate.CNC.FwLibNS
                 name = "O" + no.ToString().PadLeft(4, '0');
             else
                 return Detail(s, EW_DATA, 1);
-            string folder = s.M.FolderOf(s.DownloadDir);
+            string folder = s.Machine.FolderOf(s.DownloadDir);
             if (CncMachine.FindProgram(folder, name) != null) return Detail(s, EW_DATA, 2);
             Directory.CreateDirectory(folder);
             File.WriteAllText(Path.Combine(folder, name), string.Join("\n", lines) + "\n");
@@ -344,7 +344,7 @@ namespace StarGate.CNC.FwLibNS
         public static short cnc_getdtailerr(ushort h, out short errNo, out short errDtno)
         {
             errNo = errDtno = 0;
-            Session s = S(h);
+            Session s = SessionOf(h);
             if (s == null) return EW_HANDLE;
             errNo = s.ErrNo;
             errDtno = s.ErrDtno;
@@ -355,8 +355,8 @@ namespace StarGate.CNC.FwLibNS
         {
             string file = CncMachine.FindProgram(folder, name);
             if (file == null) return Detail(s, EW_DATA, 2);
-            for (short p = 1; p <= s.M.PathCount; p++)
-                if (file == CncMachine.FindProgram(s.M.FolderOf(PathDir(p)), s.M.Get("main." + p, "")))
+            for (short p = 1; p <= s.Machine.PathCount; p++)
+                if (file == CncMachine.FindProgram(s.Machine.FolderOf(PathDir(p)), s.Machine.Get("main." + p, "")))
                     return Detail(s, EW_PROT, 0);
             File.Delete(file);
             return EW_OK;
@@ -364,28 +364,28 @@ namespace StarGate.CNC.FwLibNS
 
         public static short cnc_delete(ushort h, int number)
         {
-            Session s = S(h);
+            Session s = SessionOf(h);
             if (s == null) return EW_HANDLE;
-            return Delete(s, s.M.FolderOf(PathDir(s.M.CurrentPath)), "O" + number);
+            return Delete(s, s.Machine.FolderOf(PathDir(s.Machine.CurrentPath)), "O" + number);
         }
 
         public static short cnc_pdf_del(ushort h, string cncFile)
         {
-            Session s = S(h);
+            Session s = SessionOf(h);
             if (s == null) return EW_HANDLE;
             int i = cncFile.LastIndexOf('/');
-            return Delete(s, s.M.FolderOf(cncFile.Substring(0, i + 1)), cncFile.Substring(i + 1));
+            return Delete(s, s.Machine.FolderOf(cncFile.Substring(0, i + 1)), cncFile.Substring(i + 1));
         }
 
         /// <summary>Selects a program of the current path as its main program.</summary>
         public static short cnc_pdf_slctmain(ushort h, string cncFile)
         {
-            Session s = S(h);
+            Session s = SessionOf(h);
             if (s == null) return EW_HANDLE;
             int i = cncFile.LastIndexOf('/');
-            string file = CncMachine.FindProgram(s.M.FolderOf(cncFile.Substring(0, i + 1)), cncFile.Substring(i + 1));
+            string file = CncMachine.FindProgram(s.Machine.FolderOf(cncFile.Substring(0, i + 1)), cncFile.Substring(i + 1));
             if (file == null) return Detail(s, EW_DATA, 2);
-            s.M.Set("main." + s.M.CurrentPath, Path.GetFileName(file));
+            s.Machine.Set("main." + s.Machine.CurrentPath, Path.GetFileName(file));
             return EW_OK;
         }
 
@@ -393,9 +393,9 @@ namespace StarGate.CNC.FwLibNS
         public static short cnc_rdtofsinfo2(ushort h, out short ofsType, out short useNo, out short ofsEnable)
         {
             ofsType = useNo = ofsEnable = 0;
-            Session s = S(h);
+            Session s = SessionOf(h);
             if (s == null) return EW_HANDLE;
-            string[] v = s.M.Get("tofsinfo", "0,0,0").Split(',');
+            string[] v = s.Machine.Get("tofsinfo", "0,0,0").Split(',');
             ofsType = short.Parse(v[0]);
             useNo = short.Parse(v[1]);
             ofsEnable = short.Parse(v[2]);
@@ -404,19 +404,19 @@ namespace StarGate.CNC.FwLibNS
 
         static short OfsLength(Session s, short count)
         {
-            string[] v = s.M.Get("tofsinfo", "0,0,0").Split(',');
+            string[] v = s.Machine.Get("tofsinfo", "0,0,0").Split(',');
             return (short)(8 + (v[0] == "0" ? 20 : 36) * count);
         }
 
         /// <summary>Tool offsets sNo..eNo of the current path ("tofs.PATH.NO=8 values and the tip").</summary>
         public static short cnc_rdtofsr(ushort h, short sNo, short type, short eNo, short length, int[][] data, short[] tip)
         {
-            Session s = S(h);
+            Session s = SessionOf(h);
             if (s == null) return EW_HANDLE;
             if (length != OfsLength(s, (short)(eNo - sNo + 1))) return EW_LENGTH;
             for (int no = sNo; no <= eNo; no++)
             {
-                string[] v = s.M.Get("tofs." + s.M.CurrentPath + "." + no, "0 0 0 0 0 0 0 0 0").Split(' ');
+                string[] v = s.Machine.Get("tofs." + s.Machine.CurrentPath + "." + no, "0 0 0 0 0 0 0 0 0").Split(' ');
                 data[no - sNo] = v.Take(8).Select(int.Parse).ToArray();
                 tip[no - sNo] = short.Parse(v[8]);
             }
@@ -425,13 +425,13 @@ namespace StarGate.CNC.FwLibNS
 
         public static short cnc_wrtofsr(ushort h, short length, short sNo, int[][] data, short[] tip)
         {
-            Session s = S(h);
+            Session s = SessionOf(h);
             if (s == null) return EW_HANDLE;
             if (length != OfsLength(s, (short)data.Length)) return EW_LENGTH;
             var set = new Dictionary<string, string>();
             for (int i = 0; i < data.Length; i++)
-                set["tofs." + s.M.CurrentPath + "." + (sNo + i)] = string.Join(" ", data[i]) + " " + tip[i];
-            s.M.SetAll(set);
+                set["tofs." + s.Machine.CurrentPath + "." + (sNo + i)] = string.Join(" ", data[i]) + " " + tip[i];
+            s.Machine.SetAll(set);
             return EW_OK;
         }
     }

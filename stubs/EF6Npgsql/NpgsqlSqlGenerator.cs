@@ -88,7 +88,7 @@ namespace Npgsql
             var vals = new List<string>();
             foreach (DbSetClause sc in t.SetClauses)
             {
-                cols.Add(Q(((DbPropertyExpression)sc.Property).Property.Name));
+                cols.Add(QuoteName(((DbPropertyExpression)sc.Property).Property.Name));
                 vals.Add(Value(sc.Value, sc.Property.ResultType));
             }
             string sql = "INSERT INTO " + table + (cols.Count == 0 ? " DEFAULT VALUES"
@@ -101,7 +101,7 @@ namespace Npgsql
             string table = Target(t.Target);
             var sets = new List<string>();
             foreach (DbSetClause sc in t.SetClauses)
-                sets.Add(Q(((DbPropertyExpression)sc.Property).Property.Name) + " = " + Value(sc.Value, sc.Property.ResultType));
+                sets.Add(QuoteName(((DbPropertyExpression)sc.Property).Property.Name) + " = " + Value(sc.Value, sc.Property.ResultType));
             if (sets.Count == 0)
                 throw new NotSupportedException("EF6 Npgsql stand-in: an UPDATE without SET clauses is not supported.");
             return "UPDATE " + table + " SET " + string.Join(", ", sets) + " WHERE " + Scalar(t.Predicate) + Returning(t.Returning);
@@ -122,7 +122,7 @@ namespace Npgsql
             var set = ((DbScanExpression)target.Expression).Target;
             var shape = new Rec();
             foreach (var p in ((EntityType)set.ElementType).Properties)
-                shape.Add(p.Name, new Col(Q(p.Name)));
+                shape.Add(p.Name, new Col(QuoteName(p.Name)));
             scope[target.VariableName] = shape;
             return TableName(set);
         }
@@ -149,8 +149,8 @@ namespace Npgsql
                         var shape = new Rec();
                         foreach (var m in ((StructuralType)set.ElementType).Members)
                             if (m is EdmProperty)
-                                shape.Add(m.Name, new Col(Q(alias) + "." + Q(m.Name)));
-                        return new Rel { S = new Stmt { From = TableName(set) + " AS " + Q(alias) }, Shape = shape };
+                                shape.Add(m.Name, new Col(QuoteName(alias) + "." + QuoteName(m.Name)));
+                        return new Rel { S = new Stmt { From = TableName(set) + " AS " + QuoteName(alias) }, Shape = shape };
                     }
                 case DbExpressionKind.Filter:
                     {
@@ -267,7 +267,7 @@ namespace Npgsql
             string alias = "s" + (++aliasCount);
             var items = new List<string>();
             var shape = Flatten(r.Shape, "c", alias, items, new HashSet<string>());
-            return new Rel { S = new Stmt { From = "(" + Emit(r.S, items) + ") AS " + Q(alias) }, Shape = shape };
+            return new Rel { S = new Stmt { From = "(" + Emit(r.S, items) + ") AS " + QuoteName(alias) }, Shape = shape };
         }
 
         private string Select(Rel r)
@@ -284,8 +284,8 @@ namespace Npgsql
                 string n = name;
                 for (int k = 1; !used.Add(n); k++)
                     n = name + "_" + k;
-                items.Add(c.Sql + " AS " + Q(n));
-                return new Col(alias == null ? null : Q(alias) + "." + Q(n));
+                items.Add(c.Sql + " AS " + QuoteName(n));
+                return new Col(alias == null ? null : QuoteName(alias) + "." + QuoteName(n));
             }
             var rec = new Rec();
             foreach (var m in ((Rec)s).Members)
@@ -424,10 +424,10 @@ namespace Npgsql
             var es = set as EntitySet;
             string table = es != null && es.Table != null ? es.Table : set.Name;
             string schema = es != null && es.Schema != null ? es.Schema : "public";
-            return Q(schema) + "." + Q(table);
+            return QuoteName(schema) + "." + QuoteName(table);
         }
 
-        private static string Q(string name)
+        private static string QuoteName(string name)
         {
             return "\"" + name.Replace("\"", "\"\"") + "\"";
         }
