@@ -7,7 +7,7 @@ using System.Globalization;
 /// </summary>
 public partial class CncDataReader
 {
-    private static short R(int hr)
+    private static short MapHresult(int hr)
     {
         return Module1.MapHresult(hr);
     }
@@ -46,7 +46,7 @@ public partial class CncDataReader
         if (hr != 0)
         {
             EZNc.Release(mid.EZComm);
-            return R(hr);
+            return MapHresult(hr);
         }
         int session = mid.EZComm->Session;
         mid.EZSys = EZNc.Create<IEZNcSystem2>(session);
@@ -65,7 +65,7 @@ public partial class CncDataReader
         mid.SeriesKey = type.ToString("00");
         mid.IP = ip;
         MachineID[Hndl] = mid;
-        return R(hr);
+        return MapHresult(hr);
     }
 
     public static unsafe short Disconnect(UInt16 Hndl)
@@ -83,7 +83,7 @@ public partial class CncDataReader
         EZNc.Release(mid.EZPrm);
         EZNc.Release(mid.EZDev);
         EZNc.Release(mid.EZGen);
-        return R(hr);
+        return MapHresult(hr);
     }
 
     public static unsafe short SetCurrentPath(UInt16 Hndl, Int16 pathNo)
@@ -91,7 +91,7 @@ public partial class CncDataReader
         MID mid = (MID)MachineID[Hndl];
         if (mid == null)
             return 212;
-        return R(mid.EZSys->SetHead(pathNo));
+        return MapHresult(mid.EZSys->SetHead(pathNo));
     }
 
     #endregion
@@ -120,7 +120,7 @@ public partial class CncDataReader
             string v;
             int hr = mid.EZPrm->Read(sNo + i, axis, out v);
             if (hr != 0)
-                return R(hr);
+                return MapHresult(hr);
             dat[i] = To<T>(v);
         }
         return 0;
@@ -166,7 +166,7 @@ public partial class CncDataReader
         int hr = mid.EZGen->ReadAxisData(axisNo, secNum, subSecNum, out v);
         if (hr == 0)
             dat = To<T>(v);
-        return R(hr);
+        return MapHresult(hr);
     }
 
     public static short ReadAxisDataByte(UInt16 Hndl, Int32 axisNo, Int32 secNum, Int32 subSecNum, out SByte dat) { return ReadAxisData(Hndl, axisNo, secNum, subSecNum, out dat); }
@@ -181,7 +181,7 @@ public partial class CncDataReader
         MID mid = (MID)MachineID[Hndl];
         if (mid == null)
             return 212;
-        return R(mid.EZDev->Read(devType, access, sNo, num, dat));
+        return MapHresult(mid.EZDev->Read(devType, access, sNo, num, dat));
     }
 
     /// <summary>Alarms (kind 0) or operator messages (kind 1024) of a path; num gives the array size in and the count out.</summary>
@@ -199,7 +199,7 @@ public partial class CncDataReader
         string[][] alarms;
         int hr = mid.EZSys->GetAlarm(kind, out alarms);
         if (hr != 0)
-            return R(hr);
+            return MapHresult(hr);
         num = (UInt16)Math.Min(num, alarms.Length);
         for (int i = 0; i < num; i++)
         {
@@ -241,7 +241,7 @@ public partial class CncDataReader
         short ret = SetCurrentPath(Hndl, pathNo);
         if (ret != 0)
             return ret;
-        return R(mid.EZPrg->GetProgramName(out name));
+        return MapHresult(mid.EZPrg->GetProgramName(out name));
     }
 
     /// <summary>Operation mode numbered 0 INC, 1 HND, 2 JOG, 3 MDI, 4 DNC, 5 MEM, 6 EDT, 7 TCH, 8 REF, 9 other.</summary>
@@ -254,7 +254,7 @@ public partial class CncDataReader
         int m;
         int hr = mid.EZSys->GetMode(out m);
         mode = (Int16)m;
-        return R(hr);
+        return MapHresult(hr);
     }
 
     /// <summary>The comment of an NC file of a path ("PRG\USER\", "$n$" for path n > 1), "" when it has none or is not there.</summary>
@@ -279,14 +279,14 @@ public partial class CncDataReader
         return ret != 0 ? ret : reset;
     }
 
-    /// <summary>Program memory information (NcGateway.PRG_INFO_*).</summary>
+    /// <summary>Program memory information (SG.PRG_INFO_*).</summary>
     public static unsafe short GetInformation(UInt16 Hndl, Int32 kind, out Int32 value)
     {
         value = 0;
         MID mid = (MID)MachineID[Hndl];
         if (mid == null)
             return 212;
-        return R(mid.EZPrg->GetInformation(kind, out value));
+        return MapHresult(mid.EZPrg->GetInformation(kind, out value));
     }
 
     /// <summary>First NC file of a folder; exist is 0 when there is none.</summary>
@@ -298,7 +298,7 @@ public partial class CncDataReader
             return 212;
         int hr = mid.EZFile->FindFirst(dir, out name, out size, out date, out comment);
         exist = (SByte)(name == null ? 0 : 1);
-        return R(hr);
+        return MapHresult(hr);
     }
 
     public static unsafe short GetNextNCFile(UInt16 Hndl, out String name, out UInt32 size, out String date, out String comment, out SByte exist)
@@ -309,7 +309,7 @@ public partial class CncDataReader
             return 212;
         int hr = mid.EZFile->FindNext(out name, out size, out date, out comment);
         exist = (SByte)(name == null ? 0 : 1);
-        return R(hr);
+        return MapHresult(hr);
     }
 
     public static unsafe short ResetGetNCFile(UInt16 Hndl)
@@ -317,16 +317,16 @@ public partial class CncDataReader
         MID mid = (MID)MachineID[Hndl];
         if (mid == null)
             return 212;
-        return R(mid.EZFile->FindReset());
+        return MapHresult(mid.EZFile->FindReset());
     }
 
-    /// <summary>Opens an NC file (NcGateway.FILE_OPEN_READ / WRITE / OVERWRITE).</summary>
+    /// <summary>Opens an NC file (SG.FILE_OPEN_READ / WRITE / OVERWRITE).</summary>
     public static unsafe short OpenNCFile3(UInt16 Hndl, String path, Int32 mode)
     {
         MID mid = (MID)MachineID[Hndl];
         if (mid == null)
             return 212;
-        return R(mid.EZFile->Open(path, mode));
+        return MapHresult(mid.EZFile->Open(path, mode));
     }
 
     public static unsafe short ReadNCFile3(UInt16 Hndl, UInt32 size, ref String buf, ref UInt32 recSize)
@@ -341,7 +341,7 @@ public partial class CncDataReader
             buf = s;
             recSize = (UInt32)s.Length;
         }
-        return R(hr);
+        return MapHresult(hr);
     }
 
     public static unsafe short WriteNCFile(UInt16 Hndl, String data)
@@ -349,7 +349,7 @@ public partial class CncDataReader
         MID mid = (MID)MachineID[Hndl];
         if (mid == null)
             return 212;
-        return R(mid.EZFile->Write(data));
+        return MapHresult(mid.EZFile->Write(data));
     }
 
     public static unsafe short CloseNCFile3(UInt16 Hndl)
@@ -357,7 +357,7 @@ public partial class CncDataReader
         MID mid = (MID)MachineID[Hndl];
         if (mid == null)
             return 212;
-        return R(mid.EZFile->Close());
+        return MapHresult(mid.EZFile->Close());
     }
 
     public static unsafe short Delete2(UInt16 Hndl, String path)
@@ -365,7 +365,7 @@ public partial class CncDataReader
         MID mid = (MID)MachineID[Hndl];
         if (mid == null)
             return 212;
-        return R(mid.EZFile->Delete(path));
+        return MapHresult(mid.EZFile->Delete(path));
     }
 
     #endregion

@@ -27,13 +27,13 @@ namespace StarGate.DeviceModel
                                                     // +44 number of tool-life counters of path 1..3
         private const int D_TLC_COUNTER = 21000;    // tool-life counters: 5000 per path, 100 per counter (17 long words)
 
-        private static ushort L(UInt16 Hndl)
+        private static ushort LibHandleOf(UInt16 Hndl)
         {
             object h = LibHndl[Hndl];
             return h == null ? (ushort)0 : (ushort)h;
         }
 
-        private static short R(short ret)
+        private static short MapErrorCode(short ret)
         {
             return Module1.MapErrorCode(ret);
         }
@@ -49,7 +49,7 @@ namespace StarGate.DeviceModel
             short ret = FwLib.cnc_allclibhndl3(ip, port, timeout, out lib);
             if (ret == 0)
                 LibHndl[Hndl] = lib;
-            return R(ret);
+            return MapErrorCode(ret);
         }
 
         public static short ConnectNC_OC(string ip, UInt16 port, Int32 timeout, UInt16 Hndl)
@@ -59,15 +59,15 @@ namespace StarGate.DeviceModel
 
         public static short DisconnectNC(UInt16 Hndl)
         {
-            short ret = FwLib.cnc_freelibhndl(L(Hndl));
+            short ret = FwLib.cnc_freelibhndl(LibHandleOf(Hndl));
             LibHndl.Remove(Hndl);
-            return R(ret);
+            return MapErrorCode(ret);
         }
 
         public static short GetPathNumber(UInt16 Hndl, out Int16 pathNum)
         {
             short path;
-            return R(FwLib.cnc_getpath(L(Hndl), out path, out pathNum));
+            return MapErrorCode(FwLib.cnc_getpath(LibHandleOf(Hndl), out path, out pathNum));
         }
 
         /// <summary>CNC series as a number (30 for a 30i, 18 for an 18i, 0 for a 0i).</summary>
@@ -75,61 +75,61 @@ namespace StarGate.DeviceModel
         {
             string type;
             short paths;
-            short ret = FwLib.cnc_sysinfo(L(Hndl), out type, out paths);
+            short ret = FwLib.cnc_sysinfo(LibHandleOf(Hndl), out type, out paths);
             int.TryParse(new string(type.TakeWhile(char.IsDigit).ToArray()), out cncType);
-            return R(ret);
+            return MapErrorCode(ret);
         }
 
         public static short SetCurrentPath(UInt16 Hndl, Int16 pathNo)
         {
-            return R(FwLib.cnc_setpath(L(Hndl), pathNo));
+            return MapErrorCode(FwLib.cnc_setpath(LibHandleOf(Hndl), pathNo));
         }
 
         public static short ReadParameter(UInt16 Hndl, UInt16 no, out double dat)
         {
-            return R(FwLib.cnc_rdparam(L(Hndl), (short)no, 0, out dat));
+            return MapErrorCode(FwLib.cnc_rdparam(LibHandleOf(Hndl), (short)no, 0, out dat));
         }
 
         public static short ReadDGNDataByte(UInt16 Hndl, UInt16 no, ref SByte dat)
         {
             int v;
-            short ret = FwLib.cnc_diagnoss(L(Hndl), (short)no, 0, out v);
+            short ret = FwLib.cnc_diagnoss(LibHandleOf(Hndl), (short)no, 0, out v);
             if (ret == 0)
                 dat = (SByte)v;
-            return R(ret);
+            return MapErrorCode(ret);
         }
 
         public static short ReadProgramName(UInt16 Hndl, Int16 pathNo, out string name)
         {
             int no;
             name = "";
-            short ret = FwLib.cnc_setpath(L(Hndl), pathNo);
+            short ret = FwLib.cnc_setpath(LibHandleOf(Hndl), pathNo);
             if (ret == 0)
-                ret = FwLib.cnc_exeprgname(L(Hndl), out name, out no);
-            return R(ret);
+                ret = FwLib.cnc_exeprgname(LibHandleOf(Hndl), out name, out no);
+            return MapErrorCode(ret);
         }
 
         public static short ReadProgramNumber(UInt16 Hndl, Int16 pathNo, ref int no)
         {
             string name;
-            short ret = FwLib.cnc_setpath(L(Hndl), pathNo);
+            short ret = FwLib.cnc_setpath(LibHandleOf(Hndl), pathNo);
             if (ret == 0)
-                ret = FwLib.cnc_exeprgname(L(Hndl), out name, out no);
-            return R(ret);
+                ret = FwLib.cnc_exeprgname(LibHandleOf(Hndl), out name, out no);
+            return MapErrorCode(ret);
         }
 
         public static short Rdpdf_subdirn(UInt16 Hndl, string path, out OPDFNFIL num)
         {
             short dirs, files;
-            short ret = FwLib.cnc_rdpdf_subdirn(L(Hndl), path, out dirs, out files);
+            short ret = FwLib.cnc_rdpdf_subdirn(LibHandleOf(Hndl), path, out dirs, out files);
             num = new OPDFNFIL { dir_num = dirs, file_num = files };
-            return R(ret);
+            return MapErrorCode(ret);
         }
 
         public static short Rdpdf_alldir(UInt16 Hndl, ref short num, IPDFADIR info, OPDFADIR[] recv)
         {
             FwDirEntry[] e = new FwDirEntry[recv.Length];
-            short ret = FwLib.cnc_rdpdf_alldir(L(Hndl), info.path, info.req_num, ref num, e);
+            short ret = FwLib.cnc_rdpdf_alldir(LibHandleOf(Hndl), info.path, info.req_num, ref num, e);
             for (int i = 0; ret == 0 && i < num; i++)
             {
                 recv[i] = new OPDFADIR
@@ -139,13 +139,13 @@ namespace StarGate.DeviceModel
                     hour = (short)e[i].Time.Hour, min = (short)e[i].Time.Minute, sec = (short)e[i].Time.Second
                 };
             }
-            return R(ret);
+            return MapErrorCode(ret);
         }
 
         public static short Rdprogdir3_2(UInt16 Hndl, short type, ref int top, ref short num, PDIR3_2[] recv)
         {
             FwDirEntry[] e = new FwDirEntry[recv.Length];
-            short ret = FwLib.cnc_rdprogdir3(L(Hndl), type, ref top, ref num, e);
+            short ret = FwLib.cnc_rdprogdir3(LibHandleOf(Hndl), type, ref top, ref num, e);
             for (int i = 0; ret == 0 && i < num; i++)
             {
                 recv[i] = new PDIR3_2
@@ -154,90 +154,88 @@ namespace StarGate.DeviceModel
                     mdate = new PRGDATE { year = (short)e[i].Time.Year, month = (short)e[i].Time.Month, day = (short)e[i].Time.Day, hour = (short)e[i].Time.Hour, minute = (short)e[i].Time.Minute }
                 };
             }
-            return R(ret);
+            return MapErrorCode(ret);
         }
 
         public static short Upstart3(UInt16 Hndl, short type, int start, int end)
         {
-            return R(FwLib.cnc_upstart3(L(Hndl), type, start, end));
+            return MapErrorCode(FwLib.cnc_upstart3(LibHandleOf(Hndl), type, start, end));
         }
 
         public static short Upstart4(UInt16 Hndl, short type, string path)
         {
-            return R(FwLib.cnc_upstart4(L(Hndl), type, path));
+            return MapErrorCode(FwLib.cnc_upstart4(LibHandleOf(Hndl), type, path));
         }
 
         public static short Upload(UInt16 Hndl, ref int n, ref string data)
         {
-            string d;
-            short ret = FwLib.cnc_upload(L(Hndl), ref n, out d);
-            data = d;
-            return R(ret);
+            short ret = FwLib.cnc_upload(LibHandleOf(Hndl), ref n, out data);
+            return MapErrorCode(ret);
         }
 
         public static short Upend(UInt16 Hndl)
         {
-            return R(FwLib.cnc_upend(L(Hndl)));
+            return MapErrorCode(FwLib.cnc_upend(LibHandleOf(Hndl)));
         }
 
         public static short Dwnstart(UInt16 Hndl, short type, string dir)
         {
-            return R(FwLib.cnc_dwnstart(L(Hndl), type, dir));
+            return MapErrorCode(FwLib.cnc_dwnstart(LibHandleOf(Hndl), type, dir));
         }
 
         public static short Download(UInt16 Hndl, ref int n, string data)
         {
-            return R(FwLib.cnc_download(L(Hndl), ref n, data));
+            return MapErrorCode(FwLib.cnc_download(LibHandleOf(Hndl), ref n, data));
         }
 
         public static short Dwnend(UInt16 Hndl)
         {
-            return R(FwLib.cnc_dwnend(L(Hndl)));
+            return MapErrorCode(FwLib.cnc_dwnend(LibHandleOf(Hndl)));
         }
 
         public static short Getdtailerr(UInt16 Hndl, out OERR err)
         {
             short no, dtno;
-            short ret = FwLib.cnc_getdtailerr(L(Hndl), out no, out dtno);
+            short ret = FwLib.cnc_getdtailerr(LibHandleOf(Hndl), out no, out dtno);
             err = new OERR { err_no = no, err_dgn = dtno };
-            return R(ret);
+            return MapErrorCode(ret);
         }
 
         public static short Delete(UInt16 Hndl, int no)
         {
-            return R(FwLib.cnc_delete(L(Hndl), no));
+            return MapErrorCode(FwLib.cnc_delete(LibHandleOf(Hndl), no));
         }
 
         public static short Pdf_del(UInt16 Hndl, string path)
         {
-            return R(FwLib.cnc_pdf_del(L(Hndl), path));
+            return MapErrorCode(FwLib.cnc_pdf_del(LibHandleOf(Hndl), path));
         }
 
         public static short Pdf_slctmain(UInt16 Hndl, string path)
         {
-            return R(FwLib.cnc_pdf_slctmain(L(Hndl), path));
+            return MapErrorCode(FwLib.cnc_pdf_slctmain(LibHandleOf(Hndl), path));
         }
 
         public static short Rdtofsinfo2(UInt16 Hndl, out OTLINF2 info)
         {
             short type, use, enable;
-            short ret = FwLib.cnc_rdtofsinfo2(L(Hndl), out type, out use, out enable);
+            short ret = FwLib.cnc_rdtofsinfo2(LibHandleOf(Hndl), out type, out use, out enable);
             info = new OTLINF2 { ofs_type = type, use_no = use, ofs_enable = enable };
-            return R(ret);
+            return MapErrorCode(ret);
         }
 
         public static short Rdtofsr(UInt16 Hndl, short sNo, short type, short eNo, short num, short length, out IOTO ofs)
         {
             int[][] d = new int[num][];
             short[] tip = new short[num];
-            short ret = FwLib.cnc_rdtofsr(L(Hndl), sNo, type, eNo, length, d, tip);
+            short ret = FwLib.cnc_rdtofsr(LibHandleOf(Hndl), sNo, type, eNo, length, d, tip);
             ofs = new IOTO { t_ofs_a = new TOFSA[num], t_ofs_b = new TOFSB[num] };
             for (int i = 0; ret == 0 && i < num; i++)
             {
                 ofs.t_ofs_a[i] = new TOFSA { data = d[i], tip = tip[i] };
                 ofs.t_ofs_b[i] = new TOFSB { data = (int[])d[i].Clone(), tip = tip[i] };
             }
-            return R(ret);
+            return MapErrorCode(ret);
         }
 
         public static short Wrtofsr(UInt16 Hndl, short num, short length, IOTO ofs)
@@ -251,15 +249,15 @@ namespace StarGate.DeviceModel
                 d[i] = a ? ofs.t_ofs_a[i].data : ofs.t_ofs_b[i].data;
                 tip[i] = a ? ofs.t_ofs_a[i].tip : ofs.t_ofs_b[i].tip;
             }
-            return R(FwLib.cnc_wrtofsr(L(Hndl), length, 1, d, tip));
+            return MapErrorCode(FwLib.cnc_wrtofsr(LibHandleOf(Hndl), length, 1, d, tip));
         }
 
         public static short ReadPMCDataByte(UInt16 Hndl, short adrType, UInt16 adr, out SByte dat)
         {
             double[] v = new double[1];
-            short ret = FwLib.pmc_rdpmcrng(L(Hndl), adrType, 0, adr, adr, v);
+            short ret = FwLib.pmc_rdpmcrng(LibHandleOf(Hndl), adrType, 0, adr, adr, v);
             dat = (SByte)(int)v[0];
-            return R(ret);
+            return MapErrorCode(ret);
         }
 
         /// <summary>Reads count values of the D area from adr into dst[offset..]; type 0 byte, 2 long, 5 double.</summary>
@@ -267,10 +265,10 @@ namespace StarGate.DeviceModel
         {
             int width = type == 0 ? 1 : type == 5 ? 8 : 4;
             double[] v = new double[count];
-            short ret = FwLib.pmc_rdpmcrng(L(Hndl), PMC_D, type, (ushort)adr, (ushort)(adr + count * width - 1), v);
+            short ret = FwLib.pmc_rdpmcrng(LibHandleOf(Hndl), PMC_D, type, (ushort)adr, (ushort)(adr + count * width - 1), v);
             for (int i = 0; ret == 0 && i < count; i++)
                 dst.SetValue(Convert.ChangeType(v[i], dst.GetType().GetElementType()), offset + i);
-            return R(ret);
+            return MapErrorCode(ret);
         }
 
         /// <summary>Reads one per-tool-post item (at +adr of each post's block) for every post dst holds.</summary>
@@ -289,7 +287,7 @@ namespace StarGate.DeviceModel
             double[] v = new double[count];
             for (int i = 0; i < count; i++)
                 v[i] = Convert.ToDouble(src.GetValue(offset + i));
-            return R(FwLib.pmc_wrpmcrng(L(Hndl), PMC_D, type, (ushort)adr, (ushort)(adr + count * width - 1), v));
+            return MapErrorCode(FwLib.pmc_wrpmcrng(LibHandleOf(Hndl), PMC_D, type, (ushort)adr, (ushort)(adr + count * width - 1), v));
         }
 
         /// <summary>Writes one per-tool-post item (at +adr of each post's block) for every post src holds.</summary>
@@ -405,9 +403,9 @@ namespace StarGate.DeviceModel
         public static short ReadSignalStatus(UInt16 Hndl, out Int16 run)
         {
             short aut, st, alarm;
-            short ret = FwLib.cnc_statinfo(L(Hndl), out aut, out st, out alarm);
+            short ret = FwLib.cnc_statinfo(LibHandleOf(Hndl), out aut, out st, out alarm);
             run = (short)(st == 3 ? 1 : st == 2 ? 0 : 3);
-            return R(ret);
+            return MapErrorCode(ret);
         }
 
         /// <summary>Operation mode numbered 0 INC, 1 HND, 2 JOG, 3 MDI, 4 DNC, 5 MEM, 6 EDT, 7 TCH, 8 REF, 9 other.</summary>
@@ -416,27 +414,27 @@ namespace StarGate.DeviceModel
             // Index = the library's mode: MDI, MEM, none, EDIT, HND, JOG, TJOG, THND, INC, REF, RMT.
             short[] map = { 3, 5, 9, 6, 1, 2, 7, 7, 0, 8, 4 };
             short aut, run, alarm;
-            short ret = FwLib.cnc_statinfo(L(Hndl), out aut, out run, out alarm);
+            short ret = FwLib.cnc_statinfo(LibHandleOf(Hndl), out aut, out run, out alarm);
             mode = aut >= 0 && aut < map.Length ? map[aut] : (short)9;
-            return R(ret);
+            return MapErrorCode(ret);
         }
 
         /// <summary>Memory operation: 1 when the mode is MEM.</summary>
         public static short CheckMemoryMode(UInt16 Hndl, out Int16 on)
         {
             short aut, run, alarm;
-            short ret = FwLib.cnc_statinfo(L(Hndl), out aut, out run, out alarm);
+            short ret = FwLib.cnc_statinfo(LibHandleOf(Hndl), out aut, out run, out alarm);
             on = (short)(aut == 1 ? 1 : 0);
-            return R(ret);
+            return MapErrorCode(ret);
         }
 
         /// <summary>Setting mode: 1 when parameter writing is enabled (setting parameter 8000, bit 0).</summary>
         public static short CheckSettingMode(UInt16 Hndl, out Int16 on)
         {
             double v;
-            short ret = FwLib.cnc_rdparam(L(Hndl), 8000, 0, out v);
+            short ret = FwLib.cnc_rdparam(LibHandleOf(Hndl), 8000, 0, out v);
             on = (short)((int)v & 1);
-            return R(ret);
+            return MapErrorCode(ret);
         }
 
         /// <summary>The comment of a program of a path, "" when the program has none or is not there.</summary>
@@ -449,7 +447,7 @@ namespace StarGate.DeviceModel
             do
             {
                 num = 100;
-                ret = FwLib.cnc_rdpdf_alldir(L(Hndl), dir, req, ref num, e);
+                ret = FwLib.cnc_rdpdf_alldir(LibHandleOf(Hndl), dir, req, ref num, e);
                 for (int i = 0; ret == 0 && i < num; i++)
                 {
                     if (IsSamePrg(e[i].Name, prgName))
@@ -460,7 +458,7 @@ namespace StarGate.DeviceModel
                 }
                 req += num;
             } while (ret == 0 && num == 100);
-            return R(ret);
+            return MapErrorCode(ret);
         }
 
         /// <summary>Same program name; O-numbers compare by number ("O12" is "O0012").</summary>
@@ -476,9 +474,9 @@ namespace StarGate.DeviceModel
         public static short ReadAlarmMessage(UInt16 Hndl, Int16 pathNo, ref UInt16 num, Int32[] no, String[] prefix, String[] msg, String[] addMsg1, String[] addMsg2)
         {
             string[][] a = null;
-            short ret = FwLib.cnc_setpath(L(Hndl), pathNo);
+            short ret = FwLib.cnc_setpath(LibHandleOf(Hndl), pathNo);
             if (ret == 0)
-                ret = FwLib.cnc_rdalmmsg(L(Hndl), out a);
+                ret = FwLib.cnc_rdalmmsg(LibHandleOf(Hndl), out a);
             return FillMessages(ret, a, ref num, no, prefix, msg, addMsg1, addMsg2);
         }
 
@@ -486,9 +484,9 @@ namespace StarGate.DeviceModel
         public static short ReadOperatorMessage(UInt16 Hndl, Int16 pathNo, ref UInt16 num, Int32[] no, String[] prefix, String[] msg)
         {
             string[][] a = null;
-            short ret = FwLib.cnc_setpath(L(Hndl), pathNo);
+            short ret = FwLib.cnc_setpath(LibHandleOf(Hndl), pathNo);
             if (ret == 0)
-                ret = FwLib.cnc_rdopmsg(L(Hndl), out a);
+                ret = FwLib.cnc_rdopmsg(LibHandleOf(Hndl), out a);
             return FillMessages(ret, a, ref num, no, prefix, msg, null, null);
         }
 
@@ -497,7 +495,7 @@ namespace StarGate.DeviceModel
             if (ret != 0)
             {
                 num = 0;
-                return R(ret);
+                return MapErrorCode(ret);
             }
             num = (UInt16)Math.Min(num, a.Length);
             for (int i = 0; i < num; i++)
@@ -515,35 +513,35 @@ namespace StarGate.DeviceModel
         public static short ReadCycleTime(UInt16 Hndl, out Int16 hour, out Int16 min, out Int16 sec, out Int16 msec)
         {
             double ms = 0, m = 0;
-            short ret = FwLib.cnc_rdparam(L(Hndl), 6757, 0, out ms);
+            short ret = FwLib.cnc_rdparam(LibHandleOf(Hndl), 6757, 0, out ms);
             if (ret == 0)
-                ret = FwLib.cnc_rdparam(L(Hndl), 6758, 0, out m);
+                ret = FwLib.cnc_rdparam(LibHandleOf(Hndl), 6758, 0, out m);
             hour = (short)(m / 60); min = (short)(m % 60); sec = (short)(ms / 1000); msec = (short)(ms % 1000);
-            return R(ret);
+            return MapErrorCode(ret);
         }
 
         /// <summary>Accumulated automatic operation time (parameters 6751 ms, 6752 min).</summary>
         public static short ReadRunningTime(UInt16 Hndl, out Int32 hour, out Int16 min, out Int16 sec, out Int16 msec)
         {
             double ms = 0, m = 0;
-            short ret = FwLib.cnc_rdparam(L(Hndl), 6751, 0, out ms);
+            short ret = FwLib.cnc_rdparam(LibHandleOf(Hndl), 6751, 0, out ms);
             if (ret == 0)
-                ret = FwLib.cnc_rdparam(L(Hndl), 6752, 0, out m);
+                ret = FwLib.cnc_rdparam(LibHandleOf(Hndl), 6752, 0, out m);
             hour = (int)(m / 60); min = (short)(m % 60); sec = (short)(ms / 1000); msec = (short)(ms % 1000);
-            return R(ret);
+            return MapErrorCode(ret);
         }
 
         /// <summary>Part counters: required (6713), machined (6711) and total (6712).</summary>
         public static short ReadCounterDat(UInt16 Hndl, out Int32 preset, out Int32 count, out Int32 total)
         {
             double p = 0, c = 0, t = 0;
-            short ret = FwLib.cnc_rdparam(L(Hndl), 6713, 0, out p);
+            short ret = FwLib.cnc_rdparam(LibHandleOf(Hndl), 6713, 0, out p);
             if (ret == 0)
-                ret = FwLib.cnc_rdparam(L(Hndl), 6711, 0, out c);
+                ret = FwLib.cnc_rdparam(LibHandleOf(Hndl), 6711, 0, out c);
             if (ret == 0)
-                ret = FwLib.cnc_rdparam(L(Hndl), 6712, 0, out t);
+                ret = FwLib.cnc_rdparam(LibHandleOf(Hndl), 6712, 0, out t);
             preset = (int)p; count = (int)c; total = (int)t;
-            return R(ret);
+            return MapErrorCode(ret);
         }
     }
 }
