@@ -12,7 +12,7 @@ using System.Threading;
 
 namespace PelveRia
 {
-    #region << CncCommService Class >>
+    #region << CncCommServer Class >>
     /// <summary>
     /// データ通信のサービスクラス
     /// </summary>

@@ -54,18 +54,18 @@ namespace PelveRia
                     int index0 = s.IndexOf("/");
                     if (index0 < 0)
                     {
-                        DoLog("Err=" + ((short)1904).ToString() + " func=" + MethodBase.GetCurrentMethod().Name);
+                        DoLog("Err=" + 1904 + " func=" + MethodBase.GetCurrentMethod().Name);
                         return 1904;
                     }
                     int index1 = s.LastIndexOf("/");
                     if (index1 < 0)
                     {
-                        DoLog("Err=" + ((short)1904).ToString() + " func=" + MethodBase.GetCurrentMethod().Name);
+                        DoLog("Err=" + 1904 + " func=" + MethodBase.GetCurrentMethod().Name);
                         return 1904;
                     }
                     if (index0 >= index1)
                     {
-                        DoLog("Err=" + ((short)1904).ToString() + " func=" + MethodBase.GetCurrentMethod().Name);
+                        DoLog("Err=" + 1904 + " func=" + MethodBase.GetCurrentMethod().Name);
                         return 1904;
                     }
                     // If the line has only one "/", index0 equals index1 and 1904 is returned
@@ -96,7 +96,7 @@ namespace PelveRia
                     // path 1. Multi-digit paths cannot be written this way.
                     if (!int.TryParse(s.Substring(idxEnd - 1, 1), out pathNo))
                     {
-                        DoLog("Err=" + ((short)1906).ToString() + " func=" + MethodBase.GetCurrentMethod().Name);
+                        DoLog("Err=" + 1906 + " func=" + MethodBase.GetCurrentMethod().Name);
                         return 1906;
                     }
                     switch (pathNo)
@@ -121,7 +121,7 @@ namespace PelveRia
                             main3 = true;
                             break;
                         default:
-                            DoLog("Err=" + ((short)1906).ToString() + " func=" + MethodBase.GetCurrentMethod().Name);
+                            DoLog("Err=" + 1906 + " func=" + MethodBase.GetCurrentMethod().Name);
                             return 1906;
                     }
                     string rest = "";
@@ -151,7 +151,7 @@ namespace PelveRia
             // one that has a header is refused.
             if ((main2 && !main1) || (main3 && !main2))
             {
-                DoLog("Err=" + ((short)1906).ToString() + " func=" + MethodBase.GetCurrentMethod().Name);
+                DoLog("Err=" + 1906 + " func=" + MethodBase.GetCurrentMethod().Name);
                 return 1906;
             }
             // The trailing "%" closes each block. Output order is fixed at path 1, 2, 3, whatever
@@ -294,7 +294,7 @@ namespace PelveRia
                         // If the line is just "$" with nothing after it, 1906 is returned.
                         if (s.Length < 2 || !int.TryParse(s.Substring(1, 1), out pathNo))
                         {
-                            DoLog("Err=" + ((short)1906).ToString() + " func=" + MethodBase.GetCurrentMethod().Name);
+                            DoLog("Err=" + 1906 + " func=" + MethodBase.GetCurrentMethod().Name);
                             return 1906;
                         }
                         switch (pathNo)
@@ -312,7 +312,7 @@ namespace PelveRia
                                 isData3 = true;
                                 break;
                             default:
-                                DoLog("Err=" + ((short)1906).ToString() + " func=" + MethodBase.GetCurrentMethod().Name);
+                                DoLog("Err=" + 1906 + " func=" + MethodBase.GetCurrentMethod().Name);
                                 return 1906;
                         }
                         prgData0.Add(pathLine);
@@ -682,23 +682,23 @@ namespace PelveRia
 
             if (dwnInfo.classNo != cncInfo.classNo)
             {
-                DoLog("Err=" + ((short)1923).ToString() + " func=" + MethodBase.GetCurrentMethod().Name);
+                DoLog("Err=" + 1923 + " func=" + MethodBase.GetCurrentMethod().Name);
                 return 1923;
             }
             if (dwnInfo.modelCode != cncInfo.modelCode)
             {
-                DoLog("Err=" + ((short)1924).ToString() + " func=" + MethodBase.GetCurrentMethod().Name);
+                DoLog("Err=" + 1924 + " func=" + MethodBase.GetCurrentMethod().Name);
                 return 1924;
             }
 
             if (dwnInfo.modelCode2 != cncInfo.modelCode2)
             {
-                DoLog("Err=" + ((short)1925).ToString() + " func=" + MethodBase.GetCurrentMethod().Name);
+                DoLog("Err=" + 1925 + " func=" + MethodBase.GetCurrentMethod().Name);
                 return 1925;
             }
             if (dwnInfo.modelCode3 != cncInfo.modelCode3)
             {
-                DoLog("Err=" + ((short)1926).ToString() + " func=" + MethodBase.GetCurrentMethod().Name);
+                DoLog("Err=" + 1926 + " func=" + MethodBase.GetCurrentMethod().Name);
                 return 1926;
             }
             return 0;
@@ -714,7 +714,7 @@ namespace PelveRia
             {
                 if ((dwnInfo.composition & 2) == 0)
                 {
-                    DoLog("Err=" + ((short)1927).ToString() + " func=" + MethodBase.GetCurrentMethod().Name);
+                    DoLog("Err=" + 1927 + " func=" + MethodBase.GetCurrentMethod().Name);
                     return 1927;
                 }
             }
@@ -723,7 +723,7 @@ namespace PelveRia
             {
                 if ((dwnInfo.composition & 4) == 0)
                 {
-                    DoLog("Err=" + ((short)1927).ToString() + " func=" + MethodBase.GetCurrentMethod().Name);
+                    DoLog("Err=" + 1927 + " func=" + MethodBase.GetCurrentMethod().Name);
                     return 1927;
                 }
             }
@@ -732,7 +732,7 @@ namespace PelveRia
             {
                 if ((dwnInfo.composition & 8) == 0)
                 {
-                    DoLog("Err=" + ((short)1927).ToString() + " func=" + MethodBase.GetCurrentMethod().Name);
+                    DoLog("Err=" + 1927 + " func=" + MethodBase.GetCurrentMethod().Name);
                     return 1927;
                 }
             }
@@ -973,18 +973,18 @@ namespace PelveRia
 
             if (str.Length < "G10".Length)
             {
-                DoLog("Err=" + ((short)1919).ToString() + " func=" + MethodBase.GetCurrentMethod().Name);
+                DoLog("Err=" + 1919 + " func=" + MethodBase.GetCurrentMethod().Name);
                 return 1919;
             }
             if (!string.Equals(str.Substring(0, "G10".Length), "G10"))
             {
-                DoLog("Err=" + ((short)1919).ToString() + " func=" + MethodBase.GetCurrentMethod().Name);
+                DoLog("Err=" + 1919 + " func=" + MethodBase.GetCurrentMethod().Name);
                 return 1919;
             }
             index = str.IndexOf("P");
             if (index < 0)
             {
-                DoLog("Err=" + ((short)1919).ToString() + " func=" + MethodBase.GetCurrentMethod().Name);
+                DoLog("Err=" + 1919 + " func=" + MethodBase.GetCurrentMethod().Name);
                 return 1919;
             }
 
@@ -1277,19 +1277,19 @@ namespace PelveRia
 
             if (str.Length < "G265".Length)
             {
-                DoLog("Err=" + ((short)1920).ToString() + " func=" + MethodBase.GetCurrentMethod().Name);
+                DoLog("Err=" + 1920 + " func=" + MethodBase.GetCurrentMethod().Name);
                 return 1920;
             }
             if (!string.Equals(str.Substring(0, "G265".Length), "G265"))
             {
-                DoLog("Err=" + ((short)1920).ToString() + " func=" + MethodBase.GetCurrentMethod().Name);
+                DoLog("Err=" + 1920 + " func=" + MethodBase.GetCurrentMethod().Name);
                 return 1920;
             }
 
             index = str.IndexOf("T");
             if (index < 0)
             {
-                DoLog("Err=" + ((short)1920).ToString() + " func=" + MethodBase.GetCurrentMethod().Name);
+                DoLog("Err=" + 1920 + " func=" + MethodBase.GetCurrentMethod().Name);
                 return 1920;
             }
 
@@ -1301,7 +1301,7 @@ namespace PelveRia
             // Values outside this range would break the fixed-position Substring calls below.
             if (num < 100 || num > 9999)
             {
-                DoLog("Err=" + ((short)1920).ToString() + " func=" + MethodBase.GetCurrentMethod().Name);
+                DoLog("Err=" + 1920 + " func=" + MethodBase.GetCurrentMethod().Name);
                 return 1920;
             }
             data.no = num;
@@ -1313,14 +1313,14 @@ namespace PelveRia
                 int num2;
                 if (!int.TryParse(num.ToString().Substring(0, 1), out num2))
                 {
-                    DoLog("Err=" + ((short)1920).ToString() + " func=" + MethodBase.GetCurrentMethod().Name);
+                    DoLog("Err=" + 1920 + " func=" + MethodBase.GetCurrentMethod().Name);
                     return 1920;
                 }
                 data.tNo = num2;
 
                 if (!int.TryParse(num.ToString().Substring(2, 1), out num2))
                 {
-                    DoLog("Err=" + ((short)1920).ToString() + " func=" + MethodBase.GetCurrentMethod().Name);
+                    DoLog("Err=" + 1920 + " func=" + MethodBase.GetCurrentMethod().Name);
                     return 1920;
                 }
                 data.tId1 = num2;
@@ -1330,14 +1330,14 @@ namespace PelveRia
                 int num2;
                 if (!int.TryParse(num.ToString().Substring(0, 2), out num2))
                 {
-                    DoLog("Err=" + ((short)1920).ToString() + " func=" + MethodBase.GetCurrentMethod().Name);
+                    DoLog("Err=" + 1920 + " func=" + MethodBase.GetCurrentMethod().Name);
                     return 1920;
                 }
                 data.tNo = num2;
 
                 if (!int.TryParse(num.ToString().Substring(3, 1), out num2))
                 {
-                    DoLog("Err=" + ((short)1920).ToString() + " func=" + MethodBase.GetCurrentMethod().Name);
+                    DoLog("Err=" + 1920 + " func=" + MethodBase.GetCurrentMethod().Name);
                     return 1920;
                 }
                 data.tId1 = num2;

@@ -42,7 +42,7 @@ namespace PelveRia
                         if (!dr.Read())
                         {
                             DoLog("Err=1999 func=" + MethodBase.GetCurrentMethod().Name + " regiID=" + regiID);
-                            return 1999;
+                            return UndefinedErr;
                         }
                         ip = dr["_ipaddress"].ToString();
                         port = Convert.ToUInt16(dr["_portno"]);
@@ -53,7 +53,7 @@ namespace PelveRia
             catch (Exception ex)
             {
                 DoLog("func=" + MethodBase.GetCurrentMethod().Name + " msg=" + ex.Message);
-                return 1999;
+                return UndefinedErr;
             }
 
             switch (maker)
@@ -116,7 +116,7 @@ namespace PelveRia
         {
             if (commID > 1000 || commID < 1)
             {
-                return 1999;
+                return UndefinedErr;
             }
             return ci[commID - 1].progress;
         }
@@ -125,7 +125,7 @@ namespace PelveRia
         {
             if (commID > 1000 || commID < 1)
             {
-                return 1999;
+                return UndefinedErr;
             }
             ci[commID - 1].cancel = true;
             return 0;
@@ -361,7 +361,7 @@ namespace PelveRia
             }
             if (toolPostNum < 1)
             {
-                return 1999;
+                return UndefinedErr;
             }
             int[] tNo = new int[toolPostNum * 15];
             if ((ret = SG.GetToolNumber(hndl, tNo)) != 0)
