@@ -316,4 +316,21 @@ public class DataEntryTests : IClassFixture<DataEntrySite>
         Assert.Equal(new[] { "O0100", "O0200" }, found("00", "part"));
         Assert.Empty(found("0.0", "part"));
     }
+
+    [Fact]
+    public void APlanIsDeletedFromTheMachineOfItsDeletePage()
+    {
+        Conditions("workplans", "Index", 3, -1, 3);
+        string id = IdOf(Submit("workplans/CreateCal?MachineId=3", "workplans/CreateCal", "PmachineId=3", "PStartDate=" + Day(1), "PStartTime=08:00",
+                                "PEndDate=" + Day(1), "PEndTime=09:00", "C_target=10", "C_PlanCycletime=360", "C_PlanRunningRate=100", "C_PlanSetuptime=0",
+                                "C_reserve1=D-303", "Create=1"), "D-303", "EditCal");
+        // Another browser, whose session holds no machine, opens the plan's delete page and confirms.
+        using (var other = site.NewClient())
+        {
+            string form = other.GetAsync($"workplans/Delete/{id}?MachineId=3").Result.Content.ReadAsStringAsync().Result;
+            other.PostAsync("workplans/Delete/" + id, new FormUrlEncodedContent(new Dictionary<string, string> {
+                ["__RequestVerificationToken"] = Regex.Match(form, "name=\"__RequestVerificationToken\" type=\"hidden\" value=\"([^\"]+)\"").Groups[1].Value })).Result.Dispose();
+        }
+        Assert.DoesNotContain("D-303", Get("workplans/Index"));
+    }
 }

@@ -281,4 +281,19 @@ public class MonitoringTests : IClassFixture<MonitoringSite>
         Assert.Equal(0, Stage(1, 0, 4, 8));
         Assert.Equal(0, Stage(3, 2, 0, 8));
     }
+
+    [Fact]
+    public void RemainingTimeCutsTheCycleTimeToTenthsOfASecond()
+    {
+        MethodInfo remaining = typeof(NCCountupListController).GetMethod("GetRemaineTimeCountUp", BindingFlags.NonPublic | BindingFlags.Instance);
+        TimeSpan Left(int ms)
+        {
+            var args = new object[] { new NCCountupListController.CalcDataCountup { stscntr = 1, preset = 10, count = 0, cycleTime = new TimeSpan(0, 0, 0, 30, ms) }, null };
+            Assert.True((bool)remaining.Invoke(new NCCountupListController(), args));
+            return (TimeSpan)args[1];
+        }
+        // 10 cycles left: 30.456 s counts as 30.4 s, and 30.045 s as 30.0 s.
+        Assert.Equal(TimeSpan.FromSeconds(304), Left(456));
+        Assert.Equal(TimeSpan.FromSeconds(300), Left(45));
+    }
 }

@@ -272,4 +272,10 @@ public class ReportTests : IClassFixture<ReportSite>
         Assert.Contains("06/03/2024(Mon) 08:00|06/04/2024(Tue) 08:00|O1000(SHAFT-A)|100|205|5|6:00:00|25|", rows);
         Assert.Contains("06/04/2024(Tue) 08:00|06/05/2024(Wed) 08:00|O2000(SHAFT-B)|0|0|0|0:00:00|0|0:00:00.0|0|205|5|6:00:00|25", rows);
     }
+
+    [Fact]
+    public void AMistypedDateShowsTheConditionsPageAgain()
+    {
+        Assert.Equal("/PageCondition", Report("MachiningRecord", 1, "2024-06-03 08:00", Day16, 8).RequestMessage.RequestUri.AbsolutePath);
+    }
 }
