@@ -165,6 +165,24 @@ public class ReportTests : IClassFixture<ReportSite>
     }
 
     [Fact]
+    public void ACounterDropInTheLastPeriodCountsInItsTotalDefectiveToo()
+    {
+        // With drops counted, machine 2's counter falling from 100 to 90 at 13:00 makes 10 defective.
+        ReportSite.Psql("msetting", "-c \"DELETE FROM page WHERE _key = 'MachiningRecCountDec'; INSERT INTO page (_id, _key, _value) VALUES (0, 'MachiningRecCountDec', 1)\"");
+        ReportSite.Psql("mrecord", "-c \"INSERT INTO chgtmrecord_2 (_sno, _time) VALUES (503, '2024-06-03 13:00'); INSERT INTO cntrecord_2 (_chgtmsno, _count, _cycletime, _preset, _runningtime) VALUES (503, 90, '0', 100, '4 h')\"");
+        try
+        {
+            // The last row: program, plan, actual, defective, running time, rate, cycle, then the totals.
+            Assert.Matches(@"16:00\|O2100\(FLANGE-A\)\|\d+\|\d+\|10\|[^|]*\|[^|]*\|[^|]*\|\d+\|\d+\|10\|", Cells(Report("NCProcessing", 2, Day, Day16, 4)));
+        }
+        finally
+        {
+            ReportSite.Psql("mrecord", "-c \"DELETE FROM cntrecord_2 WHERE _chgtmsno = 503; DELETE FROM chgtmrecord_2 WHERE _sno = 503\"");
+            ReportSite.Psql("msetting", "-c \"DELETE FROM page WHERE _key = 'MachiningRecCountDec'\"");
+        }
+    }
+
+    [Fact]
     public void StatusRecordAndItsDayViewGiveTheTimePerStatus()
     {
         string rows = Cells(Report("NCStatusRecord", 1, Day, Day16, 4));
@@ -223,6 +241,21 @@ public class ReportTests : IClassFixture<ReportSite>
         }
         // A group holding no alarm of the day gives an empty table.
         Assert.DoesNotContain("EX", Cells(Report("NCAlert", -1, Day, Day16, 4, group1: "Line B")));
+    }
+
+    [Fact]
+    public void AlarmReportOfAllMachinesShowsTheOthersWhileANewMachineHasNoHistoryYet()
+    {
+        // Registered, but 003 makes its history tables only at its next start.
+        ReportSite.Psql("msetting", "-c \"INSERT INTO registermcn (_sno, _id, _group, _group2, _name, _ipaddress, _portno, _ncmaker, _ncmodel) VALUES (9, 9, 'Line A', 'Lathe', 'NEW-9', '127.0.0.1', 8199, 'FANUC', '30i')\"");
+        try
+        {
+            Assert.Contains("|EX1001|SPINDLE OVERLOAD|2|", Cells(Report("NCAlert", -1, Day, Day16, 4)));
+        }
+        finally
+        {
+            ReportSite.Psql("msetting", "-c \"DELETE FROM registermcn WHERE _id = 9\"");
+        }
     }
 
     [Fact]

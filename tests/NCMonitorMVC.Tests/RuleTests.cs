@@ -91,4 +91,30 @@ public class RuleTests
             Directory.Delete(site, true);
         }
     }
+
+    [Fact]
+    public void AnIdTwiceInTheUserDictionaryStillLetsUsersLogIn()
+    {
+        string site = Path.Combine(Path.GetTempPath(), "ncmonitor-users-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(Path.Combine(site, "App_Data"));
+        File.WriteAllText(Path.Combine(site, "App_Data", "UserDictionary.txt"), "admin,admin123\r\nop,pw1\r\nop,pw1\r\n", Encoding.GetEncoding("shift-jis"));
+        var domain = AppDomain.CurrentDomain;
+        domain.SetData(".appPath", site + "/");
+        domain.SetData(".appVPath", "/");
+        domain.SetData(".hostingVirtualPath", "/");
+        domain.SetData(".hostingInstallDir", Path.GetDirectoryName(typeof(HttpRuntime).Assembly.Location));
+        domain.SetData(".appDomain", "*");
+        HttpContext.Current = new HttpContext(new SimpleWorkerRequest("", "", TextWriter.Null));
+        try
+        {
+            var service = new UserAuthenticationService();
+            Assert.Equal(1, service.CheckUserInfo(new LoginInfo { ID = "admin", PassWord = "admin123" }));
+            Assert.Equal(1, service.CheckCookieUser("op,pw1"));
+        }
+        finally
+        {
+            HttpContext.Current = null;
+            Directory.Delete(site, true);
+        }
+    }
 }
