@@ -549,6 +549,12 @@ namespace PelveRia
                             }
                         }
                     } while (rtn == NCR.NcNormal || rtn == NCR.EW_LENGTH);
+                    // A failed block ends the transfer, so no later block is sent and its result
+                    // cannot hide the failure.
+                    if (rtn != NCR.NcNormal)
+                    {
+                        break;
+                    }
                     // Cancel is only checked between blocks, so a block already started is always
                     // finished or failed first.
                     if (GetCancel(commID) == true)
@@ -814,6 +820,12 @@ namespace PelveRia
                         break;
                     }
                 }
+            }
+            // Without a "$" line the data is no Mitsubishi program, which is reported as 1910.
+            if (cnt == readData.Count)
+            {
+                DoLog(commID, hndl, 1910, MethodBase.GetCurrentMethod().Name, "");
+                return 1910;
             }
             // Everything up to and including the first "$" line is removed, so only the program
             // body is written.

@@ -796,8 +796,13 @@ namespace PelveRia
                 DoLogSG(commID, hndl, ret, "GetInformation");
                 return ret;
             }
+            // With no file stored, each asked path gets an empty list.
             if (cnt < 1)
             {
+                for (int n = 0; n < pathNum && n < 3; n++)
+                {
+                    prgList.Add(new List<MibeVio.PrgInfo>());
+                }
                 return 0;
             }
 

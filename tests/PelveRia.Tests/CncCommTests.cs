@@ -108,6 +108,12 @@ namespace PelveRia.Tests
             m.Dir(18196, "maker=FANUC\nseries=18\npaths=1\n");   // an 18i-group machine without programs
             Assert.Equal(0, c.CncGetPrgList(id, "127.0.0.1", 18196, 1, 1, out l));
             Assert.Empty(l);
+            m.Dir(18197, "maker=MITSUBISHI\ncnctype=5\npaths=1\n");   // a Mitsubishi machine without programs
+            Assert.Equal(0, c.CncGetPrgList(id, "127.0.0.1", 18197, 2, 1, out l));
+            Assert.Empty(l);
+            PrgListAllResult none = c.CncGetPrgListAllAsync(id, "127.0.0.1", 18197, 2).Result;
+            Assert.Equal(0, none.result);
+            Assert.Empty(none.prgList.Single());
             c.FreeCommId(id);
         }
 
@@ -184,6 +190,7 @@ namespace PelveRia.Tests
             File.WriteAllLines(Path.Combine(m.Work, "O0700.S"), new[] { "%", "O0700", "M30", "%" });
             Assert.Equal(0, c.CncDownloadPrg(id, 9001, Path.Combine(m.Work, "O0700.S"), false));   // path from the extension
             Assert.Equal(1917, c.CncDownloadPrg(id, 9003, Path.Combine(m.Work, "O0700.S"), false));
+            Assert.Equal(1910, c.CncDownloadPrgData(id, 9003, 1, new List<string> { "400", "G0X1", "M30", "%" }, false));   // no "$" line
             Assert.Equal(0, c.CncDownloadPAStrAsync(id, 9003, new List<string> { "300", "$1", "G0X1", "M30", "%" }, false).Result);
             List<List<PrgInfo>> all;
             short pathNum;
