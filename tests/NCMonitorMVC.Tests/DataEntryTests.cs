@@ -213,7 +213,11 @@ public class DataEntryTests : IClassFixture<DataEntrySite>
         var rows = Regex.Matches(gantt, "<td>O0777</td>[\\s\\S]*?</tr>").Cast<Match>().ToArray();
         Assert.Equal(new[] { 4, 4 }, rows.Select(r => Regex.Matches(r.Value, "background:#69c").Count));
 
-        list = Post("PluralWorkplan/DeleteBatch", ids.Select(i => "MachinePlanID=" + i).ToArray());
+        // Only the list's own form deletes: a link or a post without its token deletes nothing.
+        Assert.Equal(HttpStatusCode.NotFound, browser.GetAsync("PluralWorkplan/DeleteBatch?MachinePlanID=" + ids[0]).Result.StatusCode);
+        Assert.NotEqual(HttpStatusCode.OK, Send("PluralWorkplan/DeleteBatch", "MachinePlanID=" + ids[0]).StatusCode);
+        Assert.Equal(2, Regex.Matches(Get("PluralWorkplan/Index"), "<td>O0777</td>").Count);
+        list = Submit("PluralWorkplan/Index", "PluralWorkplan/DeleteBatch", ids.Select(i => "MachinePlanID=" + i).ToArray());
         Assert.DoesNotContain("O0777", list);
         Assert.Contains("O0100", list);
     }

@@ -23,6 +23,7 @@ public class MonitoringSite : IDisposable
     public const string Prefix = "ncmtest_";
     public readonly Uri Base;
     private readonly Process host;
+    private readonly string login;
     private readonly string copy = Path.Combine(Path.GetTempPath(), "ncmtest-site-" + Guid.NewGuid().ToString("N"));
 
     public MonitoringSite()
@@ -67,6 +68,7 @@ public class MonitoringSite : IDisposable
                 catch (AggregateException) when (i < 60) { Thread.Sleep(500); }
             }
         }
+        login = SiteFixture.LoginCookie(Base);
     }
 
     public static void Psql(string args)
@@ -82,7 +84,7 @@ public class MonitoringSite : IDisposable
     public Browser NewBrowser(params string[] cookies)
     {
         var b = new Browser { Client = new HttpClient(new HttpClientHandler { UseCookies = false }) { BaseAddress = Base, Timeout = TimeSpan.FromSeconds(120) } };
-        foreach (string c in new[] { "lgusr=admin,admin123" }.Concat(cookies)) b.Cookies[c.Split('=')[0]] = c.Split('=')[1];
+        foreach (string c in new[] { login }.Concat(cookies)) b.Cookies[c.Split('=')[0]] = c.Split('=')[1];
         return b;
     }
 

@@ -1,11 +1,12 @@
 // The rules the jobs rest on: the report filter's use of the conditions in TempData, and the
-// reading of App_Data/UserDictionary.txt.
+// reading of App_Data/UserDictionary.txt and the login cookie, the plural reports' machine query.
 using System;
 using System.IO;
 using System.Text;
 using System.Web;
 using System.Web.Hosting;
 using System.Web.Mvc;
+using System.Web.Security;
 using NCMonitorMVC.Controllers;
 using NCMonitorMVC.Filters;
 using NCMonitorMVC.Models;
@@ -79,9 +80,11 @@ public class RuleTests
             var service = new UserAuthenticationService();
             Assert.Equal(1, service.IsUserCheck());
             Assert.Equal(1, service.CheckUserInfo(new LoginInfo { ID = "佐藤", PassWord = "pw1" }));
-            Assert.Equal(1, service.CheckCookieUser("admin,admin123"));
-            Assert.Equal(0, service.CheckCookieUser("admin,wrong"));
-            Assert.Equal(0, service.CheckCookieUser("admin"));
+            // The login cookie is an unexpired ticket of a user in the file, never ID and password.
+            Assert.Equal(1, service.CheckCookieUser(FormsAuthentication.Encrypt(new FormsAuthenticationTicket("admin", true, 10))));
+            Assert.Equal(0, service.CheckCookieUser(FormsAuthentication.Encrypt(new FormsAuthenticationTicket("nobody", true, 10))));
+            Assert.Equal(0, service.CheckCookieUser(FormsAuthentication.Encrypt(new FormsAuthenticationTicket(1, "admin", DateTime.Now.AddDays(-11), DateTime.Now.AddDays(-1), true, ""))));
+            Assert.Equal(0, service.CheckCookieUser("admin,admin123"));
             Assert.Equal(0, service.CheckUserInfo(new LoginInfo { ID = "x", PassWord = "y,z" }));
             Assert.Equal(0, service.CheckUserInfo(new LoginInfo { ID = "no-comma", PassWord = "" }));
         }
@@ -109,12 +112,21 @@ public class RuleTests
         {
             var service = new UserAuthenticationService();
             Assert.Equal(1, service.CheckUserInfo(new LoginInfo { ID = "admin", PassWord = "admin123" }));
-            Assert.Equal(1, service.CheckCookieUser("op,pw1"));
+            Assert.Equal(1, service.CheckCookieUser(FormsAuthentication.Encrypt(new FormsAuthenticationTicket("op", true, 10))));
         }
         finally
         {
             HttpContext.Current = null;
             Directory.Delete(site, true);
         }
+    }
+
+    [Fact]
+    public void AFailedMachineQueryIsNotShownAsAPluralReportWithoutMachines()
+    {
+        // The tests' own configuration names no database, so the settings query fails.
+        var day = new DateTimeOffset(2024, 6, 3, 0, 0, 0, TimeSpan.FromHours(9));
+        Assert.ThrowsAny<InvalidOperationException>(() => new PluralMachiningRecordService().GetMachiningRecordList(day, day.AddDays(1), TimeSpan.FromHours(8), null, null));
+        Assert.ThrowsAny<InvalidOperationException>(() => new PluralNCStatusRecordService().GetNCStatusRecordList(day, day.AddDays(1), null, null));
     }
 }

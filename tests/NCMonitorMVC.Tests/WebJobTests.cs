@@ -3,6 +3,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
@@ -12,6 +13,7 @@ using Xunit;
 public class SiteFixture : IDisposable
 {
     public readonly HttpClient Client;
+    public readonly string Login;
     private readonly Process host;
     private readonly string tmp;
 
@@ -35,6 +37,17 @@ public class SiteFixture : IDisposable
         {
             try { Client.GetAsync("UserAuthentication/Login").Result.Dispose(); break; }
             catch (AggregateException) when (i < 60) { Thread.Sleep(500); if (host.HasExited) throw new Exception("IisHost exited with " + host.ExitCode); }
+        }
+        Login = LoginCookie(Client.BaseAddress);
+    }
+
+    /// <summary>Logs in as admin and gives the login cookie ("lgusr=...") that the site sets.</summary>
+    public static string LoginCookie(Uri site)
+    {
+        using (var client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, UseCookies = false }) { BaseAddress = site })
+        {
+            var ok = client.PostAsync("UserAuthentication/Login", new FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string> { { "ID", "admin" }, { "PassWord", "admin123" } })).Result;
+            return ok.Headers.GetValues("Set-Cookie").Single(c => c.StartsWith("lgusr=")).Split(';')[0];
         }
     }
 
@@ -70,7 +83,10 @@ public class WebJobTests : IClassFixture<SiteFixture>
         var ok = PostLogin("admin", "admin123");
         Assert.Equal(HttpStatusCode.Found, ok.StatusCode);
         Assert.Equal("/NCList", ok.Headers.Location.OriginalString);
-        Assert.Contains(ok.Headers.GetValues("Set-Cookie"), c => c.StartsWith("lgusr=admin,admin123"));
+        // The cookie holds a login ticket that scripts can't read, not the password.
+        string cookie = ok.Headers.GetValues("Set-Cookie").Single(c => c.StartsWith("lgusr="));
+        Assert.Contains("HttpOnly", cookie);
+        Assert.DoesNotContain("admin123", cookie);
 
         foreach (var bad in new[] { PostLogin("admin", "wrong"), PostLogin("", "") })
         {
@@ -83,13 +99,13 @@ public class WebJobTests : IClassFixture<SiteFixture>
     [Fact]
     public void APageAskedForWithoutAValidLoginCookieGoesToLogin()
     {
-        foreach (string cookie in new[] { null, "lgusr=admin,wrong" })
+        foreach (string cookie in new[] { null, "lgusr=admin,wrong", "lgusr=admin,admin123" })
         {
             var refused = site.Send(HttpMethod.Get, "Home/About", cookie);
             Assert.Equal(HttpStatusCode.Found, refused.StatusCode);
             Assert.Equal("/UserAuthentication/Login", refused.Headers.Location.OriginalString);
         }
-        var page = site.Send(HttpMethod.Get, "Home/About", "lgusr=admin,admin123");
+        var page = site.Send(HttpMethod.Get, "Home/About", site.Login);
         Assert.Equal(HttpStatusCode.OK, page.StatusCode);
         Assert.Contains("Your application description page.", page.Content.ReadAsStringAsync().Result);
     }
@@ -103,8 +119,8 @@ public class WebJobTests : IClassFixture<SiteFixture>
         Assert.Equal("/Home/Contact", saved.Headers.Location.OriginalString);
         Assert.Contains(saved.Headers.GetValues("Set-Cookie"), c => c.StartsWith("Culture=en"));
 
-        string en = site.Send(HttpMethod.Get, "Home/Index", "lgusr=admin,admin123; Culture=en").Content.ReadAsStringAsync().Result;
-        string ja = site.Send(HttpMethod.Get, "Home/Index", "lgusr=admin,admin123; Culture=ja").Content.ReadAsStringAsync().Result;
+        string en = site.Send(HttpMethod.Get, "Home/Index", site.Login + "; Culture=en").Content.ReadAsStringAsync().Result;
+        string ja = site.Send(HttpMethod.Get, "Home/Index", site.Login + "; Culture=ja").Content.ReadAsStringAsync().Result;
         Assert.Contains("Monitor:", en);
         Assert.Contains("モニタ:", ja);
     }

@@ -54,6 +54,8 @@ namespace NCMonitorMVC.Controllers
         /// </summary>
         /// <param name="MachinePlanID">選択作業計画リスト</param>
         /// <returns></returns>
+        [HttpPost]
+        [ValidateAntiForgeryToken]
         public ActionResult DeleteBatch(List<string> MachinePlanID)
         {
             List<string> DeleteMachinePlanID = MachinePlanID;

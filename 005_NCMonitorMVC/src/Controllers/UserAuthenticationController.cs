@@ -3,6 +3,7 @@ using NCMonitorMVC.Models;
 using NCMonitorMVC.Services;
 using System;
 using System.Web;
+using System.Web.Security;
 
 namespace NCMonitorMVC.Controllers
 {
@@ -44,10 +45,11 @@ namespace NCMonitorMVC.Controllers
             {
                 string key = "lgusr";
 
-                var ValueString = (login.ID + "," + login.PassWord);
+                // The cookie holds the encrypted login ticket of the user ID, not the password.
+                var ValueString = FormsAuthentication.Encrypt(new FormsAuthenticationTicket(login.ID, true, (int)TimeSpan.FromDays(10).TotalMinutes));
                 HttpCookie myCookie = new HttpCookie(key);
                 myCookie.Value = ValueString;
-                myCookie.HttpOnly = false;
+                myCookie.HttpOnly = true;
                 myCookie.Expires = DateTime.Now.AddDays(10);
                 Response.Cookies.Add(myCookie);
 

@@ -1,7 +1,7 @@
 /*
  * Global login check: while App_Data/UserDictionary.txt defines users, a request whose "lgusr"
- * cookie (written by UserAuthenticationController.Login) does not name a user with the right
- * password goes to the login page. The login and language pages themselves stay open.
+ * cookie (written by UserAuthenticationController.Login) does not hold a valid login ticket of a
+ * user in it goes to the login page. The login and language pages themselves stay open.
  */
 using System.Web;
 using System.Web.Mvc;

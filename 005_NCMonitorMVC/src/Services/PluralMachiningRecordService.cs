@@ -70,8 +70,8 @@ namespace NCMonitorMVC.Services
         }
         /// <summary>
         /// Returns ids from registermcn ordered by C_sno. A null group name means no filter on that
-        /// column, so when both are null every machine is returned. On any error it returns the ids
-        /// gathered so far, which may be none.
+        /// column, so when both are null every machine is returned. An error of the query is passed
+        /// on, so that it is not shown as a report without machines.
         /// </summary>
         protected List<int> GetMachineIdList(string Group1Name, string Group2Name)
         {
@@ -100,6 +100,7 @@ namespace NCMonitorMVC.Services
             catch (Exception ex)
             {
                 string err = ex.InnerException != null ? ex.InnerException.Message : ex.Message;
+                throw;
             }
             finally
             {

@@ -146,8 +146,12 @@ namespace NCMonitorMVC.Services
             catch (Exception ex)
             {
                 string err = (ex.InnerException != null) ? ex.InnerException.Message : ex.Message;
+                throw;
             }
-            msettingDBContext.Dispose();
+            finally
+            {
+                msettingDBContext.Dispose();
+            }
             return MachineIdList;
         }
     }

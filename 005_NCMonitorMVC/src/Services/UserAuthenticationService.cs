@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Web;
+using System.Web.Security;
 using NCMonitorMVC.Models;
 using NCMonitorMVC.ViewModels;
 
@@ -25,19 +26,23 @@ namespace NCMonitorMVC.Services
             {
                 return 0;
             }
-            LoginInfo Login = new LoginInfo();
-            string[] str = Value.Split(',');
-            if (str.Length == 2)
+            // The value is the login ticket that Login encrypted. It holds the user ID, who must
+            // still be in the user dictionary.
+            FormsAuthenticationTicket Ticket;
+            try
             {
-                Login.ID = str[0];
-                Login.PassWord = str[1];
+                Ticket = FormsAuthentication.Decrypt(Value);
             }
-            else
+            catch (Exception)
+            {
+                return 0;
+            }
+            if (Ticket == null || Ticket.Expired || ReadUserDictionary() <= 0)
             {
                 return 0;
             }
 
-            return CheckUserInfo(Login);
+            return DicUsers.ContainsKey(Ticket.Name) ? 1 : 0;
         }
 
         public int CheckUserInfo(LoginInfo Login)
