@@ -197,9 +197,11 @@ public class DataEntryTests : IClassFixture<DataEntrySite>
         string form = Get("PluralWorkplan/CreateBatch?Group1=Line%20A");
         Assert.Contains("name=\"machineid\" value=\"1\"", form);
         Assert.DoesNotContain("name=\"machineid\" value=\"3\"", form);
-        string list = Post("PluralWorkplan/CreateBatch", "machineid=1", "machineid=2", "Pgroup1Name=Line A", "PStartDate=" + Day(9), "PStartTime=08:00",
+        string[] plan = { "machineid=1", "machineid=2", "Pgroup1Name=Line A", "PStartDate=" + Day(9), "PStartTime=08:00",
                            "PEndDate=" + Day(12), "PEndTime=08:00", "C_target=50", "C_PlanCycletime=60", "C_PlanRunningRate=90", "C_PlanSetuptime=1",
-                           "C_ProgName1=O0777", "C_reserve1=BATCH", "Create=1");
+                           "C_ProgName1=O0777", "C_reserve1=BATCH", "Create=1" };
+        Assert.NotEqual(HttpStatusCode.OK, Send("PluralWorkplan/CreateBatch", plan).StatusCode);   // without the form's token
+        string list = Submit("PluralWorkplan/CreateBatch?Group1=Line%20A", "PluralWorkplan/CreateBatch", plan);
         var ids = Regex.Matches(list, "value=\"(\\d+_\\d+)\" />\\s*</td>\\s*<td>[^<]*</td><td>[^<]*</td><td>[^<]*</td>\\s*<td>[^<]*</td><td>[^<]*</td><td>50</td>\\s*<td>O0777</td>")
                        .Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
         Assert.Equal(new[] { "1_", "2_" }, ids.Select(i => i.Substring(0, 2)));

@@ -177,6 +177,7 @@ namespace NCMonitorMVC.Controllers
         /// <param name="C_PlanSetuptime">計画セット段取時間</param>
         /// <param name="Create">作成ボタン</param>
         [HttpPost()]
+        [ValidateAntiForgeryToken]
         public ActionResult CreateBatch(IList<string> machineid, string PStartDate, string PEndDate, string PStartTime, string PEndTime
                                              , string C_reserve1, string C_reserve2, string C_reserve3, string C_reserve4,string C_reserve5
                                              , string C_ProgName1, string C_ProgCommennt1, int C_target
